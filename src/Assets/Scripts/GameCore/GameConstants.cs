@@ -1,0 +1,6 @@
+namespace MyScripts.GameCore
+{
+    public class GameConstants
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace RaldeFen.Variables
+{
+    [CreateAssetMenu(fileName = "QuaternionVariable", menuName = "RaldeFen/Variables/Quaternion Variable", order = 0)]
+    public class QuaternionVariable : Variable<Quaternion>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using MyScripts.GameCore;
+using MyScripts.Utilities.Sound;
+using UnityEngine;
+
+namespace MyScripts.GameDesign.GameLogic
+{
+    public class PropComponentRoad : JokerBehaviour
+    {
+        [SerializeField] private bool isSideWalk;
+
+        public bool IsSideWalk => isSideWalk;
+    }
+}

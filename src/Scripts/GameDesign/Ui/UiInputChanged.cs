@@ -1,0 +1,15 @@
+using MyScripts.GameCore;
+
+namespace MyScripts.GameDesign.Ui
+{
+	public class UiInputChanged : JokerBehaviour
+	{
+		private void OnEnable()
+		{
+		}
+
+		private void OnDisable()
+		{
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using MyScripts.GameCore.CoreSaveSystem;
+using MyScripts.GameDesign.GamepadHelpers;
+using Rewired;
+using UnityEngine;
+
+namespace MyScripts.GameCore.CoreHelpers
+{
+    [System.Serializable]
+    public struct TextByLanguage
+    {
+        public string textName;
+        public string[] languageList;
+    }
+}

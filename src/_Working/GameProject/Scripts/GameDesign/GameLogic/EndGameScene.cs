@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace MyScripts.GameDesign.GameLogic
+{
+    public class EndGameScene : MonoBehaviour
+    {
+        void Start()
+        {
+        }
+    }
+}
