@@ -379,7 +379,6 @@ namespace MyScripts.GameDesign.GameLogic
         }
 
         #region Animals
-        private AnimalController tempAnimalScript;
         public void Animal_ShowOptionsMenu(AnimalController animalScript)
         {
             tempAnimalScript = animalScript;
@@ -440,7 +439,7 @@ namespace MyScripts.GameDesign.GameLogic
                 if (animalsSpawned[i].GetMyCreatureOwnedData.GetAnimalUniqueId == animalUniqueId)
                 {
                     tr = true;
-                    if (!animalsSpawned[i].GetAnimalIsBusy && AnimalController.AnimalAction.Idle == animalsSpawned[i].GetAnimalAction)
+                    if (!animalsSpawned[i].GetAnimalIsBusy && CreatureAction.None == animalsSpawned[i].GetAnimalAction)
                     {
                         break;
                     }
@@ -619,7 +618,6 @@ namespace MyScripts.GameDesign.GameLogic
         public int GetMaxAnimalsForPigsty => creaturesManager.GetAnimalMaxSlotsPigsty;
         #endregion
         #region Pets
-        private PetController _tempPetScript;
         
         public void Pet_ShowOptionsMenu(PetController petScript)
         {
@@ -681,7 +679,7 @@ namespace MyScripts.GameDesign.GameLogic
                 if (_petsSpawned[i].GetMySavedOwnedData.GetPetUniqueId == animalUniqueId)
                 {
                     tr = true;
-                    if (!_petsSpawned[i].GetPetIsBusy && PetController.AnimalAction.Idle == _petsSpawned[i].GetAnimalAction)
+                    if (!_petsSpawned[i].GetPetIsBusy && CreatureAction.None == _petsSpawned[i].GetAnimalAction)
                     {
                         break;
                     }

@@ -60,248 +60,156 @@ namespace MyScripts.GameDesign.GameLogic
         public WaitForSeconds CoroutineVeryLongWait => _coroutineVeryLongWait;
 
         #region EVENTS SYSTEM
-        public delegate void OnQuestPhaseFinished();
         public static event OnQuestPhaseFinished OnQuestPhaseFinish;
 
-        public delegate void _OnShopSoldItem();
         public static event _OnShopSoldItem OnShopSoldItem;
 
-        public delegate void _OnWorldMapActive(MapPoints mapPoint, bool toggle);
         public static event _OnWorldMapActive OnWorldMapActive;
 
-        public delegate void _OnCropWatered();
         public static event _OnCropWatered OnCropWatered;
 
         //Prop interactions
-        public delegate void _OnPropHealthChange(int propId, float hp );
         public static event _OnPropHealthChange OnPropHealthChange;
 
-        public delegate void _OnPropSetInteracted(int propId);
         public static event _OnPropSetInteracted OnPropSetInteracted;
 
-        public delegate void _OnPropDoorToggle(int propId, bool isOpen);
         public static event _OnPropDoorToggle OnPropDoorToggle;
 
-        public delegate void _OnPropPlantSeeds(int propId, int seedId, bool isSuperSeed);
         public static event _OnPropPlantSeeds OnPropPlantSeeds;
 
-        public delegate void _OnPropFertilized(int propId, Vector3 fertilizerPos);
         public static event _OnPropFertilized OnPropFertilized;
 
-        public delegate void _OnPropCropHarvest(int propId);
         public static event _OnPropCropHarvest OnPropCropHarvest;
 
-        public delegate void _OnPropIsBusy(int propId, bool isBusy);
         public static event _OnPropIsBusy OnPropIsBusy;
 
-        public delegate void _OnPropWillRebase(int propId, int rebaseId);
         public static event _OnPropWillRebase OnPropWillRebase;
 
-        public delegate void _OnPropSetNewPosition(int propId, Vector3 newPos);
         public static event _OnPropSetNewPosition OnPropSetNewPosition;
 
-        public delegate void _OnPropStorageChestAddItem(int propId, int itemId, int itemQty);
         public static event _OnPropStorageChestAddItem OnPropStorageChestAddItem;
 
-        public delegate void _OnPropStorageChestRemoveItem(int propId, int itemId, bool isFullStack, int itemQty);
         public static event _OnPropStorageChestRemoveItem OnPropStorageChestRemoveItem;
 
-        public delegate void _OnPropStorageChestChangeName(int propId, string name);
         public static event _OnPropStorageChestChangeName OnPropStorageChestChangeName;
 
-        public delegate void _OnPropStorageChestUnlock(int propId);
         public static event _OnPropStorageChestUnlock OnPropStorageChestUnlock;
 
-        public delegate void _OnPropStorageDeleteAllItems(int propId);
         public static event _OnPropStorageDeleteAllItems OnPropStorageDeleteAllItems;
 
-        public delegate void _OnPropShopAddItem(int propId, int itemId, int itemQty, int price, bool isConstant);
         public static event _OnPropShopAddItem OnPropShopAddItem;
 
-        public delegate void _OnPropShopRemoveItem(int propId, int itemId);
         public static event _OnPropShopRemoveItem OnPropShopRemoveItem;
 
-        public delegate void _OnPropShopOpen(int propId, bool toggle);
         public static event _OnPropShopOpen OnPropShopOpen;
 
-        public delegate void _OnPropShopUpdateDetails(int propId, string nameDetail, float value);
         public static event _OnPropShopUpdateDetails OnPropShopUpdateDetails;
 
-        public delegate void _OnPropShopItemSold(int propId, int itemId, int itemQty, int itemPrice);
         public static event _OnPropShopItemSold OnPropShopItemSold;
 
-        public delegate void _OnPropShopChangeCoins(int propId, int coins);
         public static event _OnPropShopChangeCoins OnPropShopChangeCoins;
 
-        public delegate void _OnPropShopBuilt(int propId);
         public static event _OnPropShopBuilt OnPropShopBuilt;
 
-        public delegate void _OnPropCraftingStartItem(int propId, int itemId);
         public static event _OnPropCraftingStartItem OnPropCraftingStartItem;
 
-        public delegate void _OnPropCraftingReset(int propId);
         public static event _OnPropCraftingReset OnPropCraftingReset;
 
-        public delegate void _OnPropAnimalItemReset(int propId);
         public static event _OnPropAnimalItemReset OnPropAnimalItemReset;
 
-        public delegate void _OnPropAnimalAddWater(int propId, int animalId);
         public static event _OnPropAnimalAddWater OnPropAnimalAddWater;
 
-        public delegate void _OnPropAnimalAddFood(int propId, int animalId);
         public static event _OnPropAnimalAddFood OnPropAnimalAddFood;
 
-        public delegate void _OnPropAnimalSyncFoodAndWater(int propId, int animalId);
         public static event _OnPropAnimalSyncFoodAndWater OnPropAnimalSyncFoodAndWater;
 
-        public delegate void _OnPropGoToMilkStanchion(int propId, int animalId);
         public static event _OnPropGoToMilkStanchion OnPropGoToMilkStanchion;
 
-        public delegate void _OnPropAnimalInMilkStanchion(int propId);
         public static event _OnPropAnimalInMilkStanchion OnPropAnimalInMilkStanchion;
 
-        public delegate void _OnPropGetMilk(int propId, int animalId, Vector3 animalPos);
         public static event _OnPropGetMilk OnPropGetMilk;
 
-        public delegate void _OnPropAddFuelToPowerGenerator(int propId, int itemId);
         public static event _OnPropAddFuelToPowerGenerator OnPropAddFuelToPowerGenerator;
 
-        public delegate void _OnPropWaterPump(int propId);
         public static event _OnPropWaterPump OnPropWaterPump;
 
-        public delegate void _OnPropItemCraftReset(int propId);
         public static event _OnPropItemCraftReset OnPropItemCraftReset;
 
 
 
         //Animal interactions
-        public delegate void _OnAnimalSetPosition(int animalId, Vector3 pos, Quaternion rot);
         public static event _OnAnimalSetPosition OnAnimalSetPosition;
 
-        public delegate void _OnAnimalSetSleep(int animalId, bool toggle);
         public static event _OnAnimalSetSleep OnAnimalSetSleep;
 
-        public delegate void _OnAnimalGoToMilkStanchion(int propId, int animalId);
         public static event _OnAnimalGoToMilkStanchion OnAnimalGoToMilkStanchion;
 
-        public delegate void _OnAnimalRemoveFromMilkStanchion(int propId, int animalId);
         public static event _OnAnimalRemoveFromMilkStanchion OnAnimalRemoveFromMilkStanchion;
 
-        public delegate void _OnAnimalIsBusy(int animalId, bool isBusy);
         public static event _OnAnimalIsBusy OnAnimalIsBusy;
 
-        public delegate void _OnAnimalChangeName(int animalId, string animalName);
         public static event _OnAnimalChangeName OnAnimalChangeName;
         public static event _OnTouristNpcBehaviour OnTouristNpcBehaviour;
-        public delegate void _OnTouristNpcBehaviour(int charId, bool toggleFollow, Transform followTr);
 
         public static event _OnTouristNpcGoToBeach OnTouristNpcGoToBeach;
-        public delegate void _OnTouristNpcGoToBeach(int charId, bool toggle);
 
         public static event _OnTouristNpcGoToShop OnTouristNpcGoToShop;
-        public delegate void _OnTouristNpcGoToShop(int charId, bool toggle);
 
         public static event _OnTouristNpcCancelShop OnTouristNpcCancelShop;
-        public delegate void _OnTouristNpcCancelShop(int charId);
 
         public static event _OnTouristNpcInspectItem OnTouristNpcInspectItem;
-        public delegate void _OnTouristNpcInspectItem(int charId, int itemId);
 
         public static event _OnTouristNpcSetRndVisual OnTouristNpcSetRndVisual;
-        public delegate void _OnTouristNpcSetRndVisual(int charId, int[] visualIds);
 
         //Vehicle interactions
         public static event _OnVehicleHealthChanged OnVehicleHealthChanged;
-        public delegate void _OnVehicleHealthChanged(int vehicleId, bool toggleTriggerParticles, int damage);
 
         public static event _OnVehicleRespawn OnVehicleRespawn;
-        public delegate void _OnVehicleRespawn(int vehicleId, Vector3 atPos);
 
         //Generic pedestal interactions
         public static event _OnPedestalReceiveBusy OnPedestalReceiveBusy;
-        public delegate void _OnPedestalReceiveBusy(bool toggle, int pedestalId);
 
         public static event _OnPedestalSetItem OnPedestalSetItem;
-        public delegate void _OnPedestalSetItem(int itemId, int quantity, int pedestalId, bool isConsumed);
 
         public static event _OnTreasureTrySpawnItem OnTreasureTrySpawnItem;
-        public delegate void _OnTreasureTrySpawnItem(Vector3 atPos);
 
         public static event _OnStaffFire OnStaffFire;
-        public delegate void _OnStaffFire(StaffController staffCtrl);
 
         public static event _OnStaffFireAll OnStaffFireAll;
-        public delegate void _OnStaffFireAll();
 
         public static event _OnStaffSetBehaviour OnStaffSetBehaviour;
-        public delegate void _OnStaffSetBehaviour(StaffController staffCtrl);
 
         //Pet system
         public static event _OnPetSetPosition OnPetSetPosition;
-        public delegate void _OnPetSetPosition(int petId, Vector3 pos, Quaternion rot);
 
         public static event _OnPetSetSleep OnPetSetSleep;
-        public delegate void _OnPetSetSleep(int petId, bool toggle);
 
         public static event _OnPetIsBusy OnPetIsBusy;
-        public delegate void _OnPetIsBusy(int petId, bool isBusy);
 
         public static event _OnPetChangeName OnPetChangeName;
-        public delegate void _OnPetChangeName(int petId, string petName);
 
         public static event _OnPetAddHappiness OnPetAddHappiness;
-        public delegate void _OnPetAddHappiness(int petId, int happyAmount);
 
         public static event _OnPropPetAddWater OnPropPetAddWater;
-        public delegate void _OnPropPetAddWater(int propId);
 
         public static event _OnPropPetAddFood OnPropPetAddFood;
-        public delegate void _OnPropPetAddFood(int propId);
 
         public static event _OnPropPetSyncFoodAndWater OnPropPetSyncFoodAndWater;
-        public delegate void _OnPropPetSyncFoodAndWater(int propId, int petId);
         #endregion
 
         #region EDITOR VARIABLES
-        [SerializeField] private GameObject debugUiWindow;
-        [SerializeField] private TextMeshProUGUI debugItemIds;
 
         [Header("Parent Objs for player")]
-        [SerializeField] private Transform parentForObjsByPlayer = null;
-        [SerializeField] private Transform parentForAnimalsByPlayer = null;
-        [SerializeField] private Transform[] parentPropsByType = new Transform[Enum.GetNames(typeof(InteractableProp.InteractionType)).Length];
+        [SerializeField] private Transform[] parentPropsByType = new Transform[Enum.GetNames(typeof(InteractionType)).Length];
 
-        [Header("Wardrobe")]
-        [SerializeField] private GameObject _wardrobeTopButtonToSelect = null;
-        [SerializeField] private GameObject _wardrobeMenuWindowFromMenu = null;
-        [SerializeField] private GameObject _wardrobeMenuBtnApply = null;
-        [SerializeField] private GameObject[] _wardrobeMenuBtnToDisable = new GameObject[1];
-        [SerializeField] private GameObject _wardrobeTitle = null;
-        [SerializeField] private Animator _mainMenuNewGameAnimator = null;
 
-        [Header("Use Cheats")]
-        [SerializeField] private bool _doNotLoadAnyProps = false;
-        [SerializeField] private bool _doNotLoadSubmap = false;
 
-        [Header("End Game")]
-        [SerializeField] private string _endGameScene = "";
 
-        [Header("Chat Message Colors")]
-        [SerializeField] private Color _chatDefaultColor = Color.white;
-        [SerializeField] private Color _chatAnswerColor = Color.white;
-        [SerializeField] private Color _chatFeaturedColor = Color.white;
-        [SerializeField] private Color _chatConfirmColor = Color.white;
-        [SerializeField] private Color _chatDisabledColor = Color.white;
 
-        [Header("Demo")]
-        [SerializeField] private GameObject[] gameDemoObjsActivate = null;
-        [SerializeField] private GameObject[] gameDemoObjsDeactivate = null;
         #endregion
 
         #region PRIVATE VARIABLES
 
-        private bool _gamePadActive = false;
-        private bool _storyCompletedInGame = false;
 
         #endregion
         #region START AND UPDATE

@@ -1,0 +1,6 @@
+// Stand-in for Colorful FX (Colorful): a file imports it and uses none of it.
+
+namespace Colorful
+{
+    internal static class ColorfulNamespace { }
+}
