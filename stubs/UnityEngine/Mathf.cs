@@ -109,7 +109,7 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public float distance { get; set; }
         public Vector3 point { get; set; }
-        public Transform transform => collider != null ? collider.transform : null;
+        public Transform transform => collider == null ? null : collider.Body != null ? collider.Body.transform : collider.transform;
     }
 
     public struct Resolution

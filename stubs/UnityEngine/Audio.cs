@@ -1,0 +1,37 @@
+// Stand-in for the engine's audio: AudioClip (a length) and AudioSource (a state holder that plays nothing).
+using System;
+
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        internal AudioClip() { }
+
+        /// <summary>Seconds the clip lasts (0 for a blank clip; the start may set it).</summary>
+        public float length { get; internal set; }
+    }
+
+    /// <summary>Play marks the source playing until Stop, or, unless it loops, until its clip's length has passed in game time.</summary>
+    public class AudioSource : Behaviour
+    {
+        [NonSerialized] private bool _played;
+        [NonSerialized] private float _startedAt;
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+
+        public bool isPlaying =>
+            _played && clip != null && isActiveAndEnabled &&
+            (loop || pitch == 0f || Time.time - _startedAt < clip.length / Math.Abs(pitch));
+
+        public void Play()
+        {
+            _played = true;
+            _startedAt = Time.time;
+        }
+
+        public void Stop() => _played = false;
+    }
+}
