@@ -69,14 +69,18 @@ namespace Rewired
                     GetFirstElementMapWithAction(null, actionName, skipDisabledMaps);
 
                 /// <summary>In the controller's maps (every controller's when null), keyboard first, then mouse, then joysticks.</summary>
-                public ActionElementMap GetFirstElementMapWithAction(Controller controller, string actionName, bool skipDisabledMaps)
+                public ActionElementMap GetFirstElementMapWithAction(Controller controller, string actionName, bool skipDisabledMaps) =>
+                    ElementMapsWithAction(controller, actionName, skipDisabledMaps).FirstOrDefault();
+
+                /// <summary>Every binding of the action in the controller's maps (every controller's when null), keyboard first, then mouse, then joysticks.</summary>
+                public IEnumerable<ActionElementMap> ElementMapsWithAction(Controller controller, string actionName, bool skipDisabledMaps)
                 {
                     InputAction action = ReInput.FindAction(actionName);
-                    if (action == null) return null;
+                    if (action == null) return Enumerable.Empty<ActionElementMap>();
                     return All.Where(m => (controller == null || m.controller == controller) && (m.enabled || !skipDisabledMaps))
                         .OrderBy(m => m.controller.Type)
                         .SelectMany(m => m.Elements)
-                        .FirstOrDefault(a => a.actionId == action.Id);
+                        .Where(a => a.actionId == action.Id).ToList();
                 }
 
                 /// <summary>Puts the declared default maps back in place of this player's maps of that kind of controller.</summary>

@@ -116,6 +116,15 @@ namespace UnityEngine
         }
 
         public void ReadPixels(Rect source, int destX, int destY) { }
+
+        /// <summary>Takes the size of a PNG file's image (the pixels stay blank); false when the data isn't a PNG.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            if (data == null || data.Length < 24 || data[0] != 137 || data[1] != 80 || data[2] != 78 || data[3] != 71) return false;
+            _width = Math.Max(1, (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19]);
+            _height = Math.Max(1, (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23]);
+            return true;
+        }
         public void Apply() { }
 
         /// <summary>The pixels as a PNG file (8-bit RGB).</summary>
@@ -185,6 +194,16 @@ namespace UnityEngine
             float x = (2f * pos.x / w - 1f) * tan * w / h;
             float y = (2f * pos.y / h - 1f) * tan;
             return new Ray(transform.position, transform.rotation * new Vector3(x, y, 1f));
+        }
+
+        /// <summary>Where a world point shows on the screen (pixels, origin bottom-left; z is its depth before the camera).</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float w = Screen.width, h = Screen.height, tan = (float)Math.Tan(fieldOfView * Math.PI / 360.0);
+            if (Math.Abs(local.z) < 1e-6f) return new Vector3(w / 2f, h / 2f, 0f);
+            float x = local.x / local.z / (tan * w / h), y = local.y / local.z / tan;
+            return new Vector3((x + 1f) * w / 2f, (y + 1f) * h / 2f, local.z);
         }
     }
 

@@ -86,3 +86,12 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine
+{
+    public static class GUIUtility
+    {
+        /// <summary>The system clipboard: held here, within the program.</summary>
+        public static string systemCopyBuffer { get; set; } = "";
+    }
+}

@@ -1,4 +1,3 @@
-using MyScripts.GameCore.MapForge;
 using Rewired;
 using UnityEngine;
 

@@ -8,7 +8,6 @@ using MyScripts.GameDesign.CameraSystem;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameDesign.DiarySystem;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.GameDesign.MapSystem;
 using MyScripts.GameDesign.StaffSystem;
 using Rewired;
 using UnityEngine;
@@ -68,7 +67,7 @@ namespace MyScripts.GameDesign.GameLogic
             return newNpc;
         }
 
-        public void StaffChangeJob(StaffDataSave staffSave, StaffType newJob, bool castOnline)
+        public void StaffChangeJob(StaffDataSave staffSave, StaffType newJob, bool castOnline = true)
         {
             if (IsMultiplayer & castOnline)
             {
@@ -145,7 +144,7 @@ namespace MyScripts.GameDesign.GameLogic
         }
 
         // FIRE STAFF
-        public void StaffFire(int uniqueOrOrderId, bool castOnline)
+        public void StaffFire(int uniqueOrOrderId, bool castOnline = true)
         {
             // find by ID
 			var staffHired = GetSavedDataWorld.GetListOfStaffHired;
@@ -235,7 +234,7 @@ namespace MyScripts.GameDesign.GameLogic
         #endregion
         #region NPC
         
-        public NpcInteractionResult NpcCheckInteraction(CharacterIds npcId, bool updateData)
+        public NpcInteractionResult NpcCheckInteraction(CharacterIds npcId, bool updateData = true)
 		{
             if (npcId == CharacterIds.Pilot)
             {
@@ -308,7 +307,7 @@ namespace MyScripts.GameDesign.GameLogic
 				return;
 			}
 
-			if (lastWorldScenePoint != LastLocationType.PlayersList)
+			if (lastWorldScenePoint != WorldScenesAndPoints.PlayerIsland)
 			{
 				return;
 			}
@@ -408,7 +407,7 @@ namespace MyScripts.GameDesign.GameLogic
 					continue;
 				}
 				
-				if (hit.transform.CompareTag("BuildConnection") && creationItemSelected.GetConnectionTypeIfAny != CreationConnection.None && !creationItemSelected.BuildOnWater)
+				if (hit.transform.CompareTag("BuildConnection") && creationItemSelected.GetConnectionTypeIfAny != BuildConnectionType.NoConnection && !creationItemSelected.BuildOnWater)
 				{
 					var connectionTag = hit.transform.GetComponent<CreationConnectionTag>();
 
@@ -570,7 +569,7 @@ namespace MyScripts.GameDesign.GameLogic
 		}
 
 		public void CreationSelectItem(CreationData creationDetails, Transform preVizObject, bool isAnAnimal,
-			bool isVehicle, bool isPet)
+			bool isVehicle = false, bool isPet = false)
 		{
 			if (IsMultiplayer )
 			{
@@ -760,7 +759,7 @@ namespace MyScripts.GameDesign.GameLogic
 			}
 		}
 
-		void CreationFinishSpawnProcess(bool wasLocalCall, bool createdBySystem)
+		void CreationFinishSpawnProcess(bool wasLocalCall, bool createdBySystem = false)
 		{
 			// created by a system event ==> no cost
 			if (createdBySystem)

@@ -76,6 +76,8 @@ namespace MyScripts.GameDesign.GameLogic
             }
         }
 
+        public void CallVFx(int vfxOrder, Vector3 pos) => CallVFx(vfxOrder, pos, Quaternion.identity);
+
         public void CallVFx(int vfxOrder, Vector3 pos, Quaternion rot, bool castOnline = false)
         {
             poolingVfx[vfxOrder, lastVfxPoolId[vfxOrder]].transform.position = pos;

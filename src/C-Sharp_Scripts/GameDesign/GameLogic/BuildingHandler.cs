@@ -1,5 +1,4 @@
 using MyScripts.GameCore;
-using MyScripts.GameDesign.SaveSystem;
 using UnityEngine;
 
 namespace MyScripts.GameDesign.GameLogic

@@ -1165,7 +1165,7 @@ namespace MyScripts.GameDesign.Characters
             }
         }
         
-        public void ChatEnd(bool castOnline)
+        public void ChatEnd(bool castOnline = true)
         {
             ResetAnimationToPlay();
             

@@ -6,9 +6,6 @@ using MyScripts.GameDesign.CameraSystem;
 using MyScripts.GameDesign.Creatures;
 using MyScripts.GameDesign.PetsSystem;
 using MyScripts.GameDesign.Vehicles;
-using MyScripts.Online;
-using MyScripts.UI.HUD_Elements;
-using MyScripts.UI.Tools;
 using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
@@ -266,7 +263,7 @@ namespace MyScripts.GameDesign.GameLogic
             return playerSpawnList[mapId].BoatSailAvailable;
         }
 
-        public IEnumerator SailingStart(int mapId, float fuel, float res, bool isAirship)
+        public IEnumerator SailingStart(int mapId, float fuel = 0f, float res = 0f, bool isAirship = false)
         {
             WorldScenesAndPoints destination = (WorldScenesAndPoints)mapId;
             _isUsingAirship = isAirship;
@@ -547,7 +544,7 @@ namespace MyScripts.GameDesign.GameLogic
         }
 
         public IEnumerator CreationSpawnAnimal(int uniqueId, AnimalData animalData, bool isAdult, string savedName, int propHomeId,
-                bool castOnline, int playerId)
+                bool castOnline, int playerId = -1)
         {
             if (IsMultiplayer && castOnline && !IsMasterClient && uniqueId == -1)
             {

@@ -129,7 +129,7 @@ namespace MyScripts.GameDesign.GameLogic
             for (int i = 0; i < animalsCreated.Count; i++)
             {
                 AnimalController animal = animalsCreated[i];
-                if (animal.GetMyCreatureOwnedData.GetMilkProgress >= 100 && animal.GetAnimalAction == AnimalAct.None && !animal.GetAnimalIsBusy)
+                if (animal.GetMyCreatureOwnedData.GetMilkProgress >= 100 && animal.GetAnimalAction == CreatureAction.None && !animal.GetAnimalIsBusy)
                 {
                     animal.Action_GoingToMilkingStanchion(myTransform.position, this, true);
                 }
@@ -159,7 +159,7 @@ namespace MyScripts.GameDesign.GameLogic
         {
             isAnimalInside = true;
             cowGraphicToShowInside.SetActive(true);
-            VfxSystem.Instance.CallVFx(VfxType.Soil, cowGraphicToShowInside.transform.position, Quaternion.identity, false);
+            VfxSystem.Instance.CallVFx(VfxId.Soil, cowGraphicToShowInside.transform.position, Quaternion.identity, false);
         }
 
         public void RemoveCowFromInside()

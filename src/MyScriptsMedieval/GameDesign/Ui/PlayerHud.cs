@@ -395,7 +395,7 @@ namespace MyScripts.GameDesign.Ui
                 uiSailingDestinations[(int)GameManager.Instance.GetLastWorldScenePoint].GetComponent<Button>().Select();
             }
         }
-        public void SailingPrepareWindow(VehicleSaveData boatData, bool isAirship)
+        public void SailingPrepareWindow(VehicleSaveData boatData, bool isAirship = false)
         {
             uiSailingWindow.SetActive(true);
             uiSailingDestinyWindow.SetActive(false);
@@ -505,7 +505,7 @@ namespace MyScripts.GameDesign.Ui
                 float realFuel = GameManager.Instance.SailingGetFuelRealCosts(spawnData.TravelFuelCosts);
                 float realDamage = GameManager.Instance.SailingGetDmgRealCosts(spawnData.TravelAttrition);
                 //special ability for the player > Dont use fuel while sailing
-                if (GameManager.Instance.GetPlayerCharacterData.GetSkillListLevel[(int)PlayerSkillType.Sailing] >= 4)
+                if (GameManager.Instance.GetPlayerCharacterData.GetSkillListLevel[(int)SkillType.Exploration] >= 4)
                 {
                     uiSailingDestinyFuel.text = "<color=blue>" + realFuel.ToString() + "</color>";
                     uiSailingDestinyAttrition.text = "<color=blue>" + realDamage.ToString() + "</color>";

@@ -10,7 +10,6 @@ using MyScripts.GameCore;
 using MyScripts.GameDesign.BugReport;
 using MyScripts.GameDesign.TreasureSystem;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.GameDesign.Environment;
 using MyScripts.GameDesign.Quests;
 using MyScripts.GameDesign.StaffSystem;
 using MyScripts.GameDesign.VacancySystem;

@@ -1,10 +1,8 @@
 #region
 
-using MyScripts.Animations;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.CameraSystem;
 using MyScripts.GameDesign.GameLogic;
-using MyScripts.GameDesign.Hud.PlayerHudView;
 using MyScripts.Multiplayer;
 using MyScripts.Utilities;
 using TMPro;
@@ -871,7 +869,7 @@ namespace MyScripts.GameDesign.Characters
         }
         
         /*We set the character interaction and that will "Lock" the character, if in sitting, sleeping or doing something like cooking food.*/
-        public void SetCharacterInteraction(CharacterInteraction interaction, float timer, Transform target, int itemGraphicsId, Transform targetToReposition = null)
+        public void SetCharacterInteraction(CharacterInteraction interaction, float timer = 0f, Transform target = null, int itemGraphicsId = 0, Transform targetToReposition = null)
         {
             if (interaction == CharacterInteraction.ChatWithMyself)
             {
@@ -1268,7 +1266,7 @@ namespace MyScripts.GameDesign.Characters
             if (_gameManager != null)
             {
                 //Temperate
-                if (_gameManager.GetLastSceneAmbientType == GameAmbientValue.Temperate)
+                if (_gameManager.GetLastSceneAmbientType == SceneAmbientType.Outdoor)
                 {
                     vfxSnowBreath.SetActive(_gameManager.GetIfItIsWinter);            
                 }
@@ -1339,7 +1337,7 @@ namespace MyScripts.GameDesign.Characters
             _itemsGraphicsShoesF.SetActive(false);
         }
 
-        public void ItemSetEquipped(ItemType iType, int itemGraphicsId, bool isBucketWater, AudioClip audioSfx, bool syncOnline)
+        public void ItemSetEquipped(ItemType iType, int itemGraphicsId, bool isBucketWater, AudioClip audioSfx, bool syncOnline = true)
         {
             if (!_readyForMultiplayer)
             {

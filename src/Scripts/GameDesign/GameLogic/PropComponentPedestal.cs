@@ -3,7 +3,6 @@ using Cinemachine;
 using Facepunch.Steamworks;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.GameDesign.ProceduralTerrain;
 using MyScripts.Utilities;
 using TMPro;
 using UnityEngine;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using Cinemachine;
 using Facepunch.Steamworks;
 using MyScripts.GameCore;
-using MyScripts.GameDesign.FXSystems;
-using MyScripts.GameDesign.ProceduralTerrain;
 using MyScripts.Utilities;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using MyScripts.GameCore;
-using MyScripts.Utilities.Sound;
 using UnityEngine;
 
 namespace MyScripts.GameDesign.GameLogic

@@ -1,22 +1,16 @@
 using System;
-using MyScripts.GameDesign.Shop;
 using System.Collections;
 using System.Collections.Generic;
 using Facepunch.Steamworks;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.GameLogic;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.GameDesign.Pieces;
-using MyScripts.GameDesign.Skills;
-using MyScripts.GameDesign.TutorialSystem;
-using MyScripts.GameDesign.Tasks;
 using MyScripts.GameDesign.Vehicles;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
 using MyScripts.GameDesign.Creatures;
-using MyScripts.GameDesign.Farm.Animals;
 using MyScripts.GameDesign.PetsSystem;
 
 namespace MyScripts.GameDesign.Ui
@@ -311,16 +305,16 @@ namespace MyScripts.GameDesign.Ui
 
             for (int i = 0; i < uiShopMenuButton.Length; i++)
             {
-                uiShopMenuButton[i].ButtonEnable(active: true,interactable: true);
+                uiShopMenuButton[i].ButtonEnable(toggle: true, toggleInteraction: true);
             }
 
             if (setValue)
             {               
                 for (int i = 0; i < uiShopMenuButton.Length; i++)
                 {
-                    uiShopMenuButton[i].ButtonEnable(active: false, interactable: true);
+                    uiShopMenuButton[i].ButtonEnable(toggle: false, toggleInteraction: true);
                 }
-                uiShopMenuButton[0].ButtonEnable(active: true, interactable: true);
+                uiShopMenuButton[0].ButtonEnable(toggle: true, toggleInteraction: true);
             }
             
             uiShopMenuButton[0].UiSelect();

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using MyScripts.GameCore;
-using MyScripts.GameDesign.AgricultureSystem;
 using MyScripts.GameDesign.ItemSystem;
 using MyScripts.GameDesign.Quests;
 using MyScripts.GameDesign.GameLogic;
-using MyScripts.GameDesign.MultiplayerScripts;
 using MyScripts.GameDesign.Characters;
-using MyScripts.GameDesign.SaveLoadSystem;
 using Rewired;
 using TMPro;
 using UnityEngine;

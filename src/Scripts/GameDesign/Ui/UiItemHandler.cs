@@ -38,7 +38,7 @@ namespace MyScripts.GameDesign.Ui
 			playerHud = GameManager.Instance.GetPlayerHud;
 		}
 
-		public void SetupItemData(ItemSaveData itemSaved, ItemData itemUpdate, int qty, bool storageInv, bool storageChest, bool tradeInvItem, bool tradeChestItem, bool shopInv, bool shopChest)
+		public void SetupItemData(ItemSaveData itemSaved, ItemData itemUpdate, int qty, bool storageInv = false, bool storageChest = false, bool tradeInvItem = false, bool tradeChestItem = false, bool shopInv = false, bool shopChest = false)
 		{
 			if (itemSaved == null)
 			{

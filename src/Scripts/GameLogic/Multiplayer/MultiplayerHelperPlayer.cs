@@ -110,7 +110,7 @@ namespace MyScripts.Multiplayer
             if (!IsOnline) return;
             if (IsMine) return;
             
-            bool isBelowGround = GameManager.Instance.GetRemotePlayerController.transform.position.y < 0f && GameManager.Instance.GetLastSceneAmbientType == AmbientType.Outdoors;
+            bool isBelowGround = GameManager.Instance.GetRemotePlayerController.transform.position.y < 0f && GameManager.Instance.GetLastSceneAmbientType == SceneAmbientType.Outdoor;
             if (isBelowGround)
                 _characterHandler.CharacterGraphicsToggle(false);
             else

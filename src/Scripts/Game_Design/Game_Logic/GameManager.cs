@@ -2,22 +2,13 @@ using Cinemachine;
 using Facepunch.Steamworks;
 using MyScripts.GameCore;
 using MyScripts.GameCore.CoreHelpers;
-using MyScripts.GameDesign.Caves;
 using MyScripts.GameDesign.Characters;
-using MyScripts.GameDesign.Classroom;
 using MyScripts.GameDesign.Creatures;
-using MyScripts.GameDesign.Cutscenes;
-using MyScripts.GameDesign.Interactions;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.GameDesign.ItemSystem.Quest_System;
-using MyScripts.GameDesign.Items.Properties_Interactions;
-using MyScripts.GameDesign.Learn;
 using MyScripts.GameDesign.Messages;
 using MyScripts.GameDesign.PetsSystem;
 using MyScripts.GameDesign.Quests;
-using MyScripts.GameDesign.Skills;
 using MyScripts.GameDesign.StaffSystem;
-using MyScripts.GameDesign.Tourist_Stuff;
 using MyScripts.GameDesign.Ui;
 using MyScripts.GameDesign.Vehicles;
 using Photon.Chat;
@@ -218,7 +209,7 @@ namespace MyScripts.GameDesign.GameLogic
         {
             _mainMenuNewGameAnimator.enabled = false;
 
-            SetGameState(toggle ? GameState.CharacterEditor : GameState.Playing);
+            SetGameState(toggle ? GameState.WardrobeChecking : GameState.Playing);
 
             _wardrobeTopButtonToSelect.UiSelect();
 
@@ -445,7 +436,7 @@ namespace MyScripts.GameDesign.GameLogic
             return false;
         }
 
-        void Game_ChangeTimeScale(bool pause, bool itWillSleep)
+        void Game_ChangeTimeScale(bool pause, bool itWillSleep = false)
         {
             Time.timeScale = 1f;
 

@@ -1,19 +1,12 @@
 using System;
 using MyScripts.GameCore;
-using MyScripts.GameCore.CoreLanguage;
-using MyScripts.GameCore.CoreMusicSfxAmbientSystem;
 using MyScripts.GameDesign.Characters;
-using MyScripts.GameDesign.Environment;
 using MyScripts.GameDesign.GameLogic;
-using MyScripts.GameDesign.GameLogic.MainPanelsMobile;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.Player;
-using MyScripts.Rpgs;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
-using AudioType = JalvoFen.Audio.AudioType;
 
 #pragma warning disable 649
 namespace MyScripts.Utilities

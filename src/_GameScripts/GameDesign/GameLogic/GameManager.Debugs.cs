@@ -213,7 +213,7 @@ namespace MyScripts.GameDesign.GameLogic
                   
                   DebugModeToggle();
                   Debug.Log("DEBUG: open quest by ID created. Make sure you had ONE interaction with the NPC before.");
-                  Quest_ActivateQuest(Online_MyPlayerId, _questId, _phaseId, _dataTox:true);
+                  Quest_ActivateQuest(Online_MyPlayerId, _questId, _phaseId, -1, castOnline: true);
               }
               
               public void Debug_SolveBridge()

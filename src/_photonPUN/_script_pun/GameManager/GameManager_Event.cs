@@ -251,7 +251,7 @@ namespace MyScripts.GameDesign.GameLogic
             return newLocalPlayer;
         }
         
-        private GameObject CreateObjectProp(int propOrderId, Vector3 pos, Quaternion rot, int ownedId, bool castOnline)
+        private GameObject CreateObjectProp(int propOrderId, Vector3 pos, Quaternion rot, int ownedId, bool castOnline = false)
         {
             GameObject newObjProp =
                 Instantiate(propsManager.GetListOfPropsPrefabs[propOrderId], pos, rot, parentForObjsByPlayer);
@@ -275,7 +275,7 @@ namespace MyScripts.GameDesign.GameLogic
             Instantiate(prefab, pos, rot);
         }
 
-        public void CreateItemInScene(ItemData item, Vector3 position, int quantity, bool stackUp, float resLeft, bool droppedFromPlayer)
+        public void CreateItemInScene(ItemData item, Vector3 position, int quantity, bool stackUp, float resLeft = 100f, bool droppedFromPlayer = false)
         {
             int amountToDrop = stackUp ? 1 : quantity;
             if (!item.IsStackable)
@@ -371,7 +371,7 @@ namespace MyScripts.GameDesign.GameLogic
         }
         
         // Destroy (offline/online) but accepts prop ID to destroy
-        public void RemoveOwnedPropFromScene(int propId, bool syncOnline)
+        public void RemoveOwnedPropFromScene(int propId, bool syncOnline = false)
         {
             // only destroy if player owned the prop (p.e. in the forest, a tent could be a prop owned by a player and it should not be destroyed when the player leaves the tent)
             // also applied to online
@@ -884,7 +884,7 @@ namespace MyScripts.GameDesign.GameLogic
             }
         }
 
-        public void PropSceneryAddAsDestroyed_Set(int propId, bool neverRespawn)
+        public void PropSceneryAddAsDestroyed_Set(int propId, bool neverRespawn = true)
         {
             // never respawn == 9999 days
             GetSavedDataWorld.PropSceneryAddAsDestroyed(propId, neverRespawn ? 9999 : _propDestroyedRespawnInDays);

@@ -281,7 +281,7 @@ namespace MyScripts.GameDesign.GameLogic
             return true;
         }
 
-        public bool InventoryTryDeleteItem(int itemId, int qty, bool forceMaxQty)
+        public bool InventoryTryDeleteItem(int itemId, int qty = 1, bool forceMaxQty = false)
         {
             ItemData itemRef = ItemManager.Instance.GetItemDataById(itemId);
             ItemSaveData itemSavedAux = playerCharacterData.GetSavedItemByItemId(itemId);
@@ -424,7 +424,7 @@ namespace MyScripts.GameDesign.GameLogic
             return false;
         }
 
-        public void Quest_ActivateQuest(int playerId, int questIdReference, int questPhaseId, int propOwnedId, bool askItemsForQuest, bool lockNpcToWaitForAction, bool completeWhenTalkToNpc, bool talkNpcAndComplete, bool castOnline)
+        public void Quest_ActivateQuest(int playerId, int questIdReference, int questPhaseId, int propOwnedId, bool askItemsForQuest = false, bool lockNpcToWaitForAction = false, bool completeWhenTalkToNpc = false, bool talkNpcAndComplete = false, bool castOnline = false)
         {
             QuestData questRef = QuestManager.Instance.GetQuestBasedOnId(questIdReference);
 
@@ -600,7 +600,7 @@ namespace MyScripts.GameDesign.GameLogic
             }
         }
 
-        public void Quest_FinishPhase(int questId, int questPhase, bool castOnline)
+        public void Quest_FinishPhase(int questId, int questPhase, bool castOnline = false)
         {
             if (IsMultiplayer && castOnline)
             {
@@ -671,7 +671,7 @@ namespace MyScripts.GameDesign.GameLogic
             }
         }
 
-        public void Quest_Failed(QuestData quest, int phase, bool showUiMsg, bool castOnline)
+        public void Quest_Failed(QuestData quest, int phase, bool showUiMsg = true, bool castOnline = false)
         {
             if (IsMultiplayer && castOnline)
             {

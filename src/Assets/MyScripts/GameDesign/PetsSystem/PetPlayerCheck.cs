@@ -80,7 +80,7 @@ namespace MyScripts.GameDesign.PetsSystem
                 return;
 
             // If it's not IDLE (can be angry), return this...
-            if (_petController.GetAnimalAction != AnimalAction.Idle)
+            if (_petController.GetAnimalAction != CreatureAction.None)
                 return;
 
             // Check distance

@@ -1,6 +1,5 @@
 using MyScripts.GameCore;
 using MyScripts.GameDesign.GameLogic;
-using MyScripts.GameDesign.PropSystem;
 using MyScripts.Utilities;
 using UnityEngine;
 
@@ -75,7 +74,7 @@ namespace MyScripts.GameDesign.PetsSystem
         private void HandleGlobalPetTimers()
         {
             // FOR THE GAME TO BE RUNNING
-            if (gameManager.GetGameState == GameState.FreeView || gameManager.GetGameState == GameState.Online_PreparingGame)
+            if (gameManager.GetGameState == GameState.NotPlaying || gameManager.GetGameState == GameState.Online_PreparingGame)
             {
                 return;
             }

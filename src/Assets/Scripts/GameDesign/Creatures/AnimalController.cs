@@ -191,7 +191,7 @@ namespace MyScripts.GameDesign.Creatures
 
         #region Main Functions
 
-        public void SetupAnimal(AnimalData cData, AnimalSaveData cSavedData, Vector3 homeSpawn, string animalName)
+        public void SetupAnimal(AnimalData cData, AnimalSaveData cSavedData, Vector3 homeSpawn, string animalName = "")
         {
             myCreatureData = cData;
             myCreatureOwnedData = cSavedData;

@@ -3,7 +3,6 @@ using MyScripts.GameCore;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameDesign.GameLogic;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.GameDesign.Resources;
 using MyScripts.Multiplayer;
 using MyScripts.Utilities;
 using UnityEngine;
@@ -429,7 +428,7 @@ namespace MyScripts.GameDesign.Creatures
             combatDustFx.SetActive(false);
             AnimationBool(animAttack2, false, true);
                 
-            if (myCreatureData.GetCreatureId == CreatureEnemyId.Crab)
+            if (myCreatureData.GetCreatureId == CreatureEnemyId.SpikyCrab)
                 crabCurrentTimer = crabIntimidationTimer;
                 
             if (myCreatureData.GetCreatureId == CreatureEnemyId.WildBoar)
@@ -569,7 +568,7 @@ namespace MyScripts.GameDesign.Creatures
             else if (VfxSystem.Instance != null)
             {
                 //disable with the explosion vfx
-                VfxSystem.Instance.CallVFx(VfxTypes.ExplosionCreature, myTransform.position, Quaternion.identity);
+                VfxSystem.Instance.CallVFx(VfxId.ExplosionCreature, myTransform.position, Quaternion.identity);
             }
                 
             if (IsMultiplayer)
@@ -672,7 +671,7 @@ namespace MyScripts.GameDesign.Creatures
 
                 #region CUSTOM
 
-                if (myCreatureData.GetCreatureId == CreatureEnemyId.Crab && crabCurrentTimer > 0f)
+                if (myCreatureData.GetCreatureId == CreatureEnemyId.SpikyCrab && crabCurrentTimer > 0f)
                     crabCurrentTimer -= Time.deltaTime;
 
                 if (myCreatureData.GetCreatureId == CreatureEnemyId.WildBoar)
@@ -705,7 +704,7 @@ namespace MyScripts.GameDesign.Creatures
 
                     #region CUSTOM
 
-                    if (myCreatureData.GetCreatureId == CreatureEnemyId.Crab && crabCurrentTimer > 0f)
+                    if (myCreatureData.GetCreatureId == CreatureEnemyId.SpikyCrab && crabCurrentTimer > 0f)
                     {
                         desiredSpeed = 0f;
                         RotateToTarget();
@@ -763,7 +762,7 @@ namespace MyScripts.GameDesign.Creatures
         {
             #region CUSTOM
             
-            if (myCreatureData.GetCreatureId == CreatureEnemyId.Crab)
+            if (myCreatureData.GetCreatureId == CreatureEnemyId.SpikyCrab)
                 AnimationBool(animAttack2, true, false);
             
             if (myCreatureData.GetCreatureId == CreatureEnemyId.WildBoar)
@@ -806,7 +805,7 @@ namespace MyScripts.GameDesign.Creatures
 
             #region CUSTOM
 
-            if (myCreatureData.GetCreatureId == CreatureEnemyId.Crab)
+            if (myCreatureData.GetCreatureId == CreatureEnemyId.SpikyCrab)
                 crabCurrentTimer = Random.Range(crabIntimidationTimer, crabIntimidationTimer * 2f);
 
             if (myCreatureData.GetCreatureId == CreatureEnemyId.WildBoar)
@@ -897,7 +896,7 @@ namespace MyScripts.GameDesign.Creatures
             myTransform.rotation = Quaternion.Euler(0f, newRotation.eulerAngles.y, 0f);
         }
             
-        public void TakeDamage(float amount, Vector3 attackPosFrom, int attackerId, bool castOnline)
+        public void TakeDamage(float amount, Vector3 attackPosFrom, int attackerId, bool castOnline = true)
         {
             #region PERFORMANCE & SAFE
 
@@ -919,7 +918,7 @@ namespace MyScripts.GameDesign.Creatures
                 combatDustFx.SetActive(true);
             }
 
-            if (myCreatureData.GetCreatureId == CreatureEnemyId.Crab)
+            if (myCreatureData.GetCreatureId == CreatureEnemyId.SpikyCrab)
             {
                 crabCurrentTimer = 0f;
                 combatDustFx.SetActive(true);
@@ -954,7 +953,7 @@ namespace MyScripts.GameDesign.Creatures
                 UiCanvasToggle(true);
                     
                 UiUpdateHealth();
-                VfxSystem.Instance.CallVFx(VfxTypes.EnemyHit, myTransform.position, Quaternion.identity);
+                VfxSystem.Instance.CallVFx(VfxId.EnemyHit, myTransform.position, Quaternion.identity);
                     
                 for (int i = 0; i < materialsFromCreature.Length; i++)
                     materialsFromCreature[i].SetFloat(ShaderEmissionToggle, 1f);
@@ -1082,7 +1081,7 @@ namespace MyScripts.GameDesign.Creatures
             for (int i = 0; i < creatureGraphics.Length; i++)
                 creatureGraphics[i].SetActive(true);
                 
-            VfxSystem.Instance.CallVFx(VfxTypes.CombatDust, myTransform.position, Quaternion.identity);
+            VfxSystem.Instance.CallVFx(VfxId.CombatDust, myTransform.position, Quaternion.identity);
                 
             if (IsMultiplayer & castOnline)
                 _multiplayerHelperCreature.Sync_CaveWorm_Appear();
@@ -1101,7 +1100,7 @@ namespace MyScripts.GameDesign.Creatures
             caveWormCustomAnim.SetTrigger(caveWormDigIn);
             caveWormHidden = true;
                 
-            VfxSystem.Instance.CallVFx(VfxTypes.CombatDust, myTransform.position, Quaternion.identity);
+            VfxSystem.Instance.CallVFx(VfxId.CombatDust, myTransform.position, Quaternion.identity);
             AttackCancel(true);
                 
             if (IsMultiplayer & castOnline)

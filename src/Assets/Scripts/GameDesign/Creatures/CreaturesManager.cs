@@ -350,7 +350,7 @@ namespace MyScripts.GameDesign.Creatures
         }
         private void ActivateEnvAnimal(Vector3 posToSpawn, Vector3 finalDest, EnvAnimalId aType, float distRange)
         {
-            if (aType != EnvAnimalId.Bird && aType != EnvAnimalId.Seagull && aType != EnvAnimalId.Butterfly)
+            if (aType != EnvAnimalId.Bird && aType != EnvAnimalId.Seagull && aType != EnvAnimalId.Insect_butterfly)
             {
                 //NOT A FLYING ANIMAL, IT IS AN INSECT: ADD A TIMER TO RESPAWN IT
                 if (insectsTimerToRespawn > 0f)
@@ -385,7 +385,7 @@ namespace MyScripts.GameDesign.Creatures
         //========== ANIMAL GLOBALTIMER
         private void HandleGlobalAnimalTimers()
         {
-            if (gameManager.GetGameState == GameState.NotInGame || gameManager.GetGameState == GameState.Online_PreparingGame) return;
+            if (gameManager.GetGameState == GameState.NotPlaying || gameManager.GetGameState == GameState.Online_PreparingGame) return;
             if (animalGlobalTimer > 0f)
             {
                 animalGlobalTimer -= gameManager.GetGameTimeScale;
@@ -574,7 +574,7 @@ namespace MyScripts.GameDesign.Creatures
                 {
                     if (creatureSpawnData[creatureType].CreaturesPooling[i].activeSelf)
                     {
-                        VfxSystem.Instance.CallVFx(VfxType.CreatureDeath, creatureSpawnData[creatureType].CreaturesPooling[i].transform.position, Quaternion.identity, false);
+                        VfxSystem.Instance.CallVFx(VfxId.CreatureDeath, creatureSpawnData[creatureType].CreaturesPooling[i].transform.position, Quaternion.identity, false);
                         creatureSpawnData[creatureType].CreaturesSpawned[i].DisableCreature(true);
                     }
                 }

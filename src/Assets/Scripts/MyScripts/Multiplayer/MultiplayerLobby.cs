@@ -186,7 +186,7 @@ namespace MyScripts.Multiplayer
         {
             if (isNewGame)
             {
-                PlayerManager.Instance.SaveGame(isFirstSave: true);
+                PlayerManager.Instance.SaveGame(hostOwner: true);
                 yield return new WaitForSeconds(2f);
             }
 

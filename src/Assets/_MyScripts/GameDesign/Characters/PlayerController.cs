@@ -2585,7 +2585,7 @@ namespace MyScripts.GameDesign.Characters
             // If tutorial mode is enabled, show messages whenever there is an interaction, to teach the player, AND interaction is with a prop.
             if (GameManager.Instance.GetSavedDataWorld.GetTutorialModeEnabled && 
                 interaction != CharacterInteraction.CollectingWater &&
-                propScriptTemp.GetTutorialType != TutorialArea.None)
+                propScriptTemp.GetTutorialType != TutorialType.None)
             {
                 if (!GameManager.Instance.GetSavedDataWorld.GetTutorialSaveData.CheckIfTutorialIsDone
                     (propScriptTemp.GetTutorialType))

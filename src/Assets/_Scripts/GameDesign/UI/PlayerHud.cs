@@ -1000,6 +1000,6 @@ namespace MyScripts.GameDesign.Ui
         #endregion
         public Button lastFocus;
 
-        private GamepadWindow.GamepadWindowActions gamepadActions;
+        private MyScripts.GameCore.GamepadWindow.GamepadWindowActions gamepadActions;
     }
 }

@@ -1,4 +1,3 @@
-using MyScripts.GameDesign.Interactables;
 using MyScripts.GameCore;
 using UnityEngine;
 

@@ -141,7 +141,7 @@ namespace MyScripts.GameDesign.GameLogic
             }
         }
 
-        public void ApplyHouseUpgrade(int upgradeLvl, bool castOnline)
+        public void ApplyHouseUpgrade(int upgradeLvl, bool castOnline = false)
         {
             _gameManager.GetSavedDataWorld.SetHouseLevel = upgradeLvl;
             if (castOnline)

@@ -1,12 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using MyScripts.GameCore;
-using MyScripts.InputSystem;
 using MyScripts.GameDesign.Tutorial;
 using MyScripts.GameDesign.ItemSystem;
 using MyScripts.GameDesign.Characters;
-using MyScripts.GameDesign.Storytelling;
-using MyScripts.Others;
 using TMPro;
 
 using Cinemachine;
@@ -14,6 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Rendering;
 using MyScripts.KickStarter;
+using KSPledges = MyScripts.GameCore.KickStarterPledge;
 using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine.SceneManagement;
@@ -102,7 +100,7 @@ namespace MyScripts.GameDesign.GameLogic
             WorldMapToggle();
         }
 
-        private IEnumerator Game_RunTransitionScene(WorldScenesAndPoints point, int spawnPointId)
+        private IEnumerator Game_RunTransitionScene(WorldScenesAndPoints point, int spawnPointId = 0)
         {
             islandInteriorsLoaded = false;
             var playerWasDead = gameState == GameState.PlayerFainted;

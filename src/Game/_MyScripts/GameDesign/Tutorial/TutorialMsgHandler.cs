@@ -7,7 +7,6 @@ using UnityEngine.Video;
 using Rewired;
 
 using MyScripts.GameCore;
-using MyScripts.GameCore.Localization;
 
 namespace MyScripts.GameDesign.Tutorial
 {

@@ -1,18 +1,9 @@
-using MyScripts.GameDesign.Combat;
-using MyScripts.GameDesign.FarmSystem;
 using MyScripts.GameDesign.GameLogic;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.GameDesign.Map;
 using MyScripts.GameDesign.Messages;
 using MyScripts.GameDesign.Vehicles;
 using MyScripts.GameCore;
-using MyScripts.GameCore.Ui;
 using MyScripts.Multiplayer;
-using MyScripts.Utils.Ui;
-using MyScripts.Utils.Steam;
-using MyScripts.Utils.Utilities;
-using MyScripts.GameCore.Utilities;
-using MyScripts.GameCore.Modding;
 using Rewired;
 using UnityEngine;
 using UnityEngine.UI;
@@ -790,7 +781,7 @@ namespace MyScripts.GameDesign.Ui
             audioItemSelect.Play();
 
             // Ask if player really wants to buy a boat (in case he already have one)
-            if (tempVehicleToTrade.GetVehicleType == VehicleTypes.Boat)
+            if (tempVehicleToTrade.GetVehicleType == VehicleType.Boat)
             {
                 if (GameManager.Instance.GetSavedDataWorld.VehicleGetBoat() != null)
                 {
@@ -830,7 +821,7 @@ namespace MyScripts.GameDesign.Ui
 
         public void TradeVehicleBoughtToggle(bool setValue)
         {
-            if (tempVehicleToTrade.GetVehicleType == VehicleTypes.Boat)
+            if (tempVehicleToTrade.GetVehicleType == VehicleType.Boat)
             {
                 uiTradeVehicleBoatBought.SetActive(setValue);
             }
@@ -878,27 +869,27 @@ namespace MyScripts.GameDesign.Ui
             uiPlayerStats.stamina.text = stamina.ToString("f0") + " /  " + saveData.GetCharacterData.GetMaxStamina;
             uiPlayerStats._statsBars[(int)PlayerStats.Stamina].fillAmount = stamina / saveData.GetCharacterData.GetMaxStamina;
 
-            float poisoned = saveData.GetCharacterData.GetBuffersList[(int)BuffersIndex.Poisoning];
+            float poisoned = saveData.GetCharacterData.GetBuffersList[(int)PlayerBuffs.Poisoned];
             uiPlayerStats.poisoned.text = poisoned.ToString("0.0'%'");
             uiPlayerStats._statsBars[(int)PlayerStats.Poisoned].fillAmount = poisoned / 100;
 
-            float hungry = saveData.GetCharacterData.GetBuffersList[(int)BuffersIndex.Hunger];
+            float hungry = saveData.GetCharacterData.GetBuffersList[(int)PlayerBuffs.Hungry];
             uiPlayerStats.hungry.text = hungry.ToString("0.0'%'");
             uiPlayerStats._statsBars[(int)PlayerStats.Hungry].fillAmount = hungry / 100;
 
-            float thirsty = saveData.GetCharacterData.GetBuffersList[(int)BuffersIndex.Thirst];
+            float thirsty = saveData.GetCharacterData.GetBuffersList[(int)PlayerBuffs.Thirsty];
             uiPlayerStats.thirsty.text = thirsty.ToString("0.0'%'");
             uiPlayerStats._statsBars[(int)PlayerStats.Thirsty].fillAmount = thirsty / 100;
 
-            float tired = saveData.GetCharacterData.GetBuffersList[(int)BuffersIndex.Tiredness];
+            float tired = saveData.GetCharacterData.GetBuffersList[(int)PlayerBuffs.Tired];
             uiPlayerStats.tired.text = tired.ToString("0.0'%'");
             uiPlayerStats._statsBars[(int)PlayerStats.Tired].fillAmount = tired / 100;
 
-            float wellFed = saveData.GetCharacterData.GetBuffersList[(int)BuffersIndex.WellFed];
+            float wellFed = saveData.GetCharacterData.GetBuffersList[(int)PlayerBuffs.WellFed];
             uiPlayerStats.wellFed.text = wellFed.ToString("0.0'%'");
             uiPlayerStats._statsBars[(int)PlayerStats.WellFed].fillAmount = wellFed / 100;
 
-            float wellRested = saveData.GetCharacterData.GetBuffersList[(int)BuffersIndex.WellRested];
+            float wellRested = saveData.GetCharacterData.GetBuffersList[(int)PlayerBuffs.WellRested];
             uiPlayerStats.wellRested.text = wellRested.ToString("0.0'%'");
             uiPlayerStats._statsBars[(int)PlayerStats.WellRested].fillAmount = wellRested / 100;
 

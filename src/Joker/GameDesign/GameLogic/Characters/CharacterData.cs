@@ -485,7 +485,7 @@ namespace MyScripts.GameDesign.Characters
         //1 = all items were removed, so you can equip another item or do other stuffs related to 1 quantity remained
         //0 = quantity was reduced, but there are items left
         //-1 = item not found
-        public int RemoveItem(int uniqueId, bool removeAll, int qtyToRemove = 1)
+        public int RemoveItem(int uniqueId, bool removeAll = false, int qtyToRemove = 1)
         {
             Debug.Log($"Trying to remove item unique ID {uniqueId}, removeAll: {removeAll}");
             for (int i = 0; i < itemsInventory.Count; i++)

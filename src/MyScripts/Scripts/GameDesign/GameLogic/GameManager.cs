@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MyScripts.Achievements;
-using MyScripts.Animals;
-using MyScripts.Combat;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.CameraSystem;
 using MyScripts.GameDesign.Characters;
@@ -13,14 +11,9 @@ using MyScripts.GameDesign.ItemSystem;
 using MyScripts.GameDesign.Messages;
 using MyScripts.GameDesign.Quests;
 using MyScripts.GameDesign.Ui;
-using MyScripts.GameDesign.Ui.Joker;
 using MyScripts.GameDesign.Vehicles;
-using MyScripts.Harvest;
 using MyScripts.Multiplayer;
-using MyScripts.Multiplayer.Mail;
-using MyScripts.UiDesign;
 using MyScripts.Utilities;
-using MyScripts.Vegetables;
 using Opsive.UltimateInventorySystem.UI.Item;
 using Opsive.UltimateInventorySystem.UI.Item.ItemActions;
 using Opsive.UltimateInventorySystem.UI.Panels;
@@ -327,7 +320,7 @@ namespace MyScripts.GameDesign.GameLogic
             {
                 Game_Save(false);
             }
-            Game_ChangeTimeScale(false, normalTime: false);
+            Game_ChangeTimeScale(false, itWillSleep: false);
 
             // MULTIPLAYER: In case he is last one in that didn't sleep yet when arrives home and sleeps
             if (IsMultiplayer)
@@ -567,11 +560,11 @@ namespace MyScripts.GameDesign.GameLogic
         {
             Debug.Log("GameManager: Player recovered from fainted... ");
             // Turn music back on.
-            Game_ChangeTimeScale(forceToDefaultAndStop: false);
+            Game_ChangeTimeScale(false);
             playerHud.TransitionMapsToggle(false);
 
             // VFx that helps player comeback
-            VfxSystem.Instance.CallVFx(VfxType.BoomAura, localPlayerController.transform.position,
+            VfxSystem.Instance.CallVFx(VfxId.BoomAura, localPlayerController.transform.position,
                 Quaternion.identity, false);
 
             localPlayerController.RevivePlayer(); // Player needs to be revived after, otherwise it conflicts with VFX
@@ -588,7 +581,7 @@ namespace MyScripts.GameDesign.GameLogic
         /// <summary>
         /// Player: add a new entry for player's stats.
         /// </summary>
-        public void PlayerAddNewStats(PlayerStat statId, int amount)
+        public void PlayerAddNewStats(PlayerStat statId, int amount = 1)
         {
             GetSavedDataPlayer.AddNewStats(statId, amount);
             UpdateMyStats();
@@ -904,7 +897,7 @@ namespace MyScripts.GameDesign.GameLogic
         /// <summary>
         /// Player / Item: add a new item onto player's inventory.
         /// </summary>
-        public void InventoryAddItem(ItemData originalItem, int qty, float resistance, bool collectedFromGround)
+        public void InventoryAddItem(ItemData originalItem, int qty, float resistance, bool collectedFromGround = false)
         {
             if (originalItem == null)
             {
@@ -977,7 +970,7 @@ namespace MyScripts.GameDesign.GameLogic
             // Create item, after this, remove from player
             var otherTransform = playerCharacterHandler.transform;
             CreateItemInScene(reference, otherTransform.position, dropAll ? itemSaved.GetQuantity : qty,
-                addForce: true, itemSaved.GetResistanceLeft, isDropped: true);
+                stackUp: true, itemSaved.GetResistanceLeft, droppedFromPlayer: true);
 
             playerCharacterData.RemoveItem(itemSaved.GetUniqueSystemId, dropAll, qty);
             UpdateInventoryHud();

@@ -225,7 +225,7 @@ namespace MyScripts.GameDesign.PetsSystem
 
         #region SETUP AND UPDATE
 
-        public void SetupPet(PetData cData, PetSaveData cSavedData, Vector3 homeSpawn, string animalName)
+        public void SetupPet(PetData cData, PetSaveData cSavedData, Vector3 homeSpawn, string animalName = "")
         {
             _myPetData = cData;
             _savedOwnedData = cSavedData;
@@ -522,7 +522,7 @@ namespace MyScripts.GameDesign.PetsSystem
 
         #region PET BALL
 
-        public void SetGoingAfterBall(Transform ballObj, bool castOnline)
+        public void SetGoingAfterBall(Transform ballObj, bool castOnline = true)
         {
             if (ballObj == null)
             {

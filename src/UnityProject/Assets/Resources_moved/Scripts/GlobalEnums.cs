@@ -58,6 +58,7 @@ namespace MyScripts.GameCore
         Online_PreparingGame = 60, // Used when online and the other player is running tasks.
         Online_WaitingQuestFeedback = 61, // Used only to wait for feedback from other players to finish quests async
         Online_WaitingTreasureFeedback = 62, // Used only to wait for feedback from other players to finish treasures async
+        Loading = 63
     }
 
     public enum AchievementId
@@ -128,7 +129,9 @@ namespace MyScripts.GameCore
         Guard, PubOwner, Fisherman, Artist, Pilot,
 
         // Player parent couple
-        PlayerParents
+        PlayerParents,
+        P1, GoToGym, CashRegister, None,
+        Player = PlayerCharacter, PlayerSelf = PlayerCharacter
     }
 
     public enum CharacterInteraction
@@ -169,7 +172,8 @@ namespace MyScripts.GameCore
     public enum CreatureAction
     {
         None = 0, InteractingWithPlayer, Sleeping, GoingToMilkingStanchion, 
-        PursuingPlayer, AttackingPlayer
+        PursuingPlayer, AttackingPlayer,
+        Walking = None
     }
 
     public enum CreatureEnemyId
@@ -243,7 +247,8 @@ namespace MyScripts.GameCore
     public enum FinanceTransaction
     {
         IncomeShops = 0, IncomeRents, IncomeMisc,
-        DebitStaff, DebitTaxes, DebitMisc
+        DebitStaff, DebitTaxes, DebitMisc,
+        Staff = DebitStaff
     }
 
     public enum GameEventType
@@ -255,7 +260,8 @@ namespace MyScripts.GameCore
         Event_TownFestival,
         Event_Christmas,
         Event_NewYear,
-        Event_Wedding
+        Event_Wedding,
+        None
     }
 
     public enum GameMode
@@ -269,6 +275,7 @@ namespace MyScripts.GameCore
         gift_candy,
         gift_toy,
         gift_clothes,
-        gift_flowers
+        gift_flowers,
+        None = notGift, NeitherLikeNorDislike = notGift
     }
 }

@@ -132,7 +132,8 @@ namespace MyScripts.GameCore
     public enum ItemType
     {
         Junk = 0, Food, Drink, Medicine, Material, Insect, Treasure, Tool, Weapon, Goods,
-        Hat, Clothes, Boots, Bag, Accessory, Special, None = 99
+        Hat, Clothes, Boots, Bag, Accessory, Special, None = 99,
+        Misc = Junk
     }
 
     public enum KickStarterPledge
@@ -149,7 +150,8 @@ namespace MyScripts.GameCore
         // Bonus pledges (must have at least one of the initial above)
         PartyLeader, Hypebeast, Strategist, TheEliteGardener,
         TheLandLord, Freeman, PirateCaptain, AnimalExpert,
-        RenownedCaptain
+        RenownedCaptain,
+        Outsider = None
     }
 
     public enum NpcAction
@@ -182,7 +184,8 @@ namespace MyScripts.GameCore
         Married_Morning, Married_Afternoon, Married_Evening, Married_GiftToPlayer, Married_Remembered,
         
         // Quest special talks
-        Quest_AskForItems = 90
+        Quest_AskForItems = 90,
+        Null = NoResult, Dialogue_3 = 91
     }
 
     public enum NpcRelationAnswer
@@ -195,7 +198,8 @@ namespace MyScripts.GameCore
     /// </summary>
     public enum OnlineRegion
     {
-        all = 0, us = 1, sa = 2, ru = 3, eu = 4, asia = 5, india = 6, kr = 7, jp = 8, au = 9
+        all = 0, us = 1, sa = 2, ru = 3, eu = 4, asia = 5, india = 6, kr = 7, jp = 8, au = 9,
+        Asia = 10
     }
 
     public enum PetId
@@ -216,7 +220,8 @@ namespace MyScripts.GameCore
     /// </summary>
     public enum PlayerBuffs
     {
-        Poisoned = 0, Hungry, Thirsty, Tired, WellFed, WellRested
+        Poisoned = 0, Hungry, Thirsty, Tired, WellFed, WellRested,
+        Sick = Poisoned
     }
 
     /// <summary>
@@ -295,7 +300,8 @@ namespace MyScripts.GameCore
     {
         None = 0, Tab_Quests, Tab_Stats, Tab_Inventory, Tab_Skills, Tab_Messages, Tab_Map,
         Tab_Calendar, Tab_Diary, Tab_Npcs, Tab_Finance, Items_Hammer, Items_Axe, Items_Pickaxe,
-        Items_Shovel, Items_WaterCan, Items_Food, Items_Drink, Region_PlayerIsland, StaffSystem
+        Items_Shovel, Items_WaterCan, Items_Food, Items_Drink, Region_PlayerIsland, StaffSystem,
+        DoNotSave
     }
 
     /// <summary>
@@ -303,7 +309,8 @@ namespace MyScripts.GameCore
     /// </summary>
     public enum VehicleType
     {
-        Boat = 0, Bicycle, Scooter, Quadricycle
+        Boat = 0, Bicycle, Scooter, Quadricycle,
+        AIR_BALLOON, BOAT_VEHICLE = Boat
     }
 
     /// <summary>
@@ -316,6 +323,7 @@ namespace MyScripts.GameCore
 
         // Regions
         Island1, Island2, Island3, Island4, Island5, Island6,
-        Island7, Island8, Island9, Island10, Island11, Island12, Island13
+        Island7, Island8, Island9, Island10, Island11, Island12, Island13,
+        IsabellaIsland = PlayerIsland
     }
 }

@@ -4,5 +4,6 @@ public enum Platform : byte
     PS4 = 1,
     PS5 = 2,
     XBOX = 3,
-    SWITCH = 4
+    SWITCH = 4,
+    Windows = MOUSE_KEYBOARD, MainKeyboard = MOUSE_KEYBOARD
 }

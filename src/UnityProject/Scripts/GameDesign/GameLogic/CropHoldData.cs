@@ -3,27 +3,15 @@ using MyScripts.GameDesign.GameLogic;
 using MyScripts.GameDesign.ItemSystem;
 using MyScripts.Utilities;
 using UnityEngine;
-using JalvoFen.Patterns;
-using MyScripts.FarmingAndAgriculture;
 using MyScripts.GameCore;
-using MyScripts.GameCore.CoreCameraScripts;
-using MyScripts.GameCore.CoreCurrencySystem;
 using MyScripts.GameCore.CoreHelpers;
-using MyScripts.GameCore.CoreSaveSystem;
-using MyScripts.GameCore.CoreTexts;
-using MyScripts.GameCore.CoreTime;
-using MyScripts.GameCore.Interfaces;
-using MyScripts.GameDesign.GamepadHelpers;
 using MyScripts.Multiplayer;
-using MyScripts.Player;
 using Photon.Pun;
 using Rewired;
 using TMPro;
 using UnityEngine.UI;
 using System.Linq;
 using System;
-using MyScripts.GameCore.CoreMusicSfxAmbientSystem;
-using MyScripts.GameDesign.Environment.Traps;
 #pragma warning disable 649
 
 namespace MyScripts.GameDesign.GameLogic

@@ -1,27 +1,13 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using MyScripts.GameCore.CoreTime;
-using MyScripts.GameCore.EnvironmentSettings;
-using MyScripts.GameDesign.Calendar;
 using MyScripts.GameDesign.GameLogic;
 using MyScripts.GameDesign.Quests;
-using MyScripts.GameDesign.Environment;
-using MyScripts.GameDesign.GameLogic.MainPanelsMobile;
 using MyScripts.GameDesign.ItemSystem;
 using MyScripts.GameDesign.Ui;
 using MyScripts.Utilities;
 using MyScripts.GameCore;
-using MyScripts.GameCore.CoreTexts;
-using MyScripts.GameCore.CoreMusicSfxAmbientSystem;
-using MyScripts.GameDesign.GamepadHelpers;
-using MyScripts.GameCore.CoreLanguage;
-using MyScripts.GameCore.CoreSaveSystem;
-using MyScripts.GameCore.CoreUtils.TimeMeasurement;
-using MyScripts.Player;
-using MyScripts.Rpgs;
 using Rewired;
-using PlayerController = MyScripts.Player.PlayerController;
 
 #pragma warning disable 649
 namespace MyScripts.GameDesign.Tutorial

@@ -1,5 +1,3 @@
-using MyScripts.GameCore.CoreSaveSystem;
-using MyScripts.GameDesign.GamepadHelpers;
 using Rewired;
 using UnityEngine;
 

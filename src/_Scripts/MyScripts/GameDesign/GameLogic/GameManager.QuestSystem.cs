@@ -8,8 +8,6 @@ using MyScripts.GameCore;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameDesign.ItemSystem;
 using MyScripts.GameDesign.Quests;
-using MyScripts.GameManagerPath.GameLogicSystem;
-using MyScripts.WorldBuildingSystem;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -131,7 +129,7 @@ namespace MyScripts.GameDesign.GameLogic
             }
         }
 
-        public void Quest_CreateSideQuest(QuestData quest, int phaseId, bool sendOnline)
+        public void Quest_CreateSideQuest(QuestData quest, int phaseId = 0, bool sendOnline = false)
         {
             PlayerManager.Instance.QuestAddOrUpdate(quest, phaseId, false);
             Debug.Log("GameManager: Side Quest created - " + quest.GetQuestId);
@@ -159,7 +157,7 @@ namespace MyScripts.GameDesign.GameLogic
                     QuestDataPhase questPhase = questData.GetQuestPhases[questSavedData.GetPhaseRunning];
 
                     // only complete by item collect if the quest must NOT complete by player interaction
-                    if (questPhase.GetCompleteWhenDoInteraction == CharacterInteraction.NothingNegative &&
+                    if (questPhase.GetCompleteWhenDoInteraction == CharacterInteraction.None &&
                         !questPhase.GetCompleteCustomWaterCrop)
                     {
                         // check able to complete quest by item collect
@@ -253,7 +251,7 @@ namespace MyScripts.GameDesign.GameLogic
                     QuestDataPhase questPhase = questData.GetQuestPhases[questSavedData.GetPhaseRunning];
 
                     // only complete by build if the quest must NOT complete by player interaction
-                    if (questPhase.GetCompleteWhenDoInteraction == CharacterInteraction.NothingNegative &&
+                    if (questPhase.GetCompleteWhenDoInteraction == CharacterInteraction.None &&
                         !questPhase.GetCompleteCustomWaterCrop)
                     {
                         CreationData creationData = questPhase.GetCompleteWhenYouBuildCreation;
@@ -320,7 +318,7 @@ namespace MyScripts.GameDesign.GameLogic
             }
         }
 
-        public IEnumerator Quest_CompleteQuest(int questId, bool castOnline)
+        public IEnumerator Quest_CompleteQuest(int questId, bool castOnline = false)
         {
             yield return new WaitForFixedUpdate();
 
@@ -374,7 +372,7 @@ namespace MyScripts.GameDesign.GameLogic
                 // let player know how much he or she can boost the relationship checking reply option
                 playerHud.ChatRelationshipBonusToggle(false, 0);
 
-                CursorToggle(true, unlockPlayer: false);
+                CursorToggle(true, forceToggle: false);
             }
 
             yield return new WaitForFixedUpdate();
@@ -631,7 +629,7 @@ namespace MyScripts.GameDesign.GameLogic
                 // let player know how more he or she can boost the relationship checking reply option
                 playerHud.ChatRelationshipBonusToggle(false, 0);
 
-                CursorToggle(true, unlockPlayer: false);
+                CursorToggle(true, forceToggle: false);
             }
 
             yield return new WaitForFixedUpdate();
@@ -666,7 +664,7 @@ namespace MyScripts.GameDesign.GameLogic
         #region patch note (0.6.00) ChatExecuteText method -> renamed: ChatExecuteRead
 
         private IEnumerator ChatExecuteRead(CharacterIds charId, string textCode,
-            bool isNpc, bool isItem, Sprite npcAvatar = null)
+            bool isNpc = false, bool isItem = false, Sprite npcAvatar = null)
         {
             chatTextLoaded = ""; // resets text first
             chatLetterLoaded = "";
@@ -868,7 +866,7 @@ namespace MyScripts.GameDesign.GameLogic
                         }
                         
                         SetGameState(GameState.RunningQuest);
-                        CursorToggle(true, unlockPlayer: false);
+                        CursorToggle(true, forceToggle: false);
 
                         questStepsInteraction++;
                         StartCoroutine(Quest_Run());

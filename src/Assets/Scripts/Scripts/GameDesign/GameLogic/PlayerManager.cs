@@ -875,7 +875,7 @@ namespace MyScripts.GameDesign.GameLogic
             return itemSaveData;
         }
 
-        public void QuestAddOrUpdate(QuestData questToCheck, int phaseToCheck, bool openQuestFailed)
+        public void QuestAddOrUpdate(QuestData questToCheck, int phaseToCheck, bool openQuestFailed = false)
         {
             Debug.Log("PlayerManager: quest added or updated: " + questToCheck.GetQuestId);
 
@@ -1023,6 +1023,14 @@ namespace MyScripts.GameDesign.GameLogic
             }
 
             return false;
+        }
+
+        public void QuestComplete(int questId)
+        {
+            QuestSaveData quest = savedDataWorld.GetQuestsList.Find(x => x.GetQuestId == questId);
+            if (quest == null) return;
+            quest.SetCompleted = true;
+            quest.SetPined(false);
         }
 
         public bool OpenQuestAddToWaitingList(QuestData questToCheck, int phaseToCheck, int propIdReference, int days)

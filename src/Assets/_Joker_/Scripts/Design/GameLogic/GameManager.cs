@@ -1,14 +1,7 @@
 using System.Collections;
-using MyScripts.BaseSystem;
-using MyScripts.Enums;
 using MyScripts.GameCore;
-using MyScripts.GameDesign.AI;
-using MyScripts.GameDesign.Haptic;
-using MyScripts.GameDesign.Prop;
 using MyScripts.GameDesign.Quests;
 using MyScripts.GameDesign.Ui;
-using MyScripts.Localization;
-using MyScripts.Music;
 using MyScripts.Utilities;
 using Rewired;
 using UnityEngine;

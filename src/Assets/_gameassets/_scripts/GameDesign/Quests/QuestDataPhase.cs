@@ -3,7 +3,6 @@ using System.Linq;
 using JetBrains.Annotations;
 using MyScripts.GameDesign.GameLogic;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.Scenes_and_Maps;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameCore;
 using MyScripts.Utilities;

@@ -1,4 +1,5 @@
 using MyScripts.GameCore;
+using MyScripts.Utilities;
 using UnityEngine;
 
 namespace MyScripts.GameDesign.GameLogic

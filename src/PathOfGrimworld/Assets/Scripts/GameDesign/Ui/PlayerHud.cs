@@ -1,26 +1,16 @@
 using System.Collections;
 using System.Collections.Generic;
 using Cinemachine;
-using MyScripts.AppUi;
-using MyScripts.Audio;
 using MyScripts.GameCore;
-using MyScripts.GameDesign.ChatSystem;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameDesign.GameLogic;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.GameDesign.RegionManager;
 using MyScripts.GameDesign.Tutorial;
-using MyScripts.NpcWorkPlace;
-using MyScripts.PlacementSystem;
-using MyScripts.TimeSystem;
-using MyScripts.Traps;
-using RewiredConsts;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Action = MyScripts.GameCore.Action;
 namespace MyScripts.GameDesign.Ui
 {
     public partial class PlayerHud : JokerBehaviour

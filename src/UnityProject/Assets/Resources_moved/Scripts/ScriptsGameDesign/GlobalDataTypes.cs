@@ -1,12 +1,8 @@
 using System;
 using Cinemachine;
 using MyScripts.GameCore;
-using MyScripts.GameCore.CoreAchievements;
-using MyScripts.GameDesign.GameLogic.MainPanelsMobile;
-using MyScripts.Rpgs;
 using UnityEngine;
 using UnityEngine.UI;
-using PlayerController = MyScripts.Player.PlayerController;
 using TMPro;
 using UnityEngine.EventSystems;
 using Rewired;

@@ -1,26 +1,14 @@
 using MyScripts.GameCore;
-using MyScripts.GameDesign.Animations;
-using MyScripts.GameDesign.Audio;
 using MyScripts.GameDesign.Characters;
-using MyScripts.GameDesign.Cinematic;
 using MyScripts.GameDesign.GameEvents;
 using MyScripts.GameDesign.GameLogic;
-using MyScripts.GameDesign.Items.Creature;
-using MyScripts.GameDesign.Items.Equipment;
-using MyScripts.GameDesign.Items.Farming;
-using MyScripts.GameDesign.Items.Interactable;
-using MyScripts.GameDesign.Items.Others;
-using MyScripts.GameDesign.Items.Placeable;
 using MyScripts.GameDesign.ItemSystem;
-using MyScripts.GameDesign.Weather;
 using MyScripts.Utilities;
-using MyScripts.WorldGeneration;
 using PixelCrushers.DialogueSystem; // for register conversation events
 using Rewired;
 using Rewired.UI.ControlMapper;
 using UnityEngine;
 using UnityEngine.UI;
-using Utilities;
 
 
 namespace MyScripts.GameDesign.Ui

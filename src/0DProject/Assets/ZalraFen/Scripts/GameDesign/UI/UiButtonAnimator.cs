@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using MyScripts.GameCore;
-using MyScripts.GameDesign.Audio;
 using MyScripts.Utilities;
 
 namespace MyScripts.GameDesign.Ui
@@ -242,7 +241,7 @@ namespace MyScripts.GameDesign.Ui
         /// <summary>
         /// Change UI colors for disabled when button is not allowed.
         /// </summary>
-        public void ButtonEnable(bool toggle, bool toggleInteraction = true)
+        public void ButtonEnable(bool toggle = true, bool toggleInteraction = true)
         {
             GetReferences();
 

@@ -1,4 +1,3 @@
-using MyScripts.DebugScripts;
 using MyScripts.GameCore;
 using UnityEngine;
 using UnityEngine.UI;

@@ -28,7 +28,7 @@ namespace MyScripts.GameDesign.Ui
             uiDayText.text = day.ToString();
         }
 
-        public void SetDayEvent(GameEventData data)
+        public void SetDayEvent(GameEventData data = null)
         {
             _gameEventData = data;
             

@@ -18,7 +18,7 @@ namespace MyScripts.GameDesign.Ui
         private static readonly int AnimActive = Animator.StringToHash("Active");
         private PlayerHud _playerHud;
 
-        public void SetupItem(PlayerHud hudMain, ItemData item)
+        public void SetupItem(PlayerHud hudMain, ItemData item = null)
         {
             _playerHud = hudMain;
             _itemData = item;

@@ -1,23 +1,8 @@
-using MyScripts.GameDesign.AnimalSystem;
-using MyScripts.GameDesign.BuildingSystem;
-using MyScripts.GameDesign.DayCicle;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.Creatures;
-using MyScripts.GameDesign.LightingManagement;
 using MyScripts.GameDesign.Messages;
-using MyScripts.GameDesign.Props;
-using MyScripts.GameDesign.Props.Doors;
-using MyScripts.GameDesign.Props.Farming;
-using MyScripts.GameDesign.Props.Interaction;
-using MyScripts.GameDesign.Props.Shops;
-using MyScripts.GameDesign.Props.StorageChest;
-using MyScripts.GameDesign.Props.Structures;
-using MyScripts.GameDesign.Props.Structures.MillStanchion;
-using MyScripts.GameDesign.Props.Treasures;
-using MyScripts.GameDesign.Props.Vacancy;
 using MyScripts.GameDesign.PetsSystem;
 using MyScripts.GameDesign.StaffSystem;
-using MyScripts.GameDesign.TourismSystem;
 using MyScripts.GameDesign.Vehicles;
 using Photon.Realtime;
 using System.Linq;
@@ -852,7 +837,7 @@ namespace MyScripts.GameDesign.GameLogic
                 return;
             }
 
-            StartCoroutine(CreationSpawnAnimal(-1, animalData, false, aName, -1, sentByClient: true, playerId));
+            StartCoroutine(CreationSpawnAnimal(-1, animalData, false, aName, -1, castOnline: true, playerId));
         }
 
         public void Online_Receive_Animal_Delete(int uniqueId)
@@ -1155,7 +1140,7 @@ namespace MyScripts.GameDesign.GameLogic
                 return;
             }
 
-            StartCoroutine(CreationSpawnPet(-1, animalData, false, aName, -1, sentByClient: true, playerId));
+            StartCoroutine(CreationSpawnPet(-1, animalData, false, aName, -1, castOnline: true, playerId));
         }
 
         public void Online_Receive_Pet_Delete(int uniqueId)
