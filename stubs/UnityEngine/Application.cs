@@ -30,7 +30,8 @@ namespace UnityEngine
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static string companyName => "JokerIsland";
         public static string productName => "JokerIsland";
-        public static string version => "1.0.0";
+        /// <summary>The build's version (the host sets it, see Host.SetVersion).</summary>
+        public static string version { get; internal set; } = "1.0.0";
         public static string unityVersion => "2022.3";
         public static bool isEditor => false;
         public static bool isPlaying => true;

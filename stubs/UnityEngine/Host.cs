@@ -56,6 +56,20 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>A new instance of a [Serializable] class with the values Unity's loader gives its fields (placeholders on the owner while building).</summary>
+        public static object NewSerialized(Type type, Component owner)
+        {
+            object o = Activator.CreateInstance(type, true);
+            Serializer.FillFields(o, true, 0, owner);
+            return o;
+        }
+
+        /// <summary>A blank engine object of the type, as the loader gives a serialized field (a widget on a child of the owner).</summary>
+        public static Object Placeholder(Type type, string name, Component owner) => Serializer.Placeholder(type, name, owner);
+
+        /// <summary>The version of the build that the host runs (Application.version).</summary>
+        public static void SetVersion(string version) => Application.version = version;
+
         /// <summary>Runs one frame of the player loop.</summary>
         public static void Frame() => Frame(FrameSeconds);
 

@@ -13,6 +13,9 @@ namespace UnityEngine
         private static Dictionary<string, (char kind, string value)> _values;
         private static string _loadedFrom;
 
+        // a new start in the same process (Host.Reset) reads the file again
+        static PlayerPrefs() => Host.ResetStatics += Forget;
+
         private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
         private static Dictionary<string, (char kind, string value)> Values
