@@ -1,0 +1,42 @@
+// Issue 5: CoreManager's texts in the selected language and its options kept in PlayerPrefs.
+using MyScripts.GameCore;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class CoreManagerTests : TestWorld
+    {
+        private static CoreManager StartCore()
+        {
+            CoreManager core = null;
+            Host.Build(() => core = Add<CoreManager>("CoreManager"));
+            Host.Frames(90); // Start, then the saved options load after 1 and 2 seconds
+            return core;
+        }
+
+        [Fact]
+        public void TextsComeFromTheSelectedLanguageWithAFallbackForUnknownIds()
+        {
+            CoreManager core = StartCore();
+            JokerBehaviour texts = null;
+            Host.Build(() => texts = Add<JokerBehaviour>("Texts"));
+
+            Assert.Equal("New game", texts.GetLanguage_GetTextById("newGame"));
+            Assert.Equal("NO TEXT ID", texts.GetLanguage_GetTextById("noSuchText"));
+            core.Language_SetChange(1);
+            Assert.Equal("Novo jogo", texts.GetLanguage_GetTextById("newGame"));
+        }
+
+        [Fact]
+        public void OptionsSetInOneStartAreLoadedByTheNext()
+        {
+            StartCore().MiscSettings_SetSavedData(1, 1, 1, 3, 1, 1, 1);
+
+            Host.Reset();
+            CoreManager core = StartCore();
+            Assert.Equal((1, 1, 1, 3, 1, 1, 1), (core.MiscGetShowXp, core.MiscGetAutoItemDrag, core.MiscGetHourFormat,
+                core.MiscGetOnlineRegion, core.MiscGetAutoSave, core.MiscGetTutorialEnabled, core.MiscGetVehicleControlLegacy));
+        }
+    }
+}
