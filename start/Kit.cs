@@ -63,6 +63,36 @@ namespace Start
             return Host.NewSerialized(element, owner);
         }
 
+        /// <summary>An array of GameObjects that each carry a renderer (the character's models, hair, clothes).</summary>
+        public static GameObject[] Models(Component owner, string field, int count)
+        {
+            var models = (GameObject[])Array(owner, field, count);
+            foreach (GameObject m in models) m.AddComponent<SkinnedMeshRenderer>();
+            return models;
+        }
+
+        /// <summary>
+        /// Puts the objects that the named fields of <paramref name="holder"/> hold (all of them, through its nested data,
+        /// when none is named) under a window's object, as the scene's hierarchy has them: they show only while it is open.
+        /// </summary>
+        public static void Into(GameObject window, object holder, params string[] fields)
+        {
+            for (Type t = holder.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(All | BindingFlags.DeclaredOnly))
+            {
+                if (fields.Length > 0 ? !fields.Contains(f.Name) : f.IsStatic) continue;
+                object value = f.GetValue(holder);
+                foreach (object o in value is Array a ? a.Cast<object>() : new[] { value })
+                    if (((o as GameObject)?.transform ?? (o as Component)?.transform) is Transform child)
+                    {
+                        if (child != window.transform) child.SetParent(window.transform, false);
+                    }
+                    else if (fields.Length == 0 && o != null && !(o is UnityEngine.Object || o is string)
+                             && o.GetType() is { IsSerializable: true, IsPrimitive: false, IsEnum: false })
+                        Into(window, o);
+            }
+        }
+
         /// <summary>A game data asset (ScriptableObject) with its serialized fields set by name.</summary>
         public static T Asset<T>(string name, params (string field, object value)[] fields) where T : ScriptableObject
         {
@@ -73,12 +103,12 @@ namespace Start
         }
 
         /// <summary>
-        /// Points each still-empty field that holds one of the game's components at that component in the scene,
-        /// when the scene has exactly one of that type (as the scene's inspector references would).
+        /// Points each still-empty field that holds one of the game's components at that component in the loaded
+        /// scenes, when there is exactly one of that type (as the scene's inspector references would).
         /// </summary>
-        public static void Wire(IEnumerable<GameObject> roots)
+        public static void Wire()
         {
-            var components = roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true)).ToList();
+            var components = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true).ToList();
             var byType = new Dictionary<Type, List<MonoBehaviour>>();
             foreach (MonoBehaviour c in components)
                 for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -98,6 +128,24 @@ namespace Start
                     if (byType.TryGetValue(f.FieldType, out var found) && found.Count == 1 && found[0] != c)
                         f.SetValue(c, found[0]);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Gives each still-empty serialized field that holds one of the game's components a new one on a child
+        /// object (the HUD's panels and popups, which live under it in the scene).
+        /// </summary>
+        public static void AddMissing(Component owner, object target = null)
+        {
+            target ??= owner;
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(All | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsStatic || !typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract) continue;
+                if (f.FieldType.Assembly == typeof(Object).Assembly) continue;
+                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                if (f.GetValue(target) is Object o && o) continue;
+                f.SetValue(target, Host.Placeholder(f.FieldType, f.Name, owner));
             }
         }
 

@@ -1,4 +1,6 @@
 using MyScripts.GameCore.CoreHelpers;
+using MyScripts.GameDesign.Characters;
+using MyScripts.GameDesign.GameLogic;
 using UnityEngine;
 
 namespace Start
@@ -7,6 +9,58 @@ namespace Start
     public static class Prefabs
     {
         private static GameObject _loadingScreen;
+
+        private static GameObject _player, _item, _tourist;
+
+        /// <summary>A tourist: the game's controller walking on its navigation agent, with its animator.</summary>
+        public static GameObject Tourist => _tourist ??= Host.CreatePrefab("Tourist", go =>
+        {
+            go.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            go.AddComponent<Animator>();
+            go.AddComponent<CapsuleCollider>();
+            go.AddComponent<MyScripts.GameDesign.Tourists.TouristController>();
+        });
+
+        /// <summary>The local player: the character's body (CharacterHandler) driven by PlayerController, with its rigidbody and collider.</summary>
+        public static GameObject Player => _player ??= Host.CreatePrefab("Player", go =>
+        {
+            go.tag = "Player";
+            go.AddComponent<Rigidbody>();
+            go.AddComponent<CapsuleCollider>();
+            var body = go.AddComponent<CharacterHandler>();
+            foreach (string f in new[] { "itemsGraphicsHands", "itemsGraphicsBags", "itemsGraphicsHats", "_itemsGraphicsClothesM", "_itemsGraphicsClothesF", "itemsGraphicsAccessories" })
+                Kit.Array(body, f, 4);
+            var player = go.AddComponent<PlayerController>();
+            Kit.Models(player, "graphicsForMale", 1);
+            Kit.Models(player, "graphicsForFemale", 1);
+            Kit.Models(player, "hairGraphics", 3);
+            Kit.Set(player, "_hatsPositions", new Vector3[3]);
+        });
+
+        /// <summary>An item lying in the world: an interaction with its item component and a trigger collider.</summary>
+        public static GameObject Item => _item ??= Host.CreatePrefab("Item", go =>
+        {
+            go.tag = "Item";
+            go.AddComponent<SphereCollider>().isTrigger = true;
+            go.AddComponent<InteractionHandler>();
+            go.AddComponent<PropComponentItem>();
+        });
+
+        private static readonly System.Collections.Generic.Dictionary<System.Type, GameObject> Widgets = new System.Collections.Generic.Dictionary<System.Type, GameObject>();
+
+        /// <summary>A UI element the HUD instantiates: a button with a text, carrying the game's handler T (its fields as the loader gives them).</summary>
+        public static GameObject Ui<T>() where T : Component
+        {
+            if (!Widgets.TryGetValue(typeof(T), out GameObject prefab))
+                Widgets[typeof(T)] = prefab = Host.CreatePrefab(typeof(T).Name, go =>
+                {
+                    go.AddComponent<UnityEngine.UI.Button>();
+                    go.AddComponent<MyScripts.GameDesign.Ui.UiButtonAnimator>();
+                    Kit.Add<TMPro.TextMeshProUGUI>("Text", go.transform);
+                    if (typeof(T) != typeof(UnityEngine.UI.Button)) go.AddComponent<T>();
+                });
+            return prefab;
+        }
 
         public static GameObject LoadingScreen => _loadingScreen ??= Host.CreatePrefab("LoadingScreen", go => go.AddComponent<LoadingSceneHandler>());
     }

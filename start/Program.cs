@@ -5,6 +5,7 @@ using System.Reflection;
 using Rewired;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -38,8 +39,8 @@ toggle <field> on|off                 set the toggle of that name
 slider <field> <value>                move the slider of that name
 press <action> [frames]               press a Rewired action
 key <KeyCode> [frames]                hold a keyboard key for some frames
-frames <n> | seconds <s>              let time pass
-screen                                print the texts the UI shows
+frames <n> | seconds <s>              let time pass (seconds: web answers arrive meanwhile)
+screen                                print what the UI shows (texts, fields, toggles, sliders) and the sounds playing
 scene                                 print the active scene
 quit";
 
@@ -58,7 +59,7 @@ quit";
                 case "press": { var (a, n) = Split(rest); ReInput.PressAction(a, n == "" ? 1 : int.Parse(n)); Host.Frames(n == "" ? 2 : int.Parse(n) + 1); return "ok"; }
                 case "key": return Key(rest);
                 case "frames": Host.Frames(int.Parse(rest)); return "ok";
-                case "seconds": Host.Frames((int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) / Host.FrameSeconds)); return "ok";
+                case "seconds": return Seconds(float.Parse(rest, CultureInfo.InvariantCulture));
                 case "screen": return Screen();
                 case "scene": return SceneManager.GetActiveScene().name;
                 case "quit": Application.Quit(); return "bye";
@@ -70,6 +71,14 @@ quit";
         {
             string[] p = s.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
             return (p.Length > 0 ? p[0] : "", p.Length > 1 ? p[1] : "");
+        }
+
+        /// <summary>Lets game time pass; answers of web requests sent meanwhile arrive within that time.</summary>
+        private static string Seconds(float seconds)
+        {
+            UnityWebRequest.WaitForResponses((int)(seconds * 1000));
+            Host.Frames((int)Math.Ceiling(seconds / Host.FrameSeconds));
+            return "ok";
         }
 
         private static string Key(string rest)
@@ -113,7 +122,7 @@ quit";
             Object.FindObjectsOfType<T>().FirstOrDefault(w => w.gameObject.name == name || w.gameObject.name == name.TrimStart('_'))
             ?? throw new ArgumentException("no active " + typeof(T).Name + " named " + name);
 
-        /// <summary>The texts of the active UI, one a line: the object's name and its text.</summary>
+        /// <summary>What the active UI shows, one a line: texts (the object's name and its text), input fields, toggles, sliders; and the sounds playing.</summary>
         public static string Screen()
         {
             var texts = Object.FindObjectsOfType<TMP_Text>()
@@ -121,7 +130,11 @@ quit";
                 .Select(t => t.gameObject.name + ": " + t.text.Replace("\n", " / "));
             var inputs = Object.FindObjectsOfType<TMP_InputField>()
                 .Select(f => f.gameObject.name + " [" + f.text + "]");
-            return "== " + SceneManager.GetActiveScene().name + "\n" + string.Join("\n", texts.Concat(inputs));
+            var toggles = Object.FindObjectsOfType<Toggle>().Select(t => t.gameObject.name + " (" + (t.isOn ? "on" : "off") + ")");
+            var sliders = Object.FindObjectsOfType<Slider>().Select(s => s.gameObject.name + " <" + s.value.ToString(CultureInfo.InvariantCulture) + ">");
+            var sounds = Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying)
+                .Select(s => "sound: " + s.transform.parent?.name + "/" + s.gameObject.name);
+            return "== " + SceneManager.GetActiveScene().name + "\n" + string.Join("\n", texts.Concat(inputs).Concat(toggles).Concat(sliders).Concat(sounds));
         }
     }
 }

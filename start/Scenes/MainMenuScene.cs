@@ -38,17 +38,17 @@ namespace Start
 
             var menu = Kit.Add<MainMenu>("MainMenu", ui);
             var helper = menu.gameObject.AddComponent<MainMenuNewGameHelper>();
-            Kit.Add<MainMenuNewsletter>("MainMenuNewsletter", ui);
-            MenuWindows(menu);
             Kit.Set(menu, "loadingScreenPrefab", Prefabs.LoadingScreen);
             Kit.Set(helper, "_menuTabs", new[] { "newGamePlayerName", "newGamePropertyName", "newGameTownName", "newGameRegionName" }
                 .Select(f => Kit.Get<TMP_InputField>(menu, f).gameObject).ToArray());
             Kit.Array(menu, "gameModeWindows", 2);
             foreach (string f in new[] { "uiSpProfileNames", "uiMpProfileNames", "uiSpPlayerLevel", "uiSpPlayerDays", "uiMpPlayerLevel", "uiMpPlayerDays" })
                 Kit.Array(menu, f, SaveSlots);
+            MenuWindows(menu);
             var renderer = Kit.Get<ScriptableRendererData>(menu, "graphicsRenderer");
             renderer.rendererFeatures.Add(ScriptableObject.CreateInstance<ScriptableRendererFeature>());
             Kit.Get<Button>(menu, "_saveGameButton").gameObject.AddComponent<UiButtonAnimator>();
+            Newsletter(Kit.Add<MainMenuNewsletter>("MainMenuNewsletter", ui));
 
             var support = Kit.Add<MainMenuSupport>("MainMenuSupport");
             Character(support);
@@ -56,20 +56,62 @@ namespace Start
             var online = Kit.Object("Multiplayer", ui);
             online.AddComponent<PhotonView>();
             online.AddComponent<MultiplayerCore>();
-            var lobby = online.AddComponent<MultiplayerLobby>();
-            Kit.Set(lobby, "_jokerBehaviour", menu);
-            Kit.Set(lobby, "_loadingScreenPrefab", Prefabs.LoadingScreen);
+            Lobby(online.AddComponent<MultiplayerLobby>(), menu);
 
-            Kit.Wire(SceneManager.GetActiveScene().GetRootGameObjects());
+            // The sounds' clips: blank, a second long, so that a sound that plays is heard (and shown) for a second.
+            foreach (AudioSource sound in Object.FindObjectsOfType<AudioSource>(true)) sound.clip ??= new AudioClip { length = 1f };
+            Kit.Wire();
         }
 
-        /// <summary>The six windows: 0 main, 1 pause, 2 profiles, 3 new game (its sub-windows), 4 continue, 5 options.</summary>
+        /// <summary>
+        /// The six windows, each holding its widgets, the main one open: 0 main, 1 pause, 2 profiles, 3 new game
+        /// (sub-windows 0 names, 1 look, 2 infancy and game mode), 4 continue, 5 options (the only one with option
+        /// widgets; its language toggles form a group).
+        /// </summary>
         private static void MenuWindows(MainMenu menu)
         {
-            var windows = (MainMenuData[])Kit.Array(menu, "uiMenuWindows", 6);
-            Kit.Array(menu, "subWindows", 3, windows[3]);
-            var options = windows[5];
-            Kit.Array(menu, "languagesToggle", 2, options.languageOptions);
+            var windows = new MainMenuData[6];
+            for (int i = 0; i < windows.Length; i++)
+                windows[i] = i == 5 ? (MainMenuData)Host.NewSerialized(typeof(MainMenuData), menu)
+                    : new MainMenuData { mainWindow = Kit.Object("window" + i, menu.transform), subWindows = new GameObject[0] };
+            Kit.Set(menu, "uiMenuWindows", windows);
+            var newGame = (GameObject[])Kit.Array(menu, "subWindows", 3, windows[3]);
+            object language = windows[5].languageOptions;
+            var toggles = (Toggle[])Kit.Array(menu, "languagesToggle", 2, language);
+            windows[5].languageOptions = (MainMenuLanguage)language;
+            foreach (Toggle t in toggles) t.onValueChanged.AddListener(on => { foreach (Toggle o in toggles) if (on && o != t) o.isOn = false; });
+            windows[5].graphicsOptions.fovSlider.onValueChanged.AddListener(_ => menu.GraphicsSetFov());
+            foreach (MainMenuData w in windows)
+            {
+                Kit.Into(w.mainWindow, w);
+                w.mainWindow.SetActive(w == windows[0]);
+            }
+            Kit.Into(windows[2].mainWindow, menu, "uiSpProfileNames", "uiMpProfileNames", "uiSpPlayerLevel", "uiSpPlayerDays", "uiMpPlayerLevel", "uiMpPlayerDays");
+            Kit.Into(windows[3].mainWindow, menu, "campaignStartBtn");
+            Kit.Into(newGame[0], menu, "newGamePlayerName", "newGamePropertyName", "newGameTownName", "newGameRegionName");
+            Kit.Into(newGame[2], menu, "infancyNameTxt", "infancyDescrTxt", "gameModeTxt", "gameModeWindows", "newGameTutorialToggle", "newGamePlusToggle");
+            Kit.Into(windows[4].mainWindow, menu, "uiSavedPlayerName", "uiSavedNamesData", "uiSavedGameModeTxt", "uiSavedDate");
+        }
+
+        /// <summary>The newsletter window with its form; the sending window inside it.</summary>
+        private static void Newsletter(MainMenuNewsletter news)
+        {
+            Kit.Into(Kit.Get<GameObject>(news, "_uiSendingEmailWindow"), news, "_uiSendingText", "_uiSendingButton");
+            Kit.Into(Kit.Get<GameObject>(news, "_uiNewsletterWindow"), news, "_uiToggle", "_uiInputEmail", "_uiFeedbackSendText",
+                "_uiSignUpButton", "_uiExitToMenuButton", "_uiExitGameButton", "_uiSendingEmailWindow");
+        }
+
+        /// <summary>The lobby's canvas with its lobby and room windows; the consoles' friends window stays closed on this platform.</summary>
+        private static void Lobby(MultiplayerLobby lobby, MainMenu menu)
+        {
+            Kit.Set(lobby, "_jokerBehaviour", menu);
+            Kit.Set(lobby, "_loadingScreenPrefab", Prefabs.LoadingScreen);
+            GameObject Window(string field) => Kit.Get<GameObject>(lobby, field);
+            Kit.Into(Window("_uiMainCanvas"), lobby, "_uiLobbyWindow", "_uiRoomWindow", "_uiRoomConfirmStartWindow", "_uiFriendsWindow");
+            Kit.Into(Window("_uiLobbyWindow"), lobby, "_uiLobbyDetailsTxt", "_uiLobbyRoomName");
+            Kit.Into(Window("_uiRoomWindow"), lobby, "_uiRoomPlayersConnectedTxt", "_uiRoomChatTxt", "_uiRoomInputChat", "_uiRoomDetailsTxt",
+                "_uiRoomFeedbackSyncTxt", "_uiRoomCodeField");
+            Window("_uiFriendsWindow").SetActive(false);
         }
 
         /// <summary>The character on the menu's stage: two genders, a body and hair models, with their renderers.</summary>

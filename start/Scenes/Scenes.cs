@@ -16,6 +16,9 @@ namespace Start
             Host.SetVersion("1.2.1.1");
             Host.RegisterScene("IntroScene", IntroScene);
             Host.RegisterScene("MainMenu", MainMenu);
+            Host.RegisterScene("Map-IntroStory", IntroStory);
+            Host.RegisterScene("Map-Global", MapGlobal);
+            Host.RegisterScene(PlayerIslandScene, PlayerIsland);
             Input();
         }
 

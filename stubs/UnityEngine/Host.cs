@@ -51,7 +51,7 @@ namespace UnityEngine
         /// <summary>A prefab: a GameObject kept out of every scene, built as a scene is; Instantiate makes live copies.</summary>
         public static GameObject CreatePrefab(string name, Action<GameObject> build = null)
         {
-            var go = new GameObject(name, true);
+            var go = new GameObject(name, true, true);
             if (build != null) Build(() => build(go));
             return go;
         }

@@ -1,0 +1,191 @@
+using System.Linq;
+using MyScripts.Achievements;
+using MyScripts.GameCore;
+using MyScripts.GameDesign.Airship;
+using MyScripts.GameDesign.CameraSystem;
+using MyScripts.GameDesign.Characters;
+using MyScripts.GameDesign.Creatures;
+using MyScripts.GameDesign.DiarySystem;
+using MyScripts.GameDesign.DragIconSystem;
+using MyScripts.GameDesign.GameEvents;
+using MyScripts.GameDesign.GameLogic;
+using MyScripts.GameDesign.ItemSystem;
+using MyScripts.GameDesign.PetsSystem;
+using MyScripts.GameDesign.Quests;
+using MyScripts.GameDesign.StaffSystem;
+using MyScripts.GameDesign.Tourists;
+using MyScripts.GameDesign.TreasureSystem;
+using MyScripts.GameDesign.Tutorial;
+using MyScripts.GameDesign.Ui;
+using MyScripts.GameDesign.VacancySystem;
+using MyScripts.Multiplayer;
+using Photon.Pun;
+using Rewired.Integration.UnityUI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Start
+{
+    public static partial class Scenes
+    {
+        /// <summary>The island sub-map that Map-Global loads additively (its interiors call back GameManager).</summary>
+        public const string PlayerIslandScene = "Map-PlayerIsland";
+
+        /// <summary>
+        /// The campaign: GameManager with the managers it looks up, the HUD, the pause menu, the cameras, and the
+        /// data it reads (items, spawn points). The player, props and items come from prefabs when the game makes them.
+        /// </summary>
+        private static void MapGlobal()
+        {
+            Core();
+            Kit.Add<RewiredEventSystem>("EventSystem");
+            var hud = Kit.Add<PlayerHud>("PlayerHud");
+            var game = Kit.Add<GameManager>("GameManager");
+            var menu = Kit.Add<MainMenu>("PauseMenu");
+            MenuWindows(menu);
+            Kit.Array(menu, "gameModeWindows", 2);
+            var support = Kit.Add<MainMenuSupport>("MainMenuSupport");
+            support.characterGenderScript = new MainMenuCharacter[2];
+            support.characterBody = new Transform[1];
+            Kit.Array(support, "characterGender", 2);
+            Kit.Set(menu, "mainMenuSupport", support);
+
+            Kit.Add<TimeWeatherManager>("TimeWeatherManager");
+            Kit.Add<QuestManager>("QuestManager");
+            Kit.Add<TutorialSystem>("TutorialSystem");
+            Kit.Add<TutorialManager>("TutorialManager");
+            Kit.Add<DiaryManager>("DiaryManager");
+            Kit.Add<GameEventsManager>("GameEventsManager");
+            Kit.Add<AchievementsManager>("AchievementsManager");
+            var items = Kit.Add<ItemManager>("ItemManager");
+            Kit.Add<NpcManager>("NpcManager");
+            Kit.Add<PetsManager>("PetsManager");
+            Kit.Add<StaffManager>("StaffManager");
+            var tourists = Kit.Add<TouristManager>("TouristManager");
+            Kit.Set(tourists, "touristsPrefabs", new[] { Prefabs.Tourist });
+            Kit.Set(tourists, "maxNumberOfTourists", 4);
+            Kit.Set(tourists, "_touristsFirstName", new[] { "Alex", "Maria", "Joao", "Lena" });
+            Kit.Set(tourists, "_touristsSurname", new[] { "Silva", "Costa", "Moreau", "Berg" });
+            Kit.Add<VacancyHouseManager>("VacancyHouseManager");
+            House(Kit.Add<PlayerHouseManager>("PlayerHouseManager"));
+            Kit.Add<VfxSystem>("VfxSystem");
+            Kit.Add<CreaturesManager>("CreaturesManager");
+            Kit.Add<PropsManager>("PropsManager");
+            Kit.Add<TreasurePlaceManager>("TreasurePlaceManager");
+            Kit.Add<AirshipTradeManager>("AirshipTradeManager");
+            Kit.Add<DragUIManager>("DragUIManager").gameObject.AddComponent<DragIconRemapper>();
+            Kit.Add<UiGamePadHelper>("UiGamePadHelper");
+            Kit.Add<UiVirtualKeyboard>("UiVirtualKeyboard");
+            Kit.Add<GamepadInputEventHandler>("GamepadInputEventHandler");
+            Kit.Add<AutoCheckPastBugs>("AutoCheckPastBugs");
+            Kit.Add<TerrainPainter>("TerrainPainter");
+            Kit.Add<CameraController>("CameraController");
+            Kit.Add<CameraMiniMap>("CameraMiniMap");
+            var online = Kit.Object("Multiplayer");
+            online.AddComponent<PhotonView>();
+            online.AddComponent<MultiplayerCore>();
+            online.AddComponent<MultiplayerMatch>();
+            online.AddComponent<MultiplayerStats>();
+
+            GameData.Items(items);
+            Hud(hud);
+            SpawnPoints(game);
+            Kit.Set(game, "playerPrefab", Prefabs.Player);
+            Weather(Kit.Find<TimeWeatherManager>());
+            Kit.Array(game, "_audioForSeasons", 4);
+            // Alerts: a buff (PlayerBuffs order) at or past its limit warns the player.
+            Kit.Set(game, "playerBuffLimits", new[] { 80f, 80f, 80f, 80f, 80f, 80f });
+            Kit.Set(Kit.Find<GameEventsManager>(), "_gameEventsList", Kit.Asset<GameEventDataList>("GameEvents", ("EventsList", new GameEventData[0])));
+            var saveButton = Kit.Get<UnityEngine.UI.Button>(menu, "_saveGameButton").gameObject;
+            if (!saveButton.GetComponent<UiButtonAnimator>()) saveButton.AddComponent<UiButtonAnimator>();
+            // The player's house: a building the player can rebase, shown by its pre-view in the creation menu.
+            Kit.Set(game, "_playerHouseCreationData", Kit.Asset<CreationData>("PlayerHouse", ("nameId", "playerHouse"), ("propIdLinked", 0)));
+            Kit.Object("0", Kit.Get<Transform>(hud, "uiCreationPreVizParent"));
+            Kit.Get<UnityEngine.Rendering.Universal.ScriptableRendererData>(menu, "graphicsRenderer").rendererFeatures
+                .Add(ScriptableObject.CreateInstance<UnityEngine.Rendering.Universal.ScriptableRendererFeature>());
+            Kit.Wire();
+            Kit.AddMissing(hud);
+            Kit.AddMissing(Kit.Find<PlayerHouseManager>());
+            Kit.Wire();
+        }
+
+        /// <summary>The HUD's lists and the UI elements it instantiates.</summary>
+        private static void Hud(PlayerHud hud)
+        {
+            Kit.Set(hud, "_catalogueItemsAvailable", new ItemData[30]);
+            Kit.Set(hud, "_uiCatalogueBtnPrefab", Prefabs.Ui<UiCatalogueHandler>());
+            Kit.Set(hud, "_uiWeddingBtnPrefab", Prefabs.Ui<UiCalendarHandler>());
+            Kit.Set(hud, "uiCalendarBtnPrefab", Prefabs.Ui<UiCalendarHandler>());
+            Kit.Set(hud, "uiItemCollectedPrefab", Prefabs.Ui<UiItemHandler>());
+            Kit.Set(hud, "uiMsgToShowPrefab", Prefabs.Ui<UnityEngine.UI.Button>());
+            Kit.Set(hud, "uiMsgPrefab", Prefabs.Ui<UiMsgHandler>());
+            Kit.Set(hud, "uiQuestItemPrefab", Prefabs.Ui<UiQuestHandler>());
+            Kit.Set(hud, "uiQuestPinedPrefab", Prefabs.Ui<UiQuestPined>());
+            foreach (string f in new[] { "uiInventoryItemPrefab", "uiShopItemPrefab", "uiStorageItemPrefab", "uiTradeItemPrefab" })
+                Kit.Set(hud, f, Prefabs.Ui<UiItemHandler>());
+            Kit.Set(hud, "uiTradeVehicleBtnPrefab", Prefabs.Ui<UiVehicleTradeHandler>());
+            Kit.Set(hud, "uiCreationButtonPrefab", Prefabs.Ui<UiCreationSelectHandler>());
+            // The lists the HUD indexes: by item type (+1 for "all"), colours, windows, quick slots, buffs, seasons, places, characters.
+            int itemTypes = (int)ItemType.Special + 2, characters = System.Enum.GetValues(typeof(CharacterIds)).Length;
+            foreach ((string field, int n) in new[] { ("uiInventorySubMenuBtns", itemTypes), ("uiInventorySubMenuImgs", itemTypes),
+                ("uiShopColorButtons", 9), ("uiShopColorsImg", 9), ("uiShopColorsSelectOptions", 9), ("uiShopIconsSelectOptions", 9),
+                ("topMenuButtons", 12), ("uiShopMenuButton", 3), ("uiCraftingItems", 20), ("uiCraftingItemTypesBtns", itemTypes),
+                ("uiChatAnswersOptions", 4), ("uiChatAnswersOptionsBtn", 4), ("uiSeasonImgs", 4), ("uiSailingDestinations", 16),
+                ("uiNpcRelationshipsList", characters), ("_uiScrollBars", 1), ("uiInventoryEquippedImg", 6),
+                ("uiCraftingReqItemsObj", 4), ("uiCraftingReqItemsPic", 4), ("uiCraftingReqItemsName", 4), ("uiCraftingReqItemsQty", 4),
+                ("_uiCraftingReqItemsFromStorageIcon", 4), ("uiCreationReqItemsObj", 4), ("uiCreationReqItemsPic", 4),
+                ("uiCreationReqItemsName", 4), ("uiCreationReqItemsQty", 4), ("uiCreationDataList", 9),
+                ("uiBuffersList", 6), ("uiBuffersImgToFillList", 6), ("uiQuickSlotButtons", 10), ("uiQuickSlotsBg", 10),
+                ("uiQuickSlotsResBar", 10), ("uiItemQuickSlots", 10), ("uiQuickSlotsBorder", 10), ("uiQuickSlotsResistance", 10),
+                ("uiQuickSlotsTxt", 10) })
+                Kit.Array(hud, field, n);
+            foreach (GameObject buff in Kit.Get<GameObject[]>(hud, "uiBuffersList")) buff.AddComponent<Animator>();
+            foreach (GameObject craft in Kit.Get<GameObject[]>(hud, "uiCraftingItems")) craft.AddComponent<UiCraftingHandler>();
+            Kit.Set(hud, "charactersNames", System.Enum.GetNames(typeof(CharacterIds)));
+            foreach (UiCreationData menu in Kit.Get<UiCreationData[]>(hud, "uiCreationDataList")) Kit.AddMissing(hud, menu);
+            var skills = Kit.Get<UiSkillsData>(hud, "uiSkillsData");
+            foreach (string f in new[] { "skillHandlers", "skillXpBars", "skillXpProgress" }) Kit.Array(hud, f, 10, skills);
+            for (int i = 0; i < skills.skillHandlers.Length; i++)
+            {
+                Kit.Set(skills.skillHandlers[i], "uiSkillId", i);
+                Kit.Array(skills.skillHandlers[i], "uiSkillStars", 10);
+            }
+        }
+
+        /// <summary>Time and weather: the seasons' looks, weather sounds and the island's terrain data.</summary>
+        private static void Weather(TimeWeatherManager weather)
+        {
+            foreach ((string field, int n) in new[] { ("seasonPostProcessing", 4), ("postProcessingSpecials", 2), ("weatherRainClips", 1),
+                ("weatherSnowClips", 1), ("weatherThunderClips", 1), ("weatherRainDetailsPerTerrain", 1), ("terrainLayersNormal", 1),
+                ("terrainLayersFall", 1), ("terrainLayersSnow", 1), ("terrainDataList", 1) })
+                Kit.Array(weather, field, n);
+        }
+
+        /// <summary>The player's house: three levels, the coins each upgrade costs, their buildings and pictures.</summary>
+        private static void House(PlayerHouseManager house)
+        {
+            Kit.Set(house, "_upgradeCosts", new[] { 0, 1500, 4000 });
+            foreach (string f in new[] { "_houseBuildings", "_upgradePictures", "_creationHouseRebaseObjs", "_wallMaterials", "_roofMaterials", "_wallPillarMaterials", "_floorMaterials" })
+                Kit.Array(house, f, 3);
+        }
+
+        /// <summary>Where players appear: the player island (its sub-map scene, a spawn point outdoors).</summary>
+        private static void SpawnPoints(GameManager game)
+        {
+            var spawns = (PlayerSpawnPointData[])Kit.Array(game, "playerSpawnList", 1);
+            spawns[0].SceneName = PlayerIslandScene;
+            spawns[0].WorldScenePoint = WorldScenesAndPoints.PlayerIsland;
+            spawns[0].SpawnPointsTransform = new[] { Kit.Object("PlayerIslandSpawn0").transform };
+            spawns[0].SpawnSceneAmbientType = new[] { SceneAmbientType.Outdoor };
+            spawns[0].BoatToRePosition = "PlayerIslandPier";
+            Kit.Set(game, "_multiplayerSpawnPlaces", new[] { Kit.Object("HomeSpawn0").transform, Kit.Object("HomeSpawn1").transform });
+        }
+
+        /// <summary>The player island's own scene: its interiors hand themselves to GameManager.</summary>
+        private static void PlayerIsland()
+        {
+            Kit.Add<SubMapInteriorHandler>("PlayerIslandInteriors");
+            Kit.Object("PlayerIslandPier");
+        }
+    }
+}
