@@ -1,34 +1,62 @@
 using System.Collections.Generic;
+using System.Linq;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.ItemSystem;
 using UnityEngine;
 
 namespace Start
 {
-    /// <summary>The game's data assets in their plainest form: a few items (ids, names from the language file, kinds, rules).</summary>
-    public static class GameData
+    /// <summary>
+    /// The game's data assets in their plainest form. The items are made once for the whole program (the menu's
+    /// starting items and the island's item list are the same assets); an item's id is its place in the list.
+    /// Each part of the island adds its own items (the partial methods below, in the Scenes/MapGlobal.*.cs files).
+    /// </summary>
+    public static partial class GameData
     {
-        public static void Items(ItemManager manager)
+        private static List<ItemData> _items;
+
+        public static List<ItemData> Items
         {
-            var list = new List<ItemData>
+            get
             {
-                Item(0, "wateringCan", ItemType.Tool, ("canWaterPlants", true)),
-                Item(1, "shovel", ItemType.Tool, ("canShovelGround", true)),
-                Item(2, "tomatoSeeds", ItemType.Material, ("canBePlanted", true), ("stackable", true)),
-                Item(3, "tomato", ItemType.Food, ("consumable", true), ("stackable", true), ("basePower", 20f), ("canSpoil", true)),
-                Item(4, "milk", ItemType.Drink, ("consumable", true), ("stackable", true), ("basePower", 20f)),
-                Item(5, "fish", ItemType.Food, ("consumable", true), ("stackable", true), ("basePower", 15f)),
-                Item(6, "fishingBait", ItemType.Material, ("stackable", true)),
-            };
-            Kit.Set(manager, "listOfItems", list);
+                if (_items != null) return _items;
+                _items = new List<ItemData>();
+                Add("wateringCan", ItemType.Tool, ("canWaterPlants", true));
+                Add("shovel", ItemType.Tool, ("canShovelGround", true));
+                Add("tomatoSeeds", ItemType.Material, ("canBePlanted", true), ("stackable", true));
+                Add("tomato", ItemType.Food, ("consumable", true), ("stackable", true), ("basePower", 20f), ("canSpoil", true));
+                Add("milk", ItemType.Drink, ("consumable", true), ("stackable", true), ("basePower", 20f));
+                Add("fish", ItemType.Food, ("consumable", true), ("stackable", true), ("basePower", 15f));
+                Add("fishingBait", ItemType.Material, ("stackable", true));
+                InventoryItems();
+                BuildingItems();
+                FarmingItems();
+                WorldItems();
+                StoryItems();
+                return _items;
+            }
         }
 
-        public static ItemData Item(int id, string nameId, ItemType type, params (string, object)[] rules)
+        static partial void InventoryItems();
+        static partial void BuildingItems();
+        static partial void FarmingItems();
+        static partial void WorldItems();
+        static partial void StoryItems();
+
+        /// <summary>The item whose name id (in the language file) is given.</summary>
+        public static ItemData Item(string nameId) => Items.First(i => i.GetLocalizationNameId == nameId);
+
+        /// <summary>A new item with the next id: its name id, kind and the rules that make it what it is.</summary>
+        public static ItemData Add(string nameId, ItemType type, params (string, object)[] rules)
         {
-            var fields = new List<(string, object)> { ("itemId", id), ("localizationNameId", nameId), ("itemType", type),
+            var fields = new List<(string, object)> { ("itemId", _items.Count), ("localizationNameId", nameId), ("itemType", type),
                 ("baseResistance", 100f), ("worthValue", 10f), ("prefab", Prefabs.Item) };
             fields.AddRange(rules);
-            return Kit.Asset<ItemData>(nameId, fields.ToArray());
+            ItemData item = Kit.Asset<ItemData>(nameId, fields.ToArray());
+            _items.Add(item);
+            return item;
         }
+
+        public static void Fill(ItemManager manager) => Kit.Set(manager, "listOfItems", new List<ItemData>(Items));
     }
 }

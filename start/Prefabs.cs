@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Start
 {
     /// <summary>The plainest prefabs that hold the game's components, made once and kept out of every scene.</summary>
-    public static class Prefabs
+    public static partial class Prefabs
     {
         private static GameObject _loadingScreen;
 
@@ -28,6 +28,9 @@ namespace Start
             go.AddComponent<Rigidbody>();
             go.AddComponent<CapsuleCollider>();
             var body = go.AddComponent<CharacterHandler>();
+            Kit.Set(body, "groundLayersToStep", (LayerMask)(1 << MyScripts.GameCore.GameLayers.Terrain));
+            Kit.Get<Transform>(body, "groundPoint").localPosition = new Vector3(0f, -0.75f, 0f); // just above the feet
+            Kit.Array(body, "woodBucketWaterOrNot", 2);
             foreach (string f in new[] { "itemsGraphicsHands", "itemsGraphicsBags", "itemsGraphicsHats", "_itemsGraphicsClothesM", "_itemsGraphicsClothesF", "itemsGraphicsAccessories" })
                 Kit.Array(body, f, 4);
             var player = go.AddComponent<PlayerController>();

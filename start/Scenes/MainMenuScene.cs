@@ -166,6 +166,9 @@ namespace Start
                 files[i] = (SaveFileStructure)file;
             }
             Kit.Set(players, "saveFiles", files);
+            // A new game starts with a watering can, a shovel and five tomato seeds.
+            Kit.Set(players, "startingItems", new[] { "wateringCan", "shovel", "tomatoSeeds", "tomatoSeeds", "tomatoSeeds", "tomatoSeeds", "tomatoSeeds" }
+                .Select(GameData.Item).ToArray());
             // The palette of skin and hair colours, in ColorTypes order.
             Kit.Set(players, "colorFullOptions", new[] { Color.white, new Color(1f, 0.85f, 0.4f), Color.black, new Color(0.45f, 0.3f, 0.15f),
                 Color.green, Color.blue, Color.red, new Color(0.5f, 0f, 0.5f), new Color(1f, 0.6f, 0.75f) });

@@ -87,7 +87,7 @@ namespace Start
             online.AddComponent<MultiplayerMatch>();
             online.AddComponent<MultiplayerStats>();
 
-            GameData.Items(items);
+            GameData.Fill(items);
             Hud(hud);
             SpawnPoints(game);
             Kit.Set(game, "playerPrefab", Prefabs.Player);
@@ -103,11 +103,25 @@ namespace Start
             Kit.Object("0", Kit.Get<Transform>(hud, "uiCreationPreVizParent"));
             Kit.Get<UnityEngine.Rendering.Universal.ScriptableRendererData>(menu, "graphicsRenderer").rendererFeatures
                 .Add(ScriptableObject.CreateInstance<UnityEngine.Rendering.Universal.ScriptableRendererFeature>());
+            InventoryArea(game, hud);
+            BuildingArea(game, hud);
+            FarmingArea(game, hud);
+            WorldArea(game, hud);
+            StoryArea(game, hud);
+            InputArea(game, hud);
             Kit.Wire();
             Kit.AddMissing(hud);
             Kit.AddMissing(Kit.Find<PlayerHouseManager>());
             Kit.Wire();
         }
+
+        // What each part of the island adds to the scene (the Scenes/MapGlobal.*.cs files): props, NPCs, data, widgets.
+        static partial void InventoryArea(GameManager game, PlayerHud hud);
+        static partial void BuildingArea(GameManager game, PlayerHud hud);
+        static partial void FarmingArea(GameManager game, PlayerHud hud);
+        static partial void WorldArea(GameManager game, PlayerHud hud);
+        static partial void StoryArea(GameManager game, PlayerHud hud);
+        static partial void InputArea(GameManager game, PlayerHud hud);
 
         /// <summary>The HUD's lists and the UI elements it instantiates.</summary>
         private static void Hud(PlayerHud hud)
@@ -175,10 +189,18 @@ namespace Start
             var spawns = (PlayerSpawnPointData[])Kit.Array(game, "playerSpawnList", 1);
             spawns[0].SceneName = PlayerIslandScene;
             spawns[0].WorldScenePoint = WorldScenesAndPoints.PlayerIsland;
-            spawns[0].SpawnPointsTransform = new[] { Kit.Object("PlayerIslandSpawn0").transform };
+            spawns[0].SpawnPointsTransform = new[] { Spawn("PlayerIslandSpawn0", 0f) };
             spawns[0].SpawnSceneAmbientType = new[] { SceneAmbientType.Outdoor };
             spawns[0].BoatToRePosition = "PlayerIslandPier";
-            Kit.Set(game, "_multiplayerSpawnPlaces", new[] { Kit.Object("HomeSpawn0").transform, Kit.Object("HomeSpawn1").transform });
+            Kit.Set(game, "_multiplayerSpawnPlaces", new[] { Spawn("HomeSpawn0", 5f), Spawn("HomeSpawn1", 7f) });
+        }
+
+        /// <summary>A spawn point standing on the ground (a body's feet are a metre below its centre).</summary>
+        private static Transform Spawn(string name, float x)
+        {
+            Transform t = Kit.Object(name).transform;
+            t.position = new Vector3(x, 1f, 0f);
+            return t;
         }
 
         /// <summary>The player island's own scene: its interiors hand themselves to GameManager.</summary>
@@ -186,6 +208,11 @@ namespace Start
         {
             Kit.Add<SubMapInteriorHandler>("PlayerIslandInteriors");
             Kit.Object("PlayerIslandPier");
+            // The ground: a wide solid box on the terrain layer, its top at height 0.
+            var ground = Kit.Add<BoxCollider>("Ground");
+            ground.gameObject.layer = GameLayers.Terrain;
+            ground.size = new Vector3(2000f, 1f, 2000f);
+            ground.transform.position = new Vector3(0f, -0.5f, 0f);
         }
     }
 }
