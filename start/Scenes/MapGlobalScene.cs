@@ -78,6 +78,7 @@ namespace Start
             Kit.Add<UiVirtualKeyboard>("UiVirtualKeyboard");
             Kit.Add<GamepadInputEventHandler>("GamepadInputEventHandler");
             Kit.Add<AutoCheckPastBugs>("AutoCheckPastBugs");
+            Kit.Add<MyScripts.GameDesign.BugReport.BugReportHandler>("BugReportHandler");
             Kit.Add<TerrainPainter>("TerrainPainter");
             Kit.Add<CameraController>("CameraController");
             Kit.Add<CameraMiniMap>("CameraMiniMap");
@@ -93,6 +94,9 @@ namespace Start
             Kit.Set(game, "playerPrefab", Prefabs.Player);
             Weather(Kit.Find<TimeWeatherManager>());
             Kit.Array(game, "_audioForSeasons", 4);
+            Kit.Array(game, "uiMapsCovers", System.Enum.GetNames(typeof(WorldScenesAndPoints)).Length);
+            Kit.Set(game, "_loadingScreenPrefab", Prefabs.LoadingScreen);
+            Kit.Set(menu, "loadingScreenPrefab", Prefabs.LoadingScreen);
             // Alerts: a buff (PlayerBuffs order) at or past its limit warns the player.
             Kit.Set(game, "playerBuffLimits", new[] { 80f, 80f, 80f, 80f, 80f, 80f });
             Kit.Set(Kit.Find<GameEventsManager>(), "_gameEventsList", Kit.Asset<GameEventDataList>("GameEvents", ("EventsList", new GameEventData[0])));

@@ -14,6 +14,8 @@ namespace Start
         {
             // The build's version: past every old-save fix the game's code names (the newest is 1211).
             Host.SetVersion("1.2.1.1");
+            // The user's AppData folder, which the desktop player (and the game's bug report) finds its log under.
+            System.Environment.SetEnvironmentVariable("AppData", System.IO.Path.Combine(Application.persistentDataPath, "AppData", "Roaming"));
             Host.RegisterScene("IntroScene", IntroScene);
             Host.RegisterScene("MainMenu", MainMenu);
             Host.RegisterScene("Map-IntroStory", IntroStory);

@@ -1,10 +1,12 @@
-// Stand-in for the publisher's server that the newsletter sign-up posts to (publisher.example): it takes each
-// form posted to it and prints its path and fields. It listens on 127.0.0.1 only; UNITY_WEB_REDIRECT points the
+// Stand-in for the publisher's servers that the game posts forms to (the newsletter sign-up at publisher.example,
+// the bug report at bugs.example): it takes each form posted to it and prints its path and fields (a file field as
+// its file name and size). It listens on 127.0.0.1 only; UNITY_WEB_REDIRECT points the
 // game's address at it. Run: dotnet run --project stubs/Receiver -- 5080
 using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
@@ -34,12 +36,27 @@ namespace Receiver
                     HttpListenerContext call;
                     try { call = await listener.GetContextAsync(); }
                     catch (Exception) { return; }
-                    var form = HttpUtility.ParseQueryString(new StreamReader(call.Request.InputStream).ReadToEnd());
-                    print(call.Request.Url.AbsolutePath + " " + string.Join(" ", form.AllKeys.Select(k => k + "=" + form[k])));
+                    string body = new StreamReader(call.Request.InputStream, System.Text.Encoding.Latin1).ReadToEnd();
+                    string type = call.Request.ContentType ?? "";
+                    string fields = type.StartsWith("multipart/form-data")
+                        ? Multipart(body, "--" + type.Split("boundary=")[1].Trim('"'))
+                        : string.Join(" ", HttpUtility.ParseQueryString(body).AllKeys.Select(k => k + "=" + HttpUtility.ParseQueryString(body)[k]));
+                    print(call.Request.Url.AbsolutePath + " " + fields);
                     call.Response.Close();
                 }
             });
             return listener;
         }
+
+        /// <summary>The parts of a multipart form: name=value, or name=file(bytes) for an uploaded file.</summary>
+        private static string Multipart(string body, string boundary) => string.Join(" ", body.Split(boundary)
+            .Select(part => part.Split("\r\n\r\n", 2))
+            .Where(p => p.Length == 2 && p[0].Contains("name="))
+            .Select(p =>
+            {
+                string Header(string key) => Regex.Match(p[0], "[; ]" + key + "=\"?([^\";\r\n]+)").Groups[1].Value;
+                string value = p[1].EndsWith("\r\n") ? p[1].Substring(0, p[1].Length - 2) : p[1];
+                return Header("name") + "=" + (Header("filename").Length > 0 ? Header("filename") + "(" + value.Length + " bytes)" : value);
+            }));
     }
 }

@@ -26,6 +26,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The player's log file, where the desktop player keeps it (under %AppData%\..\LocalLow); "" when AppData isn't set.</summary>
+        public static string consoleLogPath
+        {
+            get
+            {
+                string appData = Environment.GetEnvironmentVariable("AppData");
+                return string.IsNullOrEmpty(appData) ? "" : Path.GetFullPath(Path.Combine(appData, "..", "LocalLow", companyName, productName, "output_log.txt"));
+            }
+        }
+
         public static string dataPath => AppContext.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static string companyName => "JokerIsland";

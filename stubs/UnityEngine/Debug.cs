@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Debug: prints to the console (UNITY_LOG=0 silences Log) and raises Application.logMessageReceived.
+// Stand-in for UnityEngine.Debug: prints to the console (UNITY_LOG=0 silences Log), writes the player's log file
+// (Application.consoleLogPath) and raises Application.logMessageReceived.
 using System;
 
 namespace UnityEngine
@@ -15,6 +16,12 @@ namespace UnityEngine
             string text = message?.ToString() ?? "Null";
             if (!Quiet || type == LogType.Error || type == LogType.Exception)
                 Console.Error.WriteLine(type == LogType.Log ? text : $"[{type}] {text}");
+            string log = Application.consoleLogPath;
+            if (log.Length > 0)
+            {
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(log));
+                System.IO.File.AppendAllText(log, (type == LogType.Log ? "" : type + ": ") + text + Environment.NewLine);
+            }
             Application.RaiseLog(text, Environment.StackTrace, type);
         }
 
