@@ -15,14 +15,21 @@ namespace Start
         /// <summary>A tourist: the game's controller walking on its navigation agent, with its animator.</summary>
         public static GameObject Tourist => _tourist ??= Host.CreatePrefab("Tourist", go =>
         {
+            go.layer = MyScripts.GameCore.GameLayers.Tourist; // what the player's look-and-press finds as a tourist
             go.AddComponent<UnityEngine.AI.NavMeshAgent>();
             go.AddComponent<Animator>();
             go.AddComponent<CapsuleCollider>();
-            go.AddComponent<MyScripts.GameDesign.Tourists.TouristController>();
+            var tourist = go.AddComponent<MyScripts.GameDesign.Tourists.TouristController>();
+            Kit.Set(tourist, "navMeshAgent", go.GetComponent<UnityEngine.AI.NavMeshAgent>());
+            // The looks it picks from: skins, shirts (summer and winter), hair, and its face's textures.
+            foreach (string looks in new[] { "randomSkins", "randomShirts", "_randomShirtsWinter", "randomHair", "faceTextures" }) Kit.Array(tourist, looks, 5);
         });
 
         /// <summary>The local player: the character's body (CharacterHandler) driven by PlayerController, with its rigidbody and collider.</summary>
-        public static GameObject Player => _player ??= Host.CreatePrefab("Player", go =>
+        public static GameObject Player => _player ??= Host.CreatePrefab("Player", PlayerParts);
+
+        /// <summary>What the player's prefab holds (the online player's too, Prefabs.Input.cs).</summary>
+        private static void PlayerParts(GameObject go)
         {
             go.tag = "Player";
             go.AddComponent<Rigidbody>();
@@ -38,15 +45,27 @@ namespace Start
             Kit.Models(player, "graphicsForFemale", 1);
             Kit.Models(player, "hairGraphics", 3);
             Kit.Set(player, "_hatsPositions", new Vector3[3]);
-        });
+            // The buffs that change by themselves (PlayerBuffs order), per second of game time: hunger and thirst grow.
+            Kit.Set(player, "buffersDecreaseSpeed", new[] { 0f, 0.1f, 0.1f, 0f, 0f, 0f });
+            PlayerWorld(go, body, player);
+            // What the player's look-and-press reaches: props, NPCs, animals, tourists and vehicles.
+            Kit.Set(player, "_interactionLayers", (LayerMask)((1 << MyScripts.GameCore.GameLayers.Prop) | (1 << MyScripts.GameCore.GameLayers.Npc)
+                | (1 << MyScripts.GameCore.GameLayers.Animal) | (1 << MyScripts.GameCore.GameLayers.Tourist) | (1 << MyScripts.GameCore.GameLayers.Vehicle)));
+        }
 
         /// <summary>An item lying in the world: an interaction with its item component and a trigger collider.</summary>
         public static GameObject Item => _item ??= Host.CreatePrefab("Item", go =>
         {
             go.tag = "Item";
+            go.layer = MyScripts.GameCore.GameLayers.Item; // what the player's magnet pulls
             go.AddComponent<SphereCollider>().isTrigger = true;
-            go.AddComponent<InteractionHandler>();
-            go.AddComponent<PropComponentItem>();
+            go.AddComponent<Rigidbody>().drag = 3f; // thrown up when dropped, still once it lies on the ground
+            go.AddComponent<SphereCollider>().radius = 0.2f; // its solid body, which falls back onto the ground
+            var prop = go.AddComponent<InteractionHandler>();
+            Kit.Set(prop, "componentItem", go.AddComponent<PropComponentItem>());
+            // Online, an item is a network object: its view and the helper that syncs it (PropComponentItem asks it who owns the item).
+            go.AddComponent<Photon.Pun.PhotonView>();
+            go.AddComponent<MyScripts.Multiplayer.MultiplayerHelperItem>();
         });
 
         private static readonly System.Collections.Generic.Dictionary<System.Type, GameObject> Widgets = new System.Collections.Generic.Dictionary<System.Type, GameObject>();

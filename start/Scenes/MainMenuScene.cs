@@ -57,6 +57,9 @@ namespace Start
             online.AddComponent<PhotonView>();
             online.AddComponent<MultiplayerCore>();
             Lobby(online.AddComponent<MultiplayerLobby>(), menu);
+            // The on-screen keyboard (a gamepad's way to type a room code or a chat line): its field and labels in its window.
+            var keyboard = Kit.Add<UiVirtualKeyboard>("UiVirtualKeyboard", ui);
+            Kit.Into(Kit.Get<GameObject>(keyboard, "_mainKeyboardWindow"), keyboard, "_keyboardInputField", "_uiTextForUpperLabel", "_firstKeyToFocus");
 
             // The sounds' clips: blank, a second long, so that a sound that plays is heard (and shown) for a second.
             foreach (AudioSource sound in Object.FindObjectsOfType<AudioSource>(true)) sound.clip ??= new AudioClip { length = 1f };

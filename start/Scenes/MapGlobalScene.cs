@@ -41,6 +41,7 @@ namespace Start
             Kit.Add<RewiredEventSystem>("EventSystem");
             var hud = Kit.Add<PlayerHud>("PlayerHud");
             var game = Kit.Add<GameManager>("GameManager");
+            hud.transform.SetParent(game.transform, false); // the HUD lives under the game: its creation buttons and pre-views find the game in their parents
             var menu = Kit.Add<MainMenu>("PauseMenu");
             MenuWindows(menu);
             Kit.Array(menu, "gameModeWindows", 2);
@@ -68,7 +69,10 @@ namespace Start
             Kit.Set(tourists, "_touristsSurname", new[] { "Silva", "Costa", "Moreau", "Berg" });
             Kit.Add<VacancyHouseManager>("VacancyHouseManager");
             House(Kit.Add<PlayerHouseManager>("PlayerHouseManager"));
-            Kit.Add<VfxSystem>("VfxSystem");
+            var vfx = Kit.Add<VfxSystem>("VfxSystem");
+            // The effects it pools: one blank object each, by VfxId and by SceneGroundType.
+            Kit.Array(vfx, "vfxPrefabs", VfxId.ExplosionCreature + 1);
+            Kit.Array(vfx, "vfxGroundTypePrefabs", System.Enum.GetNames(typeof(SceneGroundType)).Length);
             Kit.Add<CreaturesManager>("CreaturesManager");
             Kit.Add<PropsManager>("PropsManager");
             Kit.Add<TreasurePlaceManager>("TreasurePlaceManager");
@@ -109,14 +113,16 @@ namespace Start
                 .Add(ScriptableObject.CreateInstance<UnityEngine.Rendering.Universal.ScriptableRendererFeature>());
             InventoryArea(game, hud);
             BuildingArea(game, hud);
-            FarmingArea(game, hud);
             WorldArea(game, hud);
+            FarmingArea(game, hud); // after the world's: it adds the pet ball to the throwables the world sets
             StoryArea(game, hud);
             InputArea(game, hud);
             Kit.Wire();
             Kit.AddMissing(hud);
             Kit.AddMissing(Kit.Find<PlayerHouseManager>());
             Kit.Wire();
+            // The sounds' clips: blank, a second long, so that a sound that plays is heard (and shown) for a second.
+            foreach (AudioSource sound in Object.FindObjectsOfType<AudioSource>(true)) sound.clip ??= new AudioClip { length = 1f };
         }
 
         // What each part of the island adds to the scene (the Scenes/MapGlobal.*.cs files): props, NPCs, data, widgets.
@@ -144,7 +150,7 @@ namespace Start
             Kit.Set(hud, "uiTradeVehicleBtnPrefab", Prefabs.Ui<UiVehicleTradeHandler>());
             Kit.Set(hud, "uiCreationButtonPrefab", Prefabs.Ui<UiCreationSelectHandler>());
             // The lists the HUD indexes: by item type (+1 for "all"), colours, windows, quick slots, buffs, seasons, places, characters.
-            int itemTypes = (int)ItemType.Special + 2, characters = System.Enum.GetValues(typeof(CharacterIds)).Length;
+            int itemTypes = (int)ItemType.Special + 2, characters = System.Enum.GetValues(typeof(CharacterIds)).Cast<int>().Distinct().Count();
             foreach ((string field, int n) in new[] { ("uiInventorySubMenuBtns", itemTypes), ("uiInventorySubMenuImgs", itemTypes),
                 ("uiShopColorButtons", 9), ("uiShopColorsImg", 9), ("uiShopColorsSelectOptions", 9), ("uiShopIconsSelectOptions", 9),
                 ("topMenuButtons", 12), ("uiShopMenuButton", 3), ("uiCraftingItems", 20), ("uiCraftingItemTypesBtns", itemTypes),
@@ -159,7 +165,9 @@ namespace Start
                 Kit.Array(hud, field, n);
             foreach (GameObject buff in Kit.Get<GameObject[]>(hud, "uiBuffersList")) buff.AddComponent<Animator>();
             foreach (GameObject craft in Kit.Get<GameObject[]>(hud, "uiCraftingItems")) craft.AddComponent<UiCraftingHandler>();
-            Kit.Set(hud, "charactersNames", System.Enum.GetNames(typeof(CharacterIds)));
+            // Indexed by CharacterIds (its aliases of the player share index 0).
+            Kit.Set(hud, "charactersNames", System.Enum.GetValues(typeof(CharacterIds)).Cast<int>().Distinct()
+                .Select(v => v == 0 ? "Player" : ((CharacterIds)v).ToString()).ToArray());
             foreach (UiCreationData menu in Kit.Get<UiCreationData[]>(hud, "uiCreationDataList")) Kit.AddMissing(hud, menu);
             var skills = Kit.Get<UiSkillsData>(hud, "uiSkillsData");
             foreach (string f in new[] { "skillHandlers", "skillXpBars", "skillXpProgress" }) Kit.Array(hud, f, 10, skills);
@@ -217,6 +225,13 @@ namespace Start
             ground.gameObject.layer = GameLayers.Terrain;
             ground.size = new Vector3(2000f, 1f, 2000f);
             ground.transform.position = new Vector3(0f, -0.5f, 0f);
+            WorldIsland();
+            InventoryIsland();
         }
+
+        /// <summary>What the world's part puts on the island's own scene (MapGlobal.World.cs).</summary>
+        static partial void WorldIsland();
+        /// <summary>What the inventory's part puts on the island's own scene (MapGlobal.Inventory.cs).</summary>
+        static partial void InventoryIsland();
     }
 }

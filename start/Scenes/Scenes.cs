@@ -10,6 +10,10 @@ namespace Start
     {
         public const string First = "IntroScene";
 
+        /// <summary>The gamepad's elements (Rewired element ids follow this order) and its hardware type (an Xbox One pad).</summary>
+        public static readonly string[] PadElements = { "A", "B", "X", "Y", "LB", "RB", "LT", "RT", "Start", "Back", "Left Stick X", "Left Stick Y" };
+        public static readonly System.Guid PadType = new System.Guid("19002688-7406-4f4a-8340-8d25335406c8");
+
         public static void Register()
         {
             // The build's version: past every old-save fix the game's code names (the newest is 1211).
@@ -21,6 +25,8 @@ namespace Start
             Host.RegisterScene("Map-IntroStory", IntroStory);
             Host.RegisterScene("Map-Global", MapGlobal);
             Host.RegisterScene(PlayerIslandScene, PlayerIsland);
+            // The end of the story: the game's end scene (it has no logic of its own).
+            Host.RegisterScene("Map-EndGame", () => Kit.Add<MyScripts.GameDesign.GameLogic.EndGameScene>("EndGameScene"));
             Input();
         }
 
@@ -42,14 +48,22 @@ namespace Start
                 ("Horizontal", KeyCode.D), ("-Horizontal", KeyCode.A), ("Vertical", KeyCode.W), ("-Vertical", KeyCode.S),
                 ("Run", KeyCode.LeftShift), ("Interaction", KeyCode.E), ("RebaseObj", KeyCode.R), ("Jump", KeyCode.Space),
                 ("Action", KeyCode.Mouse0), ("Defense", KeyCode.Mouse1), ("CreationMenu", KeyCode.B), ("Pause", KeyCode.Escape),
-                ("UICancel/Back", KeyCode.Backspace), ("Flashlight", KeyCode.F), ("Quests", KeyCode.J), ("Stats", KeyCode.C),
+                ("UICancel/Back", KeyCode.Backspace), ("Flashlight", KeyCode.F), ("Quests", KeyCode.Q), ("Stats", KeyCode.C),
                 ("Inventory", KeyCode.I), ("Skills", KeyCode.K), ("Messages", KeyCode.M), ("Map", KeyCode.Tab),
-                ("Calendar", KeyCode.L), ("Diary", KeyCode.O), ("Relationships", KeyCode.P), ("Finance", KeyCode.U),
+                ("Calendar", KeyCode.N), ("Diary", KeyCode.O), ("Relationships", KeyCode.P), ("Finance", KeyCode.U),
                 ("StaffWindow", KeyCode.Y), ("RotateObjects", KeyCode.T), ("NextWindowNavigation", KeyCode.X),
                 ("PreviousWindowNavigation", KeyCode.Z), ("IngameMenu", KeyCode.H), ("UI Confirm", KeyCode.Return)
             };
             for (int i = 0; i < 10; i++) keys.Add(("Quickslot" + i, KeyCode.Alpha0 + (i + 1) % 10));
-            ReInput.Configure(actions, keys);
+            // G, J and L stay unbound: held together for five seconds while playing, they unlock the cheats (GameManager.HandleDebugs).
+            // A gamepad that the start connects (the "pad" command): its buttons and sticks, by element name.
+            var pad = new List<(string, string)>
+            {
+                ("Horizontal", "Left Stick X"), ("Vertical", "Left Stick Y"), ("Interaction", "A"), ("UI Confirm", "A"), ("Jump", "X"),
+                ("UICancel/Back", "B"), ("UIAction1", "X"), ("UIAction2", "Y"), ("PreviousWindowNavigation", "LB"), ("NextWindowNavigation", "RB"),
+                ("UILeftTrigger", "LT"), ("UIRightTrigger", "RT"), ("UIStart", "Start"), ("Pause", "Start"), ("IngameMenu", "Back")
+            };
+            ReInput.Configure(actions, keys, pad);
         }
 
         /// <summary>The boot scene: IntroScene opens the loading screen on the main menu.</summary>

@@ -1,5 +1,9 @@
 // Stand-in for UnityEngine.Animator: plays no animation; keeps its parameters (by the hash of their name) and layer weights.
+// The clips' animation events are kept per trigger: setting the trigger calls each event's method, its time later,
+// on the scripts of the animator's object (as the clip the trigger starts would).
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -8,6 +12,38 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, object> _parameters = new Dictionary<int, object>();
         private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
+
+        /// <summary>An animation event of the clip a trigger starts: the method called on the animator's object, its time after the trigger.</summary>
+        [Serializable]
+        public class ClipEvent
+        {
+            public string trigger, method;
+            public float time;
+        }
+
+        private List<ClipEvent> _clipEvents = new List<ClipEvent>();
+        private static readonly List<(Animator animator, float due, string method)> Due = new List<(Animator, float, string)>();
+
+        static Animator()
+        {
+            Host.EndOfFrame += RunDueEvents;
+            Host.ResetStatics += Due.Clear;
+        }
+
+        /// <summary>The host's part (the animator controller's clips): the clip that <paramref name="trigger"/> starts calls <paramref name="method"/> after <paramref name="time"/> seconds.</summary>
+        public void AddClipEvent(string trigger, float time, string method) =>
+            _clipEvents.Add(new ClipEvent { trigger = trigger, time = time, method = method });
+
+        private static void RunDueEvents()
+        {
+            foreach (var e in Due.Where(d => d.due <= Time.time).ToArray())
+            {
+                Due.Remove(e);
+                if (e.animator.destroyed || !e.animator.isActiveAndEnabled) continue;
+                foreach (Component c in e.animator.gameObject.ComponentList.ToArray())
+                    if (c is MonoBehaviour mb && mb.Awoken && !mb.destroyed) mb.CallMessage(e.method);
+            }
+        }
 
         /// <summary>The hash Unity gives a parameter name: the CRC-32 of its UTF-8 bytes.</summary>
         public static int StringToHash(string name) => (int)Crc32.Of(Encoding.UTF8.GetBytes(name ?? ""));
@@ -18,7 +54,12 @@ namespace UnityEngine
         public void SetInteger(int id, int value) => _parameters[id] = value;
 
         /// <summary>Sets the trigger; with no state machine to consume it, it stays set.</summary>
-        public void SetTrigger(int id) => _parameters[id] = true;
+        public void SetTrigger(int id)
+        {
+            _parameters[id] = true;
+            foreach (ClipEvent e in _clipEvents)
+                if (StringToHash(e.trigger) == id) Due.Add((this, Time.time + e.time, e.method));
+        }
 
         public bool GetBool(int id) => _parameters.TryGetValue(id, out object v) && v is bool b && b;
         public bool GetBool(string name) => GetBool(StringToHash(name));

@@ -79,7 +79,7 @@ namespace UnityEngine
                 yield return go;
         }
 
-        internal void MoveToScene(Scene s)
+        internal void MoveToScene(Scene? s)
         {
             foreach (GameObject go in SelfAndDescendants()) go.OwnerScene = s;
         }

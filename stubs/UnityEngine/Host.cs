@@ -134,6 +134,7 @@ namespace UnityEngine
             Building = false;
             SceneManager.Reset();
             Time.Reset();
+            Random.InitState(0); // each new start in one process draws the same numbers (repeatable runs)
             ResetStatics?.Invoke();
         }
 

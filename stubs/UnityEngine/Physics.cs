@@ -1,7 +1,7 @@
 // Stand-in for the engine's physics: colliders as simple shapes (a sphere, or an axis-aligned box after scale),
 // rigidbodies that hold their state and move by their velocity, scene queries answered from the enabled
 // colliders of active objects, and trigger/collision messages raised once per frame on Host.PhysicsStep.
-// It has no gravity and no contact response, except that a falling body lands on the top of a solid collider.
+// Bodies that use gravity fall; there is no contact response, except that a falling body lands on the top of a solid collider.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +14,11 @@ namespace UnityEngine
     public class Collider : Component
     {
         static Collider() => Physics.Register();
+
+        /// <summary>Every collider made: the scene queries look through these rather than through every object.</summary>
+        internal static readonly List<Collider> Made = new List<Collider>();
+
+        public Collider() => Made.Add(this);
 
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
@@ -73,11 +78,18 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A vehicle wheel: holds its torque and steering; it takes no part in the queries.</summary>
+    /// <summary>A vehicle wheel: holds its torque and steering; its motor torque pushes its body the way it faces (as torque over its radius); it takes no part in the queries.</summary>
     public class WheelCollider : Collider
     {
         public float motorTorque { get; set; }
         public float steerAngle { get; set; }
+        public float radius { get; set; } = 0.5f;
+
+        internal void Push()
+        {
+            if (!Live || gameObject.OwnerScene == null || motorTorque == 0f || !(Body is Rigidbody body) || body.isKinematic) return;
+            body.AddForce(transform.rotation * Quaternion.Euler(0f, steerAngle, 0f) * Vector3.forward * (motorTorque / radius), ForceMode.Force);
+        }
 
         public void GetWorldPose(out Vector3 pos, out Quaternion quat)
         {
@@ -90,11 +102,18 @@ namespace UnityEngine
     {
         static Rigidbody() => Physics.Register();
 
+        /// <summary>Every rigidbody made: the step moves these.</summary>
+        internal static readonly List<Rigidbody> Made = new List<Rigidbody>();
+
+        public Rigidbody() => Made.Add(this);
+
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public bool isKinematic { get; set; }
+        public bool useGravity { get; set; } = true;
+        public float mass { get; set; } = 1f;
         public Vector3 centerOfMass { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
 
@@ -104,10 +123,11 @@ namespace UnityEngine
             set => transform.rotation = value;
         }
 
-        /// <summary>Changes the velocity as a unit mass would (a Force or Acceleration over this frame's step); none when kinematic.</summary>
+        /// <summary>Changes the velocity by the force over the body's mass (a Force or Acceleration over this frame's step; an Acceleration or VelocityChange whatever the mass); none when kinematic.</summary>
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
+            if (mode == ForceMode.Force || mode == ForceMode.Impulse) force /= mass;
             velocity += mode == ForceMode.Force || mode == ForceMode.Acceleration ? force * Time.deltaTime : force;
         }
     }
@@ -131,6 +151,7 @@ namespace UnityEngine
         public static Shape Sphere(Vector3 c, float r) => new Shape(c, new Vector3(r, r, r), r);
         public static Shape Box(Vector3 c, Vector3 extents) => new Shape(c, extents, -1f);
         public static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
+        public Shape Raised(float dy) => new Shape(Center + new Vector3(0f, dy, 0f), Extents, Radius);
 
         private bool IsSphere => Radius >= 0f;
 
@@ -211,11 +232,13 @@ namespace UnityEngine
         // ---------- queries ----------
         private static IEnumerable<(Collider c, Shape s)> Shapes(int layerMask)
         {
-            foreach (GameObject go in GameObject.AllInScenes())
+            Collider.Made.RemoveAll(c => c.destroyed);
+            foreach (Collider c in Collider.Made.ToArray())
             {
+                GameObject go = c.gameObject;
+                if (go == null || go.destroyed || go.OwnerScene == null) continue;
                 if ((layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy) continue;
-                foreach (Component comp in go.ComponentList)
-                    if (comp is Collider c && c.Live && c.TryShape(out Shape s)) yield return (c, s);
+                if (c.Live && c.TryShape(out Shape s)) yield return (c, s);
             }
         }
 
@@ -275,8 +298,14 @@ namespace UnityEngine
         private static void Step()
         {
             var live = Shapes(~0).ToList();
-            foreach (GameObject go in GameObject.AllInScenes())
-                if (go.activeInHierarchy && go.GetComponent<Rigidbody>() is Rigidbody rb && !rb.isKinematic) Move(rb, live);
+            foreach (Collider c in Collider.Made.ToArray())
+                if (c is WheelCollider wheel) wheel.Push();
+            Rigidbody.Made.RemoveAll(b => b.destroyed);
+            foreach (Rigidbody rb in Rigidbody.Made.ToArray())
+            {
+                GameObject go = rb.gameObject;
+                if (go != null && !go.destroyed && go.OwnerScene != null && go.activeInHierarchy && go.GetComponent<Rigidbody>() == rb && !rb.isKinematic) Move(rb, live);
+            }
 
             live = Shapes(~0).ToList();
             var now = new Dictionary<(Collider, Collider), bool>();
@@ -304,13 +333,17 @@ namespace UnityEngine
             foreach (var pair in now) Contacts[pair.Key] = pair.Value;
         }
 
+        /// <summary>Unity's default gravity, which bodies that use it fall by.</summary>
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
         /// <summary>
-        /// Moves a body by its velocity over the frame, slowed by its drag. A body that falls onto the top of a
+        /// Moves a body by its velocity over the frame (gravity added first, when it uses it), slowed by its drag. A body that falls onto the top of a
         /// solid collider stops there (its vertical velocity becomes 0): the one contact the stand-in resolves.
         /// </summary>
         private static void Move(Rigidbody rb, List<(Collider c, Shape s)> live)
         {
             float dt = Time.deltaTime;
+            if (rb.useGravity) rb.velocity += gravity * dt;
             Vector3 v = rb.velocity;
             if (v == Vector3.zero || dt <= 0f) return;
             Transform t = rb.transform;
@@ -325,8 +358,10 @@ namespace UnityEngine
                 foreach ((Collider c, Shape s) in live)
                 {
                     float top = s.Center.y + s.Extents.y;
-                    if (!c.isTrigger && c.Body != rb && bottoms[i] >= top - 1e-4f && s.Overlaps(after))
-                        lift = Math.Max(lift, top - (after.Center.y - after.Extents.y));
+                    // Swept down: it lands on a solid top it passed in this step (however long the step), where it is over it.
+                    float bottom = after.Center.y - after.Extents.y;
+                    if (!c.isTrigger && c.Body != rb && bottoms[i] >= top - 1e-4f && bottom < top && s.Overlaps(after.Raised(top - bottom - 1e-4f)))
+                        lift = Math.Max(lift, top - bottom);
                 }
             }
             if (lift > 0f)

@@ -98,6 +98,8 @@ namespace UnityEngine
             {
                 if (newParent != null && newParent.gameObject.OwnerScene != null)
                     gameObject.MoveToScene(newParent.gameObject.OwnerScene.Value);
+                else if (newParent != null)
+                    gameObject.MoveToScene(null); // under a prefab: part of the prefab asset, in no scene
                 else if (newParent == null && gameObject.OwnerScene == null)
                     gameObject.MoveToScene(SceneManagement.SceneManager.SceneForNewObjects);
             }

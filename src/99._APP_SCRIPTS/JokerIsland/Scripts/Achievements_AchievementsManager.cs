@@ -236,6 +236,7 @@ namespace MyScripts.Achievements
 
             // Mark achievement as set
             PlayerPrefs.SetInt(newId, 1);
+            _achievementsList[(int)aId] = 1;
 
             // Call UI
             OnAchievementCall?.Invoke(aId);

@@ -302,15 +302,15 @@ namespace MyScripts.GameDesign.Ui
                     if (_uiStaffData.StaffDropdown[i].value != 0)
                     {
                         _uiStaffData.StaffDropdown[i].value = 0;
-                        _uiStaffData.StaffRole[i].text = Language_GetTextById("staffHousekeeper");
                     }
+                    _uiStaffData.StaffRole[i].text = Language_GetTextById("staffHousekeeper");
                 } else if (staffList[i].GetStaffType == StaffType.ShopWorker)
                 {
                     if (_uiStaffData.StaffDropdown[i].value != 1)
                     {
                         _uiStaffData.StaffDropdown[i].value = 1;
-                        _uiStaffData.StaffRole[i].text = Language_GetTextById("staffSeller");
                     }
+                    _uiStaffData.StaffRole[i].text = Language_GetTextById("staffSeller");
                 }
 
                 _uiStaffData.StaffSalary[i].text = "$" + StaffSystem.StaffManager.Instance.GetStaffSalaries[(int)staffList[i].GetStaffType];
@@ -613,15 +613,15 @@ namespace MyScripts.GameDesign.Ui
 
         public void VehicleRepaired(VehicleType vType)
         {
+            SailingPrepareWindow(tempSavedVehicle, false);
             if (vType == VehicleType.Boat) SailingShowMsg("boatRepaired");
             audioSailingRepair.Play();
-            SailingPrepareWindow(tempSavedVehicle, false);
         }
         public void VehicleRefueled(VehicleType vType)
         {
+            SailingPrepareWindow(tempSavedVehicle, false);
             if (vType == VehicleType.Boat) SailingShowMsg("boatRefueled");
             audioSailingRefuel.Play();
-            SailingPrepareWindow(tempSavedVehicle, false);
         }
 
         public void VehicleNoRepairKit(VehicleType vType)

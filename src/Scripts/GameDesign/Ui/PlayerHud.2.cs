@@ -439,7 +439,7 @@ namespace MyScripts.GameDesign.Ui
 
         public void AnimalOptions_Pet()
         {
-            AnimalOptionsWindowToggle(false);
+            AnimalOptions_Cancel();
         }
 
         public void AnimalOptions_EditName()

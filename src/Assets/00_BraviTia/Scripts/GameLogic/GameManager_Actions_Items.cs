@@ -609,10 +609,9 @@ namespace MyScripts.GameDesign.GameLogic
             else
             {
                 QuestData questRef = QuestManager.Instance.GetQuestBasedOnId(questId);
-                bool questWasCompleted = PlayerManager.Instance.QuestCheckIfCompleted(questRef.GetQuestId);
-
                 Debug.Log("GameManager: Quest [" + questRef.name + "] phase [" + questPhase + "] finished!");
                 PlayerManager.Instance.QuestAddOrUpdate(questRef, questPhase);
+                bool questWasCompleted = PlayerManager.Instance.QuestCheckIfCompleted(questRef.GetQuestId);
 
                 playerHud.ShowQuestMsgUi(Language_GetQuestName( questRef.GetQuestNameCode + "title" ), questPhase == 0, questWasCompleted);
                 if (questWasCompleted) 

@@ -1177,14 +1177,6 @@ namespace MyScripts.GameDesign.Characters
                     return true;
                 }
             }
-            if (KeyInputStaffToggle)
-            {
-                if (GameManager.Instance.GetGameState != GameState.CatalogueWindow)
-                {
-                    ProcessInputToPlayerWindows(GameState.CatalogueWindow);
-                    return true;
-                }
-            }
             
             return false;
         }
@@ -2372,7 +2364,7 @@ namespace MyScripts.GameDesign.Characters
 
             NpcInteractionResult interactionId = GameEventsManager.Instance.IsEventRunning
                 ? GameEventsManager.Instance.GetNpcInteractionForCurrentEvent
-                : GameManager.Instance.NpcCheckInteraction(npcScripTemp.GetNpcIdType);
+                : GameManager.Instance.NpcCheckInteraction(npcScripTemp.GetNpcIdType, false);
             
             Debug.Log("NPC interaction check: " + interactionId);
             
@@ -2917,9 +2909,10 @@ namespace MyScripts.GameDesign.Characters
 
                 StaminaConsumption(staminaInteractionCost);
                 
+                bool notFull = itemToSaveOnHands.GetResistanceLeft < itemOnHandsInUse.GetBaseResistance;
                 itemToSaveOnHands.ChangeResistance(100f, itemOnHandsInUse.GetBaseResistance);
                 characterSystem.ItemWoodBucketReset(true);
-                if (itemToSaveOnHands.GetResistanceLeft < itemOnHandsInUse.GetBaseResistance)
+                if (notFull)
                 {
                     GameManager.Instance.PlayerAddXpPoints(xpBasicGain, SkillType.Foraging);
                 }

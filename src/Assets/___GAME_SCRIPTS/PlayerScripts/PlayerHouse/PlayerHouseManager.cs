@@ -180,6 +180,7 @@ namespace MyScripts.GameDesign.GameLogic
         public void UiUpgradeWindowToggle(bool toggle)
         {
             _uiCanvas.SetActive(toggle);
+            if (toggle) _uiPlayerCoinsText.text = $"${_gameManager.GetPlayerCharacterData.GetCoins}";
         }
     }
 }

@@ -102,7 +102,7 @@ namespace MyScripts.GameDesign.GameLogic
                 return;
             }
 
-            int openQuestWaitingListTotal = GetSavedDataWorld.GetOpenQuestsWaitingList.Count;
+            int openQuestWaitingListTotal = GetSavedDataWorld.GetOpenQuestsWaitingList.Count - 1; // the new letter's own place (the list already holds it)
 
             // creates prop
             GameObject thePropCreated = CreateObjectProp(propIdToReference,
