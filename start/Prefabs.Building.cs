@@ -84,19 +84,5 @@ namespace Start
             Kit.Set(shop, "_touristDestination", Kit.Object("TouristDestination", shop.transform).transform);
             Kit.Get<Transform>(shop, "_touristDestination").localPosition = new Vector3(0f, 0f, 2f);
         });
-
-        /// <summary>A merchant: the game's controller walking on its agent, on the NPC layer; its data says where it works and what it trades.</summary>
-        public static GameObject Merchant(NpcLogicData data) => Buildings.TryGetValue(data.name, out GameObject p) ? p : Buildings[data.name] = Host.CreatePrefab(data.name, go =>
-        {
-            go.layer = GameLayers.Npc;
-            go.tag = "Npc";
-            go.AddComponent<CapsuleCollider>();
-            var agent = go.AddComponent<UnityEngine.AI.NavMeshAgent>();
-            go.AddComponent<Animator>();
-            var npc = go.AddComponent<MyScripts.GameDesign.Characters.NpcController>();
-            Kit.Set(npc, "myNpcLogicData", data);
-            Kit.Set(npc, "navMeshAgent", agent);
-            Kit.Array(npc, "faceTextures", 5);
-        });
     }
 }

@@ -57,9 +57,6 @@ namespace Start
             return box;
         }
 
-        /// <summary>The props list's first place, which the player house's creation data names (the house stands in the island's scene).</summary>
-        public static GameObject PlayerHouseId => FarmOnce("PlayerHouse", go => { });
-
         /// <summary>A crop plot: the seeds grow on it; a rotten crop gives the rotten-crop item.</summary>
         public static GameObject CropPlot => FarmProp<PropComponentCrop>("CropPlot", InteractionType.CropInteraction, "componentCrop",
             crop => Kit.Set(crop, "_itemRottenIdToCreate", GameData.Item("rottenCrop").GetItemDataId));

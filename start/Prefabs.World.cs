@@ -243,23 +243,6 @@ namespace Start
         public static MyScripts.GameDesign.Vehicles.VehicleData BoatData => _boatData ??= Kit.Asset<MyScripts.GameDesign.Vehicles.VehicleData>("boat",
             ("_vehicleType", VehicleType.Boat), ("_localizationName", "boat_1"), ("_boatArrayId", 0), ("_fuelCapacity", 100f), ("_maxResistance", 100f), ("_worthValue", 150));
 
-        /// <summary>
-        /// A townsperson of the world's part (the captain, the airship's pilot): the game's controller walking on its
-        /// agent, on the NPC layer; its data says where it lives and works, what it trades and how it chats.
-        /// </summary>
-        public static GameObject Townsperson(NpcLogicData data) => Host.CreatePrefab(data.GetNpcId.ToString(), go =>
-        {
-            go.layer = GameLayers.Npc;
-            go.tag = "Npc";
-            go.AddComponent<CapsuleCollider>();
-            go.AddComponent<UnityEngine.AI.NavMeshAgent>();
-            go.AddComponent<Animator>();
-            var npc = go.AddComponent<NpcController>();
-            Kit.Set(npc, "myNpcLogicData", data);
-            Kit.Set(npc, "navMeshAgent", go.GetComponent<UnityEngine.AI.NavMeshAgent>());
-            Kit.Array(npc, "faceTextures", 5);
-            Sounds(go);
-        });
 
         /// <summary>The layer of the perches birds land on.</summary>
         public static int BirdPerchLayer => LayerMask.NameToLayer("BirdPerch");

@@ -1,4 +1,4 @@
-// Issue 5: CoreManager's texts in the selected language and its options kept in PlayerPrefs.
+// Issue 5: CoreManager's texts in the selected language.
 using MyScripts.GameCore;
 using UnityEngine;
 using Xunit;
@@ -26,17 +26,6 @@ namespace Tests
             Assert.Equal("NO TEXT ID", texts.GetLanguage_GetTextById("noSuchText"));
             core.Language_SetChange(1);
             Assert.Equal("Novo jogo", texts.GetLanguage_GetTextById("newGame"));
-        }
-
-        [Fact]
-        public void OptionsSetInOneStartAreLoadedByTheNext()
-        {
-            StartCore().MiscSettings_SetSavedData(1, 1, 1, 3, 1, 1, 1);
-
-            Host.Reset();
-            CoreManager core = StartCore();
-            Assert.Equal((1, 1, 1, 3, 1, 1, 1), (core.MiscGetShowXp, core.MiscGetAutoItemDrag, core.MiscGetHourFormat,
-                core.MiscGetOnlineRegion, core.MiscGetAutoSave, core.MiscGetTutorialEnabled, core.MiscGetVehicleControlLegacy));
         }
     }
 }

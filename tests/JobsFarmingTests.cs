@@ -635,6 +635,15 @@ namespace Tests
             Assert.True(earned > 0);
             PropSaveData saved = SavedWorld().GetListOfPropsCreated.Single(p => p.GetOwnedId == shop.GetOwnedIdByPlayer);
             Assert.Equal((left, earned), (saved.GetShopItemList.Sum(i => i.GetQuantity), saved.GetShopCoinsToCollect));
+            int coins = Coins;
+            // Once the last customers have left the stall, the shop window's coins button hands the takings to the player.
+            Wait(() => Tourists.All(t => !t.gameObject.activeSelf || Vector3.Distance(t.transform.position, shop.transform.position) > 3f), 60);
+            Face(shop);
+            Assert.Contains("uiShopCoinsToCollect: $" + earned, Run("press Interaction", "frames 3", "screen"));
+            Run("click GameManager.ShopCollectCoins", "click GameManager.ShopClose");
+            Assert.Equal(coins + earned, Coins);
+            Assert.Contains("uiCoinsTxt: $" + Coins, Run("frames 2", "screen"));
+            Assert.Equal(0, SavedWorld().GetListOfPropsCreated.Single(p => p.GetOwnedId == shop.GetOwnedIdByPlayer).GetShopCoinsToCollect);
         }
 
         [Fact]

@@ -387,6 +387,7 @@ namespace Tests
             Run("seconds 5");
             Assert.Equal((GameState.Playing, 18, true), (Game.GetGameState, Game.GetCurrentDate.hour, GameEventsManager.Instance.IsEventRunning));
             Assert.Equal(Scenes.StoryPlaces["FestivalSquare"].x, Game.GetLocalPlayerController.transform.position.x, 1);
+            Run("goto Herbalist(Clone)", "seconds 1"); // the town stands in a row at the square: come to the elder from the herbalist's side
             Assert.Equal("Welcome to the festival! Tell me when you want to end the day.", Talk("Elder(Clone)"));
             Run("press Interaction", "seconds 1");
             Assert.Equal("End the festival for today?", Shown("_uiGameEventPromptLabel"));

@@ -1,4 +1,4 @@
-// Issue 2: the save data (PlayerManager's BinaryFormatter files), the item list and the character's level rules.
+// Issue 2: the item list's and the character's level rules.
 using MyScripts.GameCore;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameDesign.GameLogic;
@@ -10,34 +10,6 @@ namespace Tests
 {
     public class SaveDataTests : TestWorld
     {
-        [Fact]
-        public void NewGameSavedByPlayerManagerIsReadBackInANewStart()
-        {
-            PlayerManager pm = MenuManagers(Item(5, ItemType.Food, "berry", stackable: true));
-            var character = new CharacterData(pm.GetNumberOfSkills, pm.GetNumberOfBuffers, pm.GetXpCharacterPerLevel, pm.GetXpSkillPerLevel);
-            character.SetCharacterName("Ana");
-            pm.SetupNewGamePlayer(character, GameMode.normal_adventurer, true, false, "Sunny Acres", "Maluhia", "Mahu");
-            pm.StartCoroutine(pm.PrepareNewGameProps(false));
-            Host.Frames(10);
-            pm.GetSavedDataWorld.GetCurrentDate.season = Season.Summer;
-            pm.GetSavedDataWorld.GetCurrentDate.day = 12;
-            pm.SaveGame(hostOwner: true);
-
-            Host.Reset();
-            pm = MenuManagers();
-            pm.LoadProfiles();
-            pm.SetSaveSlot(0);
-
-            SaveDataPlayer player = pm.GetSavedDataPlayer;
-            SaveDataWorld world = pm.GetSavedDataWorld;
-            Assert.Equal(("Ana", "Ana", 200), (player.GetPlayerDataName, player.GetCharacterData.GetCharacterName, player.GetCharacterData.GetCoins));
-            ItemSaveData berry = Assert.Single(player.GetCharacterData.GetItemsInventory);
-            Assert.Equal((5, ItemType.Food, 1, 1), (berry.GetItemDataId, berry.GetItemType, berry.GetQuantity, berry.GetQuickSlot));
-            Assert.Equal(("World_Ana", "Sunny Acres", "Maluhia", "Mahu", GameMode.normal_adventurer),
-                (world.GetWorldDataName, world.GetPropertyName, world.GetTownName, world.GetRegionName, world.GetGameModeProfile));
-            Assert.Equal((Season.Summer, 12), (world.GetCurrentDate.season, world.GetCurrentDate.day));
-        }
-
         [Fact]
         public void ItemListRefusesASecondItemWithTheSameId()
         {

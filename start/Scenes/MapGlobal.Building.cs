@@ -56,7 +56,7 @@ namespace Start
             }
             Kit.Get<UnityEngine.UI.Button>(hud, "uiShopCoinsButton").onClick.AddListener(game.ShopCollectCoins);
             // Planks left at the building site's edge (what a chest is built with).
-            LyingItem("plank", new Vector3(6f, 0.3f, 16f), 4);
+            GroundItem("plank", new Vector3(6f, 0.3f, 16f), 4);
 
             // The props that stand in the world, in a row south of the spawn (their ids are scenery ids of this scene).
             var atm = Part<PropComponentBanking>(WorldProp("Atm", 1201, InteractionType.BankingAtm, new Vector3(4f, 0f, -6f)), "_propComponentBanking");
@@ -90,9 +90,9 @@ namespace Start
             Kit.Set(pedestal, "_pedestalSystem", museum);
             Kit.Set(pedestal, "_itemForDisplay", GameData.Item("fossil"));
             Kit.Get<ItemData[]>(hud, "_catalogueItemsAvailable")[0] = GameData.Item("fossil");
-            LyingItem("fossil", new Vector3(20f, 0.3f, -6f), 1);
+            GroundItem("fossil", new Vector3(20f, 0.3f, -6f), 1);
             // A lost purse of 2000 coins further along the row.
-            LyingItem("coinPurse", new Vector3(24f, 0.3f, -6f), 2000);
+            GroundItem("coinPurse", new Vector3(24f, 0.3f, -6f), 2000);
             Trader();
         }
 
@@ -102,12 +102,6 @@ namespace Start
         /// </summary>
         private static void Trader()
         {
-            var manager = Kit.Find<NpcManager>();
-            int size = (int)CharacterIds.Pilot + 1, id = (int)CharacterIds.Trader;
-            var list = Kit.Get<System.Collections.Generic.List<NpcLogicData>>(manager, "npcList") ?? new System.Collections.Generic.List<NpcLogicData>();
-            while (list.Count < size) list.Add(null);
-            var spawns = (Kit.Get<Transform[]>(manager, "npcSpawnStart") ?? new Transform[0]).ToList();
-            while (spawns.Count < size) spawns.Add(null);
             Transform stall = Kit.Object("TraderStall").transform;
             stall.position = new Vector3(-4f, 1f, -6f);
             var goods = System.Enum.GetValues(typeof(Season)).Cast<Season>().Select(season => new ItemListBySeason
@@ -115,11 +109,7 @@ namespace Start
             var data = Kit.Asset<NpcLogicData>("Trader", ("npcId", CharacterIds.Trader), ("chatAvatars", new Sprite[5]), ("favoriteFood", GameData.Item("tomato")),
                 ("bedParentObject", stall.name), ("routes", new[] { new NpcRoutesData { destination = stall.name, setWorking = true } }),
                 ("chatDataList", new NpcChatData[0]), ("canTradeAtWork", true), ("itemsToTradeBySeason", goods));
-            Kit.Set(data, "npcPrefab", Prefabs.Merchant(data));
-            list[id] = data;
-            spawns[id] = stall;
-            Kit.Set(manager, "npcList", list);
-            Kit.Set(manager, "npcSpawnStart", spawns.ToArray());
+            Townsperson(data, stall);
         }
 
         /// <summary>A prop standing in this scene (not built, not saved): a solid box on the prop layer with its interaction, its scenery id and place.</summary>
@@ -143,38 +133,6 @@ namespace Start
             var part = prop.gameObject.AddComponent<T>();
             Kit.Set(prop, field, part);
             return part;
-        }
-
-        /// <summary>An item lying on the ground: the item prefab with its data and quantity.</summary>
-        private static void LyingItem(string nameId, Vector3 at, int quantity)
-        {
-            var item = Object.Instantiate(Prefabs.Item, at, Quaternion.identity).GetComponent<PropComponentItem>();
-            item.name = nameId;
-            item.SetItemData(GameData.Item(nameId));
-            item.SetResistanceLeft(GameData.Item(nameId).GetBaseResistance);
-            Kit.Set(item, "dropQuantity", quantity);
-        }
-
-        /// <summary>
-        /// A prop of the creation menu: its prefab joins the props list (its id is its place there, 0 being the player
-        /// house's), its creation data the game's list, and its pre-view (the shape shown while placing it) the HUD's pre-views.
-        /// </summary>
-        private static void MenuProp(GameManager game, PlayerHud hud, GameObject prefab, CreationData data)
-        {
-            var props = Kit.Find<PropsManager>();
-            var list = (Kit.Get<GameObject[]>(props, "listOfPropsPrefabs") ?? new GameObject[0]).ToList();
-            if (list.Count == 0) list.Add(Prefabs.HouseSpot);
-            if (!list.Contains(prefab)) list.Add(prefab);
-            int id = list.IndexOf(prefab);
-            Kit.Set(props, "listOfPropsPrefabs", list.ToArray());
-            Kit.Set(prefab.GetComponent<InteractionHandler>(), "prefabInstanceId", id);
-            Kit.Set(data, "propIdLinked", id);
-            Kit.Set(game, "creationDataObjsList", (Kit.Get<CreationData[]>(game, "creationDataObjsList") ?? new CreationData[0]).Append(data).ToArray());
-
-            var preViz = Kit.Object(id.ToString(), Kit.Get<Transform>(hud, "uiCreationPreVizParent"));
-            Prefabs.Shape(preViz);
-            preViz.AddComponent<Rigidbody>().isKinematic = true;
-            preViz.AddComponent<CreationPreVizHandler>();
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Start
                 (Prefabs.Sprinkler, "sprinkler"), (Prefabs.Coop, "coop"), (Prefabs.Barn, "barn"), (Prefabs.MilkingStanchion, "milkingStanchion"),
                 (Prefabs.PetHouse, "petHouse"), (Prefabs.Generator, "generator"), (Prefabs.Lamp, "lampPost"), (Prefabs.ElectricMill, "electricMill"),
                 (Prefabs.StaffHouse, "staffHouse"), (Prefabs.VacancyHouse, "vacancyHouse") })
-                Buildable(game, hud, prefab, GameData.Creation(name));
+                MenuProp(game, hud, prefab, GameData.Creation(name));
             Creatures(game, hud);
             Tourists();
             StaffWindow(hud);
@@ -39,7 +39,7 @@ namespace Start
                 ("grain", 3, null), ("hay", 3, null), ("bucket", 1, 0f), ("coal", 3, null), ("petFood", 2, null), ("petBall", 1, null),
                 ("workContract", 2, null), ("milkBottle", 2, null) };
             for (int i = 0; i < found.Length; i++)
-                FarmItem(found[i].item, FarmPlaces["Shed"] + new Vector3(3f * i, 0f, 0f), found[i].water, found[i].qty);
+                GroundItem(found[i].item, FarmPlaces["Shed"] + new Vector3(3f * i, 0f, 0f), found[i].qty, found[i].water);
         }
 
         /// <summary>
@@ -57,47 +57,6 @@ namespace Start
             ["TouristBeach"] = new Vector3(30f, 0f, -10f),
         };
 
-        /// <summary>An item lying on the ground: the item prefab with its data, quantity and (for a bucket) the water it holds.</summary>
-        private static void FarmItem(string nameId, Vector3 at, float? resistance, int quantity)
-        {
-            var item = Object.Instantiate(Prefabs.Item, at, Quaternion.identity).GetComponent<PropComponentItem>();
-            item.name = nameId;
-            item.SetItemData(GameData.Item(nameId));
-            item.SetResistanceLeft(resistance ?? GameData.Item(nameId).GetBaseResistance);
-            Kit.Set(item, "dropQuantity", quantity);
-        }
-
-        /// <summary>
-        /// A prop in the creation menu: its prefab joins the props list (its id is its place there), its creation data the
-        /// game's list, and its pre-view (the shape shown while placing it) the HUD's pre-views.
-        /// </summary>
-        private static void Buildable(GameManager game, PlayerHud hud, GameObject prefab, CreationData data)
-        {
-            var props = Kit.Find<PropsManager>();
-            var list = (Kit.Get<GameObject[]>(props, "listOfPropsPrefabs") ?? new GameObject[0]).ToList();
-            if (list.Count == 0) list.Add(Prefabs.PlayerHouseId); // id 0 is the player house's (its creation data names it)
-            if (!list.Contains(prefab)) list.Add(prefab);
-            int id = list.IndexOf(prefab);
-            Kit.Set(props, "listOfPropsPrefabs", list.ToArray());
-            Kit.Set(prefab.GetComponent<InteractionHandler>(), "prefabInstanceId", id);
-            Kit.Set(data, "propIdLinked", id);
-            Offer(game, data);
-            PreView(hud, id.ToString(), prefab.GetComponent<BoxCollider>());
-        }
-
-        /// <summary>The creation data joins the game's list (what the creation menu shows).</summary>
-        private static void Offer(GameManager game, CreationData data) =>
-            Kit.Set(game, "creationDataObjsList", (Kit.Get<CreationData[]>(game, "creationDataObjsList") ?? new CreationData[0]).Append(data).ToArray());
-
-        /// <summary>A pre-view the HUD holds by name: the shape shown while placing (a trigger on a still body that tells the game where it fits).</summary>
-        private static void PreView(PlayerHud hud, string name, BoxCollider shape)
-        {
-            var preViz = Kit.Object(name, Kit.Get<Transform>(hud, "uiCreationPreVizParent"));
-            var box = preViz.AddComponent<BoxCollider>();
-            (box.size, box.center) = shape != null ? (shape.size, shape.center) : (Vector3.one * 0.5f, Vector3.up * 0.3f);
-            preViz.AddComponent<Rigidbody>().isKinematic = true;
-            preViz.AddComponent<CreationPreVizHandler>();
-        }
 
         /// <summary>
         /// The farm's creatures: the animals' and pets' data (the managers index them by AnimalIds and PetId), the chick,

@@ -53,8 +53,8 @@ namespace Start
                 "uiCraftingOutputName", "uiCraftingOutputField", "uiCraftingOutputQtyReal", "uiCraftingOutputQtyTotal");
             Kit.Add<TextMeshProUGUI>("Label", Kit.Get<GameObject>(hud, "uiCraftingItemWarning").transform).text = "Not enough for that many.";
             Kit.Get<GameObject>(hud, "uiCraftingOutputWindow").AddComponent<UIBackgroundSelection>(); // its frame, lit while a gamepad is used
-            Workstation(game, hud, Prefabs.Workbench, Prefabs.WorkbenchData);
-            Workstation(game, hud, Prefabs.Beehive, Prefabs.BeehiveData);
+            MenuProp(game, hud, Prefabs.Workbench, Prefabs.WorkbenchData);
+            MenuProp(game, hud, Prefabs.Beehive, Prefabs.BeehiveData);
 
             Kit.Set(game, "itemForOrganicTrash", GameData.Item("organicTrash"));
             Kit.Set(game, "_itemAsCoinsToDrop", GameData.Item("coins"));
@@ -67,40 +67,7 @@ namespace Start
                 ("apple", 2, null), ("juice", 1, null), ("bandage", 1, null), ("axe", 1, 40f), ("hammer", 1, null), ("wood", 6, null),
                 ("stone", 2, null), ("oldLetter", 1, null), ("apple", 2, null) };
             for (int i = 0; i < found.Length; i++)
-                GroundItem(found[i].item, new Vector3(-3f - 2f * i, 0.2f, 0f), found[i].resistance, found[i].qty);
-        }
-
-        /// <summary>
-        /// A prop of the creation menu: its prefab joins the props list (its id is its place there; the first place is the
-        /// player house's), its creation data the game's list, and its pre-view (the shape shown while placing it) the HUD's.
-        /// </summary>
-        private static void Workstation(GameManager game, PlayerHud hud, GameObject prefab, CreationData data)
-        {
-            var props = Kit.Find<PropsManager>();
-            var list = (Kit.Get<GameObject[]>(props, "listOfPropsPrefabs") ?? new GameObject[0]).ToList();
-            if (list.Count == 0) list.Add(Prefabs.HouseSpot);
-            if (!list.Contains(prefab)) list.Add(prefab);
-            int id = list.IndexOf(prefab);
-            Kit.Set(props, "listOfPropsPrefabs", list.ToArray());
-            Kit.Set(prefab.GetComponent<InteractionHandler>(), "prefabInstanceId", id);
-            Kit.Set(data, "propIdLinked", id);
-            Kit.Set(game, "creationDataObjsList", (Kit.Get<CreationData[]>(game, "creationDataObjsList") ?? new CreationData[0]).Append(data).ToArray());
-            var preViz = Kit.Object(id.ToString(), Kit.Get<Transform>(hud, "uiCreationPreVizParent"));
-            var box = preViz.AddComponent<BoxCollider>();
-            (box.size, box.center) = (prefab.GetComponent<BoxCollider>().size, prefab.GetComponent<BoxCollider>().center);
-            preViz.AddComponent<Rigidbody>().isKinematic = true;
-            preViz.AddComponent<CreationPreVizHandler>();
-        }
-
-        /// <summary>An item lying on the ground: the item prefab with its data, quantity and what is left of its resistance.</summary>
-        private static void GroundItem(string nameId, Vector3 at, float? resistance, int quantity)
-        {
-            var data = GameData.Item(nameId);
-            var item = Object.Instantiate(Prefabs.Item, at, Quaternion.identity).GetComponent<PropComponentItem>();
-            item.name = nameId;
-            item.SetItemData(data);
-            item.SetResistanceLeft(resistance ?? data.GetBaseResistance);
-            Kit.Set(item, "dropQuantity", quantity);
+                GroundItem(found[i].item, new Vector3(-3f - 2f * i, 0.2f, 0f), found[i].qty, found[i].resistance);
         }
     }
 }

@@ -123,28 +123,18 @@ namespace Start
         /// </summary>
         private static void Npcs()
         {
-            var manager = Kit.Find<NpcManager>();
-            int size = (int)CharacterIds.Pilot + 1;
-            var list = Kit.Get<List<NpcLogicData>>(manager, "npcList") ?? new List<NpcLogicData>();
-            while (list.Count < size) list.Add(null);
-            var spawns = (Kit.Get<Transform[]>(manager, "npcSpawnStart") ?? new Transform[0]).ToList();
-            while (spawns.Count < size) spawns.Add(null);
             foreach (CharacterIds id in new[] { CharacterIds.Herbalist, CharacterIds.Elder })
             {
-                if (list[(int)id] != null) continue;
                 Transform home = Place(id + "Home", StoryPlaces[id.ToString()]);
                 home.rotation = Quaternion.Euler(0f, 90f, 0f); // facing east, towards the farm
                 var route = new NpcRoutesData { destination = home.name, dayHourToTrigger = 0f };
                 NpcLogicData data = Kit.Asset<NpcLogicData>(id.ToString(), ("npcId", id), ("chatAvatars", new Sprite[5]),
                     ("favoriteFood", GameData.Item("tomato")), ("_favoriteGift", GiftPackageType.gift_flowers), ("bedParentObject", home.name),
                     ("routes", new[] { route }), ("chatDataList", Chats()));
-                Kit.Set(data, "npcPrefab", Prefabs.Npc(data));
-                list[(int)id] = data;
-                spawns[(int)id] = home;
+                Townsperson(data, home);
             }
-            for (int i = 0; i < size; i++) spawns[i] ??= Kit.Object("NpcSpawn" + i).transform;
-            Kit.Set(manager, "npcList", list);
-            Kit.Set(manager, "npcSpawnStart", spawns.ToArray());
+            var manager = Kit.Find<NpcManager>(); // the others' spawn places
+            Kit.Set(manager, "npcSpawnStart", Kit.Get<Transform[]>(manager, "npcSpawnStart").Select((t, i) => t ?? Kit.Object("NpcSpawn" + i).transform).ToArray());
         }
 
         /// <summary>One chat phase: the NPC's texts, then answers (positive, neutral, negative) and the replies to them.</summary>

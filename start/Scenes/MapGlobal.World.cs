@@ -45,12 +45,12 @@ namespace Start
             Townspeople();
             Airship();
             Kit.Set(game, "throwableItemsPrefabs", new[] { Prefabs.Bomb });
-            Pickup("treasureMap", 4, new Vector3(-30f, 0.5f, -30f));
-            Pickup("sword", 1, new Vector3(-40f, 0.5f, 20f));
-            Pickup("bomb", 2, new Vector3(-40f, 0.5f, 24f));
-            Pickup("bugNet", 1, new Vector3(50f, 0.5f, 20f));
-            Pickup("fishingRod", 1, new Vector3(30f, 0.5f, -55f));
-            Pickup("fishingBait", 3, new Vector3(30f, 0.5f, -65f));
+            GroundItem("treasureMap", new Vector3(-30f, 0.5f, -30f), 4);
+            GroundItem("sword", new Vector3(-40f, 0.5f, 20f), 1);
+            GroundItem("bomb", new Vector3(-40f, 0.5f, 24f), 2);
+            GroundItem("bugNet", new Vector3(50f, 0.5f, 20f), 1);
+            GroundItem("fishingRod", new Vector3(30f, 0.5f, -55f), 1);
+            GroundItem("fishingBait", new Vector3(30f, 0.5f, -65f), 3);
             // The fishing alert (the moment to pull): its mark.
             Kit.Add<TMPro.TextMeshProUGUI>("fishingHitAlert", Kit.Get<GameObject>(hud, "_uiFishingHitAlert").transform).text = "!";
         }
@@ -111,24 +111,10 @@ namespace Start
             Kit.Set(game, "vehicleFuelId", GameData.Item("gasCan").GetItemDataId);
             Kit.Set(game, "vehicleRepairKitId", GameData.Item("repairKit").GetItemDataId);
             Kit.Array(game, "boatsAtThePier", 1);
-            var props = Kit.Find<PropsManager>();
-            var list = (Kit.Get<GameObject[]>(props, "listOfPropsPrefabs") ?? new GameObject[0]).ToList();
-            if (!list.Contains(Prefabs.Garage)) list.Add(Prefabs.Garage);
-            int id = list.IndexOf(Prefabs.Garage);
-            Kit.Set(props, "listOfPropsPrefabs", list.ToArray());
-            Kit.Set(Prefabs.Garage.GetComponent<InteractionHandler>(), "prefabInstanceId", id);
-            Kit.Set(Prefabs.GarageData, "propIdLinked", id);
-            Kit.Set(game, "creationDataObjsList", (Kit.Get<CreationData[]>(game, "creationDataObjsList") ?? new CreationData[0])
-                .Append(Prefabs.GarageData).Append(Prefabs.BicycleBuild).ToArray());
-            foreach (string name in new[] { id.ToString(), Prefabs.BicycleData.name }) // (a garage's box for both)
-            {
-                var preViz = Kit.Object(name, Kit.Get<Transform>(hud, "uiCreationPreVizParent"));
-                Prefabs.GarageShape(preViz);
-                preViz.AddComponent<Rigidbody>().isKinematic = true;
-                preViz.AddComponent<CreationPreVizHandler>();
-            }
-            Pickup("repairKit", 2, new Vector3(30f, 0.5f, 20f));
-            Pickup("gasCan", 2, new Vector3(30f, 0.5f, 16f));
+            MenuProp(game, hud, Prefabs.Garage, Prefabs.GarageData, Prefabs.BicycleData.name); // (a garage's box for the bicycle's pre-view too)
+            Offer(game, Prefabs.BicycleBuild);
+            GroundItem("repairKit", new Vector3(30f, 0.5f, 20f), 2);
+            GroundItem("gasCan", new Vector3(30f, 0.5f, 16f), 2);
         }
 
         /// <summary>The sailing window: a button per map (the boat's destinations), its texts inside it (the boat's, the trip's, its message).</summary>
@@ -153,25 +139,15 @@ namespace Start
         /// </summary>
         private static void Townspeople()
         {
-            var manager = Kit.Find<NpcManager>();
-            int size = (int)CharacterIds.Pilot + 1;
-            var list = Kit.Get<System.Collections.Generic.List<NpcLogicData>>(manager, "npcList") ?? new System.Collections.Generic.List<NpcLogicData>();
-            while (list.Count < size) list.Add(null);
-            var spawns = (Kit.Get<Transform[]>(manager, "npcSpawnStart") ?? new Transform[0]).ToList();
-            while (spawns.Count < size) spawns.Add(null);
             foreach ((CharacterIds id, Vector3 at, bool trader) in new[] { (CharacterIds.Captain, new Vector3(4f, 1f, 44f), true), (CharacterIds.Pilot, new Vector3(-37f, 1f, 40f), false) })
             {
                 Transform home = Point(id + "Place", at);
                 NpcLogicData data = Kit.Asset<NpcLogicData>(id.ToString(), ("npcId", id), ("chatAvatars", new Sprite[5]), ("favoriteFood", GameData.Item("fish")),
                     ("bedParentObject", home.name), ("routes", new[] { new NpcRoutesData { destination = home.name, setWorking = trader } }),
                     ("chatDataList", new NpcChatData[0]), ("canTradeAtWork", trader), ("tradeIsVehicles", trader), ("vehiclesToSell", new[] { Prefabs.BoatData }));
-                Kit.Set(data, "npcPrefab", Prefabs.Townsperson(data));
-                list[(int)id] = data;
-                spawns[(int)id] = home;
+                Townsperson(data, home);
+                if (id == CharacterIds.Pilot) Kit.Set(Kit.Find<NpcManager>(), "_pilotNewSpawnPoint", home);
             }
-            Kit.Set(manager, "npcList", list);
-            Kit.Set(manager, "npcSpawnStart", spawns.ToArray());
-            Kit.Set(manager, "_pilotNewSpawnPoint", spawns[(int)CharacterIds.Pilot]);
         }
 
         /// <summary>
@@ -223,15 +199,6 @@ namespace Start
             spot.DaySpawn = true;
         }
 
-        /// <summary>Something lying on the ground, found once: an item of the game's list and how many.</summary>
-        private static void Pickup(string item, int quantity, Vector3 at)
-        {
-            var found = Object.Instantiate(Prefabs.Item, at, Quaternion.identity);
-            found.name = item;
-            found.GetComponent<PropComponentItem>().SetItemData(GameData.Item(item));
-            found.GetComponent<PropComponentItem>().SetResistanceLeft(GameData.Item(item).GetBaseResistance);
-            Kit.Set(found.GetComponent<PropComponentItem>(), "dropQuantity", quantity);
-        }
 
         /// <summary>
         /// The places a treasure map can mark (four, west of the spawn): a dig spot with its ground mark and its mark on

@@ -229,6 +229,66 @@ namespace Start
             InventoryIsland();
         }
 
+        /// <summary>
+        /// A prop of the creation menu: its prefab joins the props list (its id is its place there; the first place is the
+        /// player house's), its creation data the game's list, and its pre-view (the prefab's shape, shown while placing
+        /// it) the HUD's, named by its id and by each other name given.
+        /// </summary>
+        private static int MenuProp(GameManager game, PlayerHud hud, GameObject prefab, CreationData data, params string[] preViews)
+        {
+            var props = Kit.Find<PropsManager>();
+            var list = (Kit.Get<GameObject[]>(props, "listOfPropsPrefabs") ?? new GameObject[0]).ToList();
+            if (list.Count == 0) list.Add(Prefabs.HouseSpot);
+            if (!list.Contains(prefab)) list.Add(prefab);
+            int id = list.IndexOf(prefab);
+            Kit.Set(props, "listOfPropsPrefabs", list.ToArray());
+            Kit.Set(prefab.GetComponent<InteractionHandler>(), "prefabInstanceId", id);
+            Kit.Set(data, "propIdLinked", id);
+            Offer(game, data);
+            foreach (string name in preViews.Prepend(id.ToString())) PreView(hud, name, prefab.GetComponent<BoxCollider>());
+            return id;
+        }
+
+        /// <summary>The creation data joins the game's list (what the creation menu shows).</summary>
+        private static void Offer(GameManager game, CreationData data) =>
+            Kit.Set(game, "creationDataObjsList", (Kit.Get<CreationData[]>(game, "creationDataObjsList") ?? new CreationData[0]).Append(data).ToArray());
+
+        /// <summary>A pre-view the HUD holds by name: the shape shown while placing (a trigger on a still body that tells the game where it fits).</summary>
+        private static void PreView(PlayerHud hud, string name, BoxCollider shape)
+        {
+            var preViz = Kit.Object(name, Kit.Get<Transform>(hud, "uiCreationPreVizParent"));
+            var box = preViz.AddComponent<BoxCollider>();
+            (box.size, box.center) = shape != null ? (shape.size, shape.center) : (Vector3.one * 0.5f, Vector3.up * 0.3f);
+            preViz.AddComponent<Rigidbody>().isKinematic = true;
+            preViz.AddComponent<CreationPreVizHandler>();
+        }
+
+        /// <summary>An item lying on the ground: the item prefab with its data, quantity and what is left of its resistance (a bucket's: the water it holds).</summary>
+        private static void GroundItem(string nameId, Vector3 at, int quantity, float? resistance = null)
+        {
+            var item = Object.Instantiate(Prefabs.Item, at, Quaternion.identity).GetComponent<PropComponentItem>();
+            item.name = nameId;
+            item.SetItemData(GameData.Item(nameId));
+            item.SetResistanceLeft(resistance ?? GameData.Item(nameId).GetBaseResistance);
+            Kit.Set(item, "dropQuantity", quantity);
+        }
+
+        /// <summary>A townsperson in the NPC manager's lists, which are indexed by CharacterIds: its data (with its prefab) and where it spawns.</summary>
+        private static void Townsperson(NpcLogicData data, Transform home)
+        {
+            var manager = Kit.Find<NpcManager>();
+            int size = (int)CharacterIds.Pilot + 1;
+            var list = Kit.Get<System.Collections.Generic.List<NpcLogicData>>(manager, "npcList") ?? new System.Collections.Generic.List<NpcLogicData>();
+            while (list.Count < size) list.Add(null);
+            var spawns = (Kit.Get<Transform[]>(manager, "npcSpawnStart") ?? new Transform[0]).ToList();
+            while (spawns.Count < size) spawns.Add(null);
+            Kit.Set(data, "npcPrefab", Prefabs.Npc(data));
+            list[(int)data.GetNpcId] = data;
+            spawns[(int)data.GetNpcId] = home;
+            Kit.Set(manager, "npcList", list);
+            Kit.Set(manager, "npcSpawnStart", spawns.ToArray());
+        }
+
         /// <summary>What the world's part puts on the island's own scene (MapGlobal.World.cs).</summary>
         static partial void WorldIsland();
         /// <summary>What the inventory's part puts on the island's own scene (MapGlobal.Inventory.cs).</summary>

@@ -159,9 +159,4 @@ namespace Rewired
             ControllerConnectedEvent = ControllerPreDisconnectEvent = ControllerDisconnectedEvent = null;
         }
     }
-
-    /// <summary>The Rewired Input Manager component: its configuration is the one the start gives ReInput.Configure.</summary>
-    public class InputManager : MonoBehaviour
-    {
-    }
 }

@@ -25,7 +25,6 @@ using UnityEngine.AI;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using InputManager = Rewired.InputManager;
 
 namespace MyScripts.GameDesign.Characters
 {
