@@ -3,8 +3,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.GameLogic;
 using Receiver;
@@ -85,26 +83,15 @@ namespace Tests
         public void ABugReportGoesWithItsScreenshotAndLogToTheBugServer()
         {
             NewGame();
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", "bugs.example=http://127.0.0.1:" + port);
-            try
-            {
-                Run("type titleField Crops", "type descriptionField The tomatoes vanish at night");
-                Assert.Contains("feedbackField: The report could not be sent.", Run("click BugReportHandler.TryToSendReport", "seconds 3", "screen"));
-                var forms = new ConcurrentQueue<string>();
-                using (FormReceiver.Listen(port, forms.Enqueue))
-                    Assert.Contains("feedbackField: Thank you! Your report was sent.", Run("click BugReportHandler.TryToSendReport", "seconds 3", "screen"));
-                string form = Assert.Single(forms);
-                Assert.StartsWith("/input/ title=Crops description=The tomatoes vanish at night image=bugImage.jpg(", form);
-                Assert.Contains("logFile=log.txt(", form);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", null);
-            }
+            int port = RedirectToFreePort("bugs.example");
+            Run("type titleField Crops", "type descriptionField The tomatoes vanish at night");
+            Assert.Contains("feedbackField: The report could not be sent.", Run("click BugReportHandler.TryToSendReport", "seconds 3", "screen"));
+            var forms = new ConcurrentQueue<string>();
+            using (FormReceiver.Listen(port, forms.Enqueue))
+                Assert.Contains("feedbackField: Thank you! Your report was sent.", Run("click BugReportHandler.TryToSendReport", "seconds 3", "screen"));
+            string form = Assert.Single(forms);
+            Assert.StartsWith("/input/ title=Crops description=The tomatoes vanish at night image=bugImage.jpg(", form);
+            Assert.Contains("logFile=log.txt(", form);
         }
 
         [Fact]

@@ -2,8 +2,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameDesign.GameLogic;
@@ -76,27 +74,16 @@ namespace Tests
         [Fact]
         public void TheNewsletterSendsAValidEmailToThePublishersServer()
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-            Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", "publisher.example=http://127.0.0.1:" + port);
-            try
-            {
-                Run("click MainMenuNewsletter.MainWindowToggle true", "toggle uiToggle on", "type uiInputEmail ana.at.example");
-                Assert.Contains("uiFeedbackSendText: This email is not valid.", Run("click MainMenuNewsletter.SendEmailToSystem", "screen"));
-                Run("type uiInputEmail ana@example.com");
-                Assert.Contains("uiSendingText: Your email could not be sent.", Run("click MainMenuNewsletter.SendEmailToSystem", "seconds 1", "screen"));
+            int port = RedirectToFreePort("publisher.example");
+            Run("click MainMenuNewsletter.MainWindowToggle true", "toggle uiToggle on", "type uiInputEmail ana.at.example");
+            Assert.Contains("uiFeedbackSendText: This email is not valid.", Run("click MainMenuNewsletter.SendEmailToSystem", "screen"));
+            Run("type uiInputEmail ana@example.com");
+            Assert.Contains("uiSendingText: Your email could not be sent.", Run("click MainMenuNewsletter.SendEmailToSystem", "seconds 1", "screen"));
 
-                var forms = new ConcurrentQueue<string>();
-                using (FormReceiver.Listen(port, forms.Enqueue))
-                    Assert.Contains("uiSendingText: Thank you for subscribing!", Run("click MainMenuNewsletter.SendEmailToSystem", "seconds 1", "screen"));
-                Assert.Equal("/soti/add.php email=" + EncryptionHandler.ComputeHash("ana@example.com"), Assert.Single(forms));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", null);
-            }
+            var forms = new ConcurrentQueue<string>();
+            using (FormReceiver.Listen(port, forms.Enqueue))
+                Assert.Contains("uiSendingText: Thank you for subscribing!", Run("click MainMenuNewsletter.SendEmailToSystem", "seconds 1", "screen"));
+            Assert.Equal("/soti/add.php email=" + EncryptionHandler.ComputeHash("ana@example.com"), Assert.Single(forms));
         }
 
         [Fact]

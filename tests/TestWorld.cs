@@ -2,6 +2,8 @@
 // (saves and PlayerPrefs) that is deleted afterwards. The engine stand-in is process-wide, so tests run one at a time.
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.GameLogic;
@@ -27,7 +29,19 @@ namespace Tests
         {
             Host.Reset();
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+            Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", null);
             if (Directory.Exists(_dataPath)) Directory.Delete(_dataPath, true);
+        }
+
+        /// <summary>Points an outside host the game names at a free port of this machine, until the test ends; answers the port.</summary>
+        protected static int RedirectToFreePort(string host)
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Environment.SetEnvironmentVariable("UNITY_WEB_REDIRECT", host + "=http://127.0.0.1:" + port);
+            return port;
         }
 
         /// <summary>A new object with the component, as a scene holds it (call inside Host.Build).</summary>

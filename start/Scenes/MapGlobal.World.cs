@@ -30,7 +30,7 @@ namespace Start
             Host.RegisterScene(Island2Scene, () =>
             {
                 OtherIsland("Island2", new Vector3(600f, 0f, 600f));
-                Gangway("Island2Gangway", new Vector3(600f, 0.5f, 596f));
+                FixedProp("Island2Gangway", InteractionType.SailFromAirship, new Vector3(600f, 0.5f, 596f));
             });
             WorldSpawnPoints(game);
             Kit.Set(game, "placeDiscoveredSkill", SkillType.Exploration);
@@ -89,13 +89,8 @@ namespace Start
             var perch = Kit.Add<BoxCollider>("BirdPerch");
             perch.transform.position = new Vector3(52f, 0.5f, 52f);
             perch.gameObject.layer = Prefabs.BirdPerchLayer;
-            var boulder = Kit.Add<BoxCollider>("Boulder");
-            boulder.transform.position = new Vector3(54f, 0.5f, 52f);
-            boulder.gameObject.layer = GameLayers.Prop;
-            boulder.tag = "PropNormal";
-            var rock = boulder.gameObject.AddComponent<InteractionHandler>();
-            Kit.Set(rock, "interactionType", InteractionType.ResourceStone);
-            Kit.Set(rock, "fixedInScene", true);
+            var rock = FixedProp("Boulder", InteractionType.ResourceStone, new Vector3(54f, 0.5f, 52f));
+            rock.gameObject.tag = "PropNormal";
             Kit.Set(rock, "indestructible", true);
             Kit.Set(rock, "sceneryPropId", 14002);
         }
@@ -162,30 +157,22 @@ namespace Start
             Kit.Set(airship, "_waypointsToHome", new[] { Point("AirshipAway", new Vector3(-40f, 6f, -20f)) });
             var trade = Kit.Find<AirshipTradeManager>();
             Kit.Set(trade, "_airship", airship);
-            Kit.Set(trade, "_sailProp", Gangway("AirshipGangway", new Vector3(-40f, 0.5f, 38f)));
+            Kit.Set(trade, "_sailProp", FixedProp("AirshipGangway", InteractionType.SailFromAirship, new Vector3(-40f, 0.5f, 38f)).gameObject);
         }
 
-        /// <summary>The way aboard the airship: a prop the player interacts with to open the airship's trips.</summary>
-        private static GameObject Gangway(string name, Vector3 at)
+        /// <summary>
+        /// A prop standing in this scene (not built, not saved): a box on the prop layer with its interaction, such as the
+        /// way aboard the airship (its trips) or the docks a boat sails from.
+        /// </summary>
+        private static InteractionHandler FixedProp(string name, InteractionType kind, Vector3 at, Transform parent = null)
         {
-            var sail = Kit.Add<BoxCollider>(name);
-            sail.transform.position = at;
-            sail.gameObject.layer = GameLayers.Prop;
-            var prop = sail.gameObject.AddComponent<InteractionHandler>();
-            Kit.Set(prop, "interactionType", InteractionType.SailFromAirship);
+            var box = Kit.Add<BoxCollider>(name, parent);
+            box.transform.position = at;
+            box.gameObject.layer = GameLayers.Prop;
+            var prop = box.gameObject.AddComponent<InteractionHandler>();
+            Kit.Set(prop, "interactionType", kind);
             Kit.Set(prop, "fixedInScene", true);
-            return sail.gameObject;
-        }
-
-        /// <summary>The docks a boat sails from: a prop on the pier.</summary>
-        private static void Docks(string name, Vector3 at)
-        {
-            var docks = Kit.Add<BoxCollider>(name);
-            docks.transform.position = at;
-            docks.gameObject.layer = GameLayers.Prop;
-            var prop = docks.gameObject.AddComponent<InteractionHandler>();
-            Kit.Set(prop, "interactionType", InteractionType.SailFromDocks);
-            Kit.Set(prop, "fixedInScene", true);
+            return prop;
         }
 
         /// <summary>Where wild animals of a kind come from, by day.</summary>
@@ -219,16 +206,12 @@ namespace Start
                 mapMark.text = "X";
                 Kit.Get<GameObject>(handler, "_miniMapIcon").transform.SetParent(Kit.Get<GameObject>(handler, "_miniMapParent").transform, false);
 
-                var chest = Kit.Add<BoxCollider>("TreasureChest" + i, spot.transform);
-                chest.gameObject.layer = GameLayers.Prop;
-                var prop = chest.gameObject.AddComponent<InteractionHandler>();
-                Kit.Set(prop, "interactionType", InteractionType.TreasurePlace);
-                Kit.Set(prop, "fixedInScene", true);
-                var treasure = chest.gameObject.AddComponent<PropComponentTreasure>();
+                var prop = FixedProp("TreasureChest" + i, InteractionType.TreasurePlace, spot.transform.position, spot.transform);
+                var treasure = prop.gameObject.AddComponent<PropComponentTreasure>();
                 Kit.Set(treasure, "_itemsToGive", new[] { GameData.Item("goldenPearl"), GameData.Item("coinPouch") });
                 Kit.Set(treasure, "_treasureHandler", handler);
                 Kit.Set(prop, "_propComponentTreasure", treasure);
-                Kit.Set(handler, "_propAsTreasure", chest.gameObject);
+                Kit.Set(handler, "_propAsTreasure", prop.gameObject);
             }
             Kit.Set(manager, "_treasureSpotList", spots);
             Kit.Set(manager, "_mapItemData", GameData.Item("treasureMap"));
@@ -320,7 +303,7 @@ namespace Start
             Door("ShopExitDoor", new Vector3(10f, 1f, -203f), WorldScenesAndPoints.PlayerIsland, ShopOutside, false);
 
             Pond();
-            Docks("Docks", new Vector3(0f, 0.5f, 46f));
+            FixedProp("Docks", InteractionType.SailFromDocks, new Vector3(0f, 0.5f, 46f));
             Kit.Set(Zone<PropDamagePlayer>("ThornBush", new Vector3(20f, 1f, -30f), 0.8f), "normalDamage", 10f);
             var mushrooms = Zone<PropDamagePlayer>("PoisonMushrooms", new Vector3(24f, 1f, -30f), 0.8f);
             Kit.Set(mushrooms, "_hasPoisonDamage", true);
@@ -373,7 +356,7 @@ namespace Start
         {
             Kit.Add<SubMapInteriorHandler>(name + "Interiors");
             Point(name + "Pier", centre + new Vector3(0f, 0f, 5f));
-            Docks(name + "Docks", centre + new Vector3(0f, 0.5f, 4f));
+            FixedProp(name + "Docks", InteractionType.SailFromDocks, centre + new Vector3(0f, 0.5f, 4f));
             var ground = Kit.Add<BoxCollider>(name + "Ground");
             ground.gameObject.layer = GameLayers.Terrain;
             ground.size = new Vector3(200f, 1f, 200f);
