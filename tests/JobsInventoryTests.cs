@@ -91,7 +91,7 @@ namespace Tests
             screen = Select("Tomato");
             Assert.Contains("ItemName: Tomato seeds", screen);
             Assert.Contains("ItemType: Material", screen);
-            Assert.Contains("WorthValue: $ 10.00<color=#000000> ($ 50.00)</color>", screen);
+            Assert.Contains("WorthValue: $ 10.00<color=#FF8000> ($ 50.00)</color>", screen);
             Assert.Contains("Description: Plant them in dug ground in spring or summer.", screen);
             Assert.Contains("Label: Drop", screen);
             Assert.DoesNotContain("Label: Use", screen);
@@ -285,7 +285,7 @@ namespace Tests
             Assert.Contains("uiCraftingReqItemsQty0: 2 (0)", screen);
             Assert.Contains("sound: PlayerHud/audioItemCantUse", screen);
             screen = Run("seconds 1", "click UiCraftingHandler@Backpack.ShowDetails", "click UiCraftingHandler@Backpack.SelectItemToCraft", "screen");
-            Assert.Contains("Crafting [ 3 ]", screen);
+            Assert.Contains("<color=#FF8000>Crafting [ 3 ]", screen);
             Assert.Contains("sound: PlayerHud/audioItemCantUse", screen);
             Run("seconds 1", "press UICancel/Back", "seconds 1", "goto wood 0", "goto stone 0", "goto " + bench, "seconds 1", "press Interaction", "seconds 1");
             screen = Run("click UiCraftingHandler@Hammer.SelectItemToCraft", "click GameManager.CraftingAdd10Items", "screen");

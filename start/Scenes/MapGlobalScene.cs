@@ -103,6 +103,9 @@ namespace Start
             Kit.Set(menu, "loadingScreenPrefab", Prefabs.LoadingScreen);
             // Alerts: a buff (PlayerBuffs order) at or past its limit warns the player.
             Kit.Set(game, "playerBuffLimits", new[] { 80f, 80f, 80f, 80f, 80f, 80f });
+            // The chat's colours: orange for what is featured (or still missing), green for what the player has enough of.
+            Kit.Set(game, "_chatFeaturedColor", new Color(1f, 0.5f, 0f));
+            Kit.Set(game, "_chatConfirmColor", Color.green);
             Kit.Set(Kit.Find<GameEventsManager>(), "_gameEventsList", Kit.Asset<GameEventDataList>("GameEvents", ("EventsList", new GameEventData[0])));
             var saveButton = Kit.Get<UnityEngine.UI.Button>(menu, "_saveGameButton").gameObject;
             if (!saveButton.GetComponent<UiButtonAnimator>()) saveButton.AddComponent<UiButtonAnimator>();

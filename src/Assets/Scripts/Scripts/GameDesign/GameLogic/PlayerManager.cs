@@ -444,7 +444,7 @@ namespace MyScripts.GameDesign.GameLogic
                     try
                     {
                         BinaryFormatter formatter = new BinaryFormatter();
-                        FileStream dataPlayer = File.Open(savePlayerpath, FileMode.Open);
+                        using FileStream dataPlayer = File.Open(savePlayerpath, FileMode.Open);
 
                         SaveDataPlayer saveCache = (SaveDataPlayer)formatter.Deserialize(dataPlayer);
                         dataPlayer.Close();
@@ -464,7 +464,7 @@ namespace MyScripts.GameDesign.GameLogic
                         try
                         {
                             BinaryFormatter formatterWorld = new BinaryFormatter();
-                            FileStream dataWorld = File.Open(saveWorldpath, FileMode.Open);
+                            using FileStream dataWorld = File.Open(saveWorldpath, FileMode.Open);
 
                             SaveDataWorld saveCacheWorld = (SaveDataWorld)formatterWorld.Deserialize(dataWorld);
                             dataWorld.Close();
@@ -493,7 +493,7 @@ namespace MyScripts.GameDesign.GameLogic
                     try
                     {
                         BinaryFormatter formatter2 = new BinaryFormatter();
-                        FileStream dataPlayer2 = File.Open(savePlayerPathMp, FileMode.Open);
+                        using FileStream dataPlayer2 = File.Open(savePlayerPathMp, FileMode.Open);
 
                         SaveDataPlayer saveCache2 = (SaveDataPlayer)formatter2.Deserialize(dataPlayer2);
                         dataPlayer2.Close();
@@ -513,7 +513,7 @@ namespace MyScripts.GameDesign.GameLogic
                         try
                         {
                             BinaryFormatter formatterWorld2 = new BinaryFormatter();
-                            FileStream dataWorld2 = File.Open(saveWorldPathMp, FileMode.Open);
+                            using FileStream dataWorld2 = File.Open(saveWorldPathMp, FileMode.Open);
 
                             SaveDataWorld saveCacheWorld2 = (SaveDataWorld)formatterWorld2.Deserialize(dataWorld2);
                             dataWorld2.Close();
