@@ -36,8 +36,20 @@ namespace Tests
         public void TheSavedSlotIsListedNowAndAfterTheProgramStartsAgain()
         {
             NewGame("Ana");
-            Assert.Contains("uiSpProfileNames0: Ana", SaveAndExitToMenu());
-            Boot();
+            // A butterfly caught in the net: a collected item, which the menu's achievements read back against the item list.
+            Run("seconds 8", "goto bugNet 0", "seconds 0.5", "press Quickslot4", "frames 3", "goto ButterflyMeadow 8");
+            Assert.True(Host.FramesUntil(() => GameObject.Find("Insect_butterfly(Clone)") != null, 900));
+            Run("goto Insect_butterfly(Clone)", "press Action 3", "seconds 4", "goto Item(Clone) 0", "seconds 1");
+            string failed = "";
+            LogCallback listen = (message, _, type) => failed += type == LogType.Exception ? message + "\n" : "";
+            Application.logMessageReceived += listen;
+            try
+            {
+                Assert.Contains("uiSpProfileNames0: Ana", SaveAndExitToMenu());
+                Boot();
+            }
+            finally { Application.logMessageReceived -= listen; }
+            Assert.Equal("", failed);
             string slots = Run("click MainMenu.OpenMenuWindow 2", "screen");
             Assert.Contains("uiSpProfileNames0: Ana", slots);
             Assert.Contains("uiSpPlayerLevel0: 1", slots);

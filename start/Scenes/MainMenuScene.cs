@@ -3,6 +3,7 @@ using MyScripts.Achievements;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameDesign.GameLogic;
+using MyScripts.GameDesign.ItemSystem;
 using MyScripts.GameDesign.Ui;
 using MyScripts.KickStarter;
 using MyScripts.Multiplayer;
@@ -24,7 +25,8 @@ namespace Start
 
         /// <summary>
         /// The main menu: CoreManager and PlayerManager (they stay for the whole game), the menu with its windows,
-        /// new-game form and options, the newsletter, the multiplayer lobby, achievements and the platform.
+        /// new-game form and options, the newsletter, the multiplayer lobby, achievements, the items (as on Map-Global)
+        /// and the platform.
         /// </summary>
         private static void MainMenu()
         {
@@ -34,6 +36,7 @@ namespace Start
             Kit.Add<PlatformManager>("PlatformManager");
             Kit.Add<KSManager>("KSManager");
             Kit.Add<AchievementsManager>("AchievementsManager");
+            GameData.Fill(Kit.Add<ItemManager>("ItemManager"));
             Kit.Add<GamepadInputEventHandler>("GamepadInputEventHandler");
 
             var menu = Kit.Add<MainMenu>("MainMenu", ui);
