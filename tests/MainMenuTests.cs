@@ -89,6 +89,10 @@ namespace Tests
         [Fact]
         public void HostingFromTheMenuStopsAtThePlatformsOwnershipCheck()
         {
+            // The slot's file is corrupted: it is listed as empty, and a new game in it can write over it.
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerMp0.sav"), "not a save");
+            Boot();
+            Assert.Contains("uiMpProfileNames0: New game", Run("click MainMenu.OpenMenuWindow 2", "screen"));
             Run("click MainMenu.SelectProfileMp 0", "type newGamePlayerName Ana", "type newGamePropertyName Farm",
                 "type newGameTownName Port", "type newGameRegionName Isle", "click MainMenu.CampaignStart", "seconds 3");
 
