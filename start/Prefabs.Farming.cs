@@ -225,6 +225,9 @@ namespace Start
             var check = Kit.Add<SphereCollider>("Check", go.transform);
             (check.isTrigger, check.radius) = (true, 8f);
             check.gameObject.AddComponent<PetBallCheck>();
+            // Online, a thrown ball is a network object: its view and the helper that gives it its id in the room.
+            go.AddComponent<Photon.Pun.PhotonView>();
+            Kit.Set(ball, "_multiplayerThrowableItem", go.AddComponent<MyScripts.Multiplayer.MultiplayerThrowableItem>());
         });
 
         /// <summary>A worker (by gender): walks on its navigation agent, its broom and face.</summary>

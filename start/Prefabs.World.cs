@@ -128,7 +128,7 @@ namespace Start
             Sounds(go);
         });
 
-        /// <summary>A bomb as thrown (the game's throwable 0): a heavy ball that falls and rolls, and blows up three seconds later, hitting players, props and creatures within three metres.</summary>
+        /// <summary>A bomb as thrown (the game's throwable 0): a heavy ball that falls and rolls, and blows up three seconds later, hitting players, props and creatures within three metres; online, a network object.</summary>
         public static GameObject Bomb => _bomb ??= Host.CreatePrefab("Bomb", go =>
         {
             var rb = go.AddComponent<Rigidbody>();
@@ -139,6 +139,9 @@ namespace Start
             Kit.Set(bomb, "itemReference", GameData.Item("bomb"));
             Kit.Set(bomb, "extraDirection", new Vector3(0f, 0.3f, 0f));
             Kit.Set(bomb, "layersToHit", (LayerMask)((1 << GameLayers.Player) | (1 << CreatureLayer) | (1 << GameLayers.Prop)));
+            // Online, a thrown bomb is a network object: its view and the helper that gives it its id in the room.
+            go.AddComponent<Photon.Pun.PhotonView>();
+            Kit.Set(bomb, "_multiplayerThrowableItem", go.AddComponent<MyScripts.Multiplayer.MultiplayerThrowableItem>());
         });
 
         /// <summary>

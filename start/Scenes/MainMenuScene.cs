@@ -107,14 +107,22 @@ namespace Start
                 "_uiSignUpButton", "_uiExitToMenuButton", "_uiExitGameButton", "_uiSendingEmailWindow");
         }
 
-        /// <summary>The lobby's canvas with its lobby and room windows; the consoles' friends window stays closed on this platform.</summary>
+        /// <summary>
+        /// The lobby's canvas with its lobby and room windows; the lobby window lists the open rooms (a row each, the gamepad's
+        /// focus on the first); the consoles' friends window stays closed on this platform.
+        /// </summary>
         private static void Lobby(MultiplayerLobby lobby, MainMenu menu)
         {
             Kit.Set(lobby, "_jokerBehaviour", menu);
             Kit.Set(lobby, "_loadingScreenPrefab", Prefabs.LoadingScreen);
             GameObject Window(string field) => Kit.Get<GameObject>(lobby, field);
             Kit.Into(Window("_uiMainCanvas"), lobby, "_uiLobbyWindow", "_uiRoomWindow", "_uiRoomConfirmStartWindow", "_uiFriendsWindow");
-            Kit.Into(Window("_uiLobbyWindow"), lobby, "_uiLobbyDetailsTxt", "_uiLobbyRoomName");
+            Kit.Into(Window("_uiLobbyWindow"), lobby, "_uiLobbyDetailsTxt", "_uiLobbyRoomName", "_uiRoomContentPlace");
+            // A room's row: its code, its players and the button that picks it (the row itself).
+            GameObject row = Prefabs.Ui<MultiplayerUiRoomHandler>();
+            Kit.Set(row.GetComponent<MultiplayerUiRoomHandler>(), "_uiSelectButton", row.GetComponent<Button>());
+            Kit.Set(lobby, "_uiRoomPrefab", row);
+            Kit.Set(Window("_uiLobbyWindow").AddComponent<UiButtonFocus>(), "_gameObjectToSearch", Kit.Get<Transform>(lobby, "_uiRoomContentPlace").gameObject);
             Kit.Into(Window("_uiRoomWindow"), lobby, "_uiRoomPlayersConnectedTxt", "_uiRoomChatTxt", "_uiRoomInputChat", "_uiRoomDetailsTxt",
                 "_uiRoomFeedbackSyncTxt", "_uiRoomCodeField");
             Window("_uiFriendsWindow").SetActive(false);

@@ -55,6 +55,8 @@ namespace Start
             Kit.Set(match, "_playerPrefabForOnline", Prefabs.OnlinePlayer);
             Kit.Set(match, "_jokerBehaviour", game);
             PhotonHost.RegisterPrefab("Items/" + Prefabs.Item.name, Prefabs.Item); // what the match instantiates for an item
+            foreach (GameObject throwable in Kit.Get<GameObject[]>(game, "throwableItemsPrefabs")) // and for a thrown bomb or ball
+                PhotonHost.RegisterPrefab("Items_Throwable/" + throwable.name, throwable);
             // The farm's chore of sleeping is offered online too: in a match, sleeping finishes it through the match's quest RPC.
             var goodNight = Kit.Get<List<QuestData>>(Kit.Find<QuestManager>(), "questsList")
                 ?.FirstOrDefault(q => q && q.GetQuestNameCode == "goodNight");
