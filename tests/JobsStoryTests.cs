@@ -503,6 +503,9 @@ namespace Tests
             Assert.Equal("0 / 300", Shown("skillXpProgress0"));
             Run("click UiSkillHandler.SelectSkill");
             Assert.Equal(new[] { "skillDetailLevel: Farming", "skillDetailDescription: Grow crops faster and better." }, Shows("skillDetailLevel", "skillDetailDescription"));
+            Run("click UiSkillHandler.SelectStar 1"); // the second star: what levels 1 and 2 bring
+            Assert.Equal(new[] { "skillDetailLevel: Level 2 / 5", "skillDetailDescription: You can craft and build what needs Farming level 1.<br>You can craft and build what needs Farming level 2." },
+                Shows("skillDetailLevel", "skillDetailDescription"));
             Run("press Stats", "seconds 1");
             Assert.Equal(GameState.StatsMode, Game.GetGameState);
             Assert.Equal(new[] { "playerTitle: Settler", "level: 2", "xpPoints: 200 / 1000" }, Shows("playerTitle", "level", "xpPoints")); // 200 from the start's two skills
