@@ -36,7 +36,7 @@ namespace Start
             box.size = new Vector3(3f, 3f, 3f);
         }
 
-        /// <summary>A town NPC: its controller with its data, walking on a navigation agent, its face and a solid body on the NPC layer.</summary>
+        /// <summary>A town NPC: its controller with its data, walking on a navigation agent, its face and a solid body on the NPC layer, and what leads it once married to the player.</summary>
         public static GameObject Npc(NpcLogicData data) => Once(data.GetNpcId.ToString(), go =>
         {
             go.layer = GameLayers.Npc;
@@ -50,6 +50,9 @@ namespace Start
             Kit.Set(npc, "myTransform", go.transform); // its own body (a field the game fills itself when empty)
             Kit.Set(npc, "myAnimator", go.GetComponent<Animator>());
             Kit.Array(npc, "faceTextures", 5);
+            var married = go.AddComponent<NpcMarriedController>();
+            Kit.Set(married, "_npcController", npc);
+            Kit.Set(married, "navMeshAgent", go.GetComponent<UnityEngine.AI.NavMeshAgent>());
         }, false);
 
         /// <summary>A prop the player looks at and interacts with: its interaction (kind, prefab id; -1 for one fixed in the scene) on the prop layer.</summary>
