@@ -94,12 +94,15 @@ namespace Tests
         public void N2_AGiftPleasesAndARingBelowTheNeededFriendshipIsRefused()
         {
             Begin();
-            Run("goto flowers3", "seconds 1", "goto weddingRing4", "seconds 1", "press Inventory", "seconds 1",
-                "click uiItemCreateParent/UiItemHandler@flowers.SelectItem false", "press Quickslot4",
+            Run("goto flowers3", "seconds 1", "goto weddingRing4", "seconds 1");
+            NextDay(); // the herbalist's birthday, and flowers are her favourite gift
+            Run("press Inventory", "seconds 1", "click uiItemCreateParent/UiItemHandler@flowers.SelectItem false", "press Quickslot4",
                 "click uiItemCreateParent/UiItemHandler@ring.SelectItem false", "press Quickslot5", "press UICancel/Back", "seconds 1", "press Quickslot4");
-            Assert.Equal("A gift for me? How kind of you!", Talk("Herbalist(Clone)"));
+            int social = Game.GetPlayerCharacterData.GetSkillListXp[(int)SkillType.Social];
+            Assert.Equal("Flowers on my birthday! You know me so well!", Talk("Herbalist(Clone)"));
             Run("press Interaction", "seconds 2");
             Assert.Equal(0, Held("flowers"));
+            Assert.Equal(social + 3, Game.GetPlayerCharacterData.GetSkillListXp[(int)SkillType.Social]); // a birthday present counts three
             Assert.Equal(1, World.NpcGetFromListByIdType(CharacterIds.Herbalist).GetRelationshipLevel);
             Run("press Quickslot5", "seconds 1", "goto Herbalist(Clone)", "seconds 1", "press Interaction", "seconds 1");
             Assert.Equal("I don't think we're close enough for that.", Shown("ui3dText"));
@@ -434,6 +437,10 @@ namespace Tests
             Assert.False(Player.IsWaitingWedding);
             Assert.Contains(Player.GetDiaryLogs, d => d.DiaryId == DiaryEntryId.diary_playerWeddingNpc);
             Assert.Equal(1, Kit.Get<int[]>(AchievementsManager.Instance, "_achievementsList")[(int)AchievementId.Marry_me]);
+            // The spouse now lives by the player's house: a continued game finds her there.
+            Run("press Pause", "click MainMenu.InGameSaveGame", "click MainMenu.ExitToMainMenuConfirm", "seconds 3", "click MainMenu.SelectProfileSp 0", "click MainMenu.ContinueSavedGame");
+            Assert.True(Host.FramesUntil(() => NpcManager.Instance != null && NpcManager.Instance.GetNpcController(CharacterIds.Herbalist) != null, 5000));
+            Assert.True(Vector3.Distance(GameObject.Find("MarriedHome").transform.position, NpcManager.Instance.GetNpcController(CharacterIds.Herbalist).transform.position) < 2f);
         }
 
         [Fact]

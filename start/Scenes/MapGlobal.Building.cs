@@ -108,7 +108,7 @@ namespace Start
                 { SeasonReference = season, ItemList = new[] { GameData.Item("plank"), GameData.Item("tomatoSeeds") } }).ToArray();
             var data = Kit.Asset<NpcLogicData>("Trader", ("npcId", CharacterIds.Trader), ("chatAvatars", new Sprite[5]), ("favoriteFood", GameData.Item("tomato")),
                 ("bedParentObject", stall.name), ("routes", new[] { new NpcRoutesData { destination = stall.name, setWorking = true } }),
-                ("chatDataList", new NpcChatData[0]), ("canTradeAtWork", true), ("itemsToTradeBySeason", goods));
+                ("chatDataList", new NpcChatData[0]), ("canTradeAtWork", true), ("itemsToTradeBySeason", goods), ("_birthdayEvent", Birthday(CharacterIds.Trader)));
             Townsperson(data, stall);
         }
 

@@ -130,12 +130,23 @@ namespace Start
                 var route = new NpcRoutesData { destination = home.name, dayHourToTrigger = 0f };
                 NpcLogicData data = Kit.Asset<NpcLogicData>(id.ToString(), ("npcId", id), ("chatAvatars", new Sprite[5]),
                     ("favoriteFood", GameData.Item("tomato")), ("_favoriteGift", GiftPackageType.gift_flowers), ("bedParentObject", home.name),
-                    ("routes", new[] { route }), ("chatDataList", Chats()));
+                    ("routes", new[] { route }), ("chatDataList", Chats()), ("_birthdayEvent", Birthday(id)));
                 Townsperson(data, home);
             }
             var manager = Kit.Find<NpcManager>(); // the others' spawn places
             Kit.Set(manager, "npcSpawnStart", Kit.Get<Transform[]>(manager, "npcSpawnStart").Select((t, i) => t ?? Kit.Object("NpcSpawn" + i).transform).ToArray());
         }
+
+        /// <summary>The townspeople's birthdays (month, day): the herbalist's on the year's second day, the others' later in the year.</summary>
+        private static readonly Dictionary<CharacterIds, (int month, int day)> Birthdays = new Dictionary<CharacterIds, (int month, int day)>
+        {
+            [CharacterIds.Herbalist] = (1, 2), [CharacterIds.Elder] = (2, 10), [CharacterIds.Trader] = (3, 15),
+            [CharacterIds.Captain] = (4, 20), [CharacterIds.Pilot] = (2, 25),
+        };
+
+        /// <summary>A townsperson's birthday: the game's birthday event on its date (a gift on that day is a birthday present).</summary>
+        private static GameEventData Birthday(CharacterIds id) => Kit.Asset<GameEventData>(id + "Birthday", ("MonthToHappen", Birthdays[id].month),
+            ("DayToHappen", Birthdays[id].day), ("EventType", GameEventType.Event_NpcBirthday), ("NpcId", id));
 
         /// <summary>One chat phase: the NPC's texts, then answers (positive, neutral, negative) and the replies to them.</summary>
         private static NpcChatPhase Says(string[] texts, string[] answers = null, string[] replies = null)

@@ -139,7 +139,7 @@ namespace Start
                 Transform home = Point(id + "Place", at);
                 NpcLogicData data = Kit.Asset<NpcLogicData>(id.ToString(), ("npcId", id), ("chatAvatars", new Sprite[5]), ("favoriteFood", GameData.Item("fish")),
                     ("bedParentObject", home.name), ("routes", new[] { new NpcRoutesData { destination = home.name, setWorking = trader } }),
-                    ("chatDataList", new NpcChatData[0]), ("canTradeAtWork", trader), ("tradeIsVehicles", trader), ("vehiclesToSell", new[] { Prefabs.BoatData }));
+                    ("chatDataList", new NpcChatData[0]), ("canTradeAtWork", trader), ("tradeIsVehicles", trader), ("vehiclesToSell", new[] { Prefabs.BoatData }), ("_birthdayEvent", Birthday(id)));
                 Townsperson(data, home);
                 if (id == CharacterIds.Pilot) Kit.Set(Kit.Find<NpcManager>(), "_pilotNewSpawnPoint", home);
             }
