@@ -187,12 +187,12 @@ namespace Start
             Kit.Get<Transform>(garage, "_vehicleSpawnPlace").localPosition = new Vector3(0f, 0.5f, 3f);
         });
 
-        /// <summary>The garage's shape: a two-metre box standing on its base point.</summary>
+        /// <summary>The garage's shape: a two-metre box standing on its base point, its foot a little into the ground it stands on.</summary>
         public static void GarageShape(GameObject go)
         {
             var box = go.AddComponent<BoxCollider>();
             box.size = new Vector3(2f, 2f, 2f);
-            box.center = new Vector3(0f, 1.05f, 0f);
+            box.center = new Vector3(0f, 0.95f, 0f);
         }
 
         public static CreationData GarageData => _garageData ??= Kit.Asset<CreationData>("garage", ("nameId", "garage"),

@@ -226,9 +226,12 @@ namespace Tests
         {
             GameManager game = Play();
             var me = game.GetPlayerCharacterData;
-            Run("press CreationMenu", "seconds 1", "click PlayerHud.CreationSubMenuOpen 6", "click UiCreationSelectHandler@Garage.SelectCreation");
+            Run("goto BuildingSite", "seconds 1"); // the mouse on a free spot of the site before the garage is picked
             Vector3 at = MyScripts.GameDesign.CameraSystem.CameraController.Instance.GetMyCamera.WorldToScreenPoint(new Vector3(22f, 0.2f, 28f));
-            Run($"mouse {(int)at.x} {(int)at.y}", "frames 2", "press Action", "seconds 1", "press UICancel/Back", "seconds 1", "press UICancel/Back", "seconds 1");
+            Run($"mouse {(int)at.x} {(int)at.y}", "press CreationMenu", "seconds 1", "click PlayerHud.CreationSubMenuOpen 6", "click UiCreationSelectHandler@Garage.SelectCreation");
+            Run("frames 2", "press Action", "seconds 1");
+            Assert.Equal(80, me.GetCoins); // placed at the first press
+            Run("press UICancel/Back", "seconds 1", "press UICancel/Back", "seconds 1");
             Run("press CreationMenu", "seconds 1", "click PlayerHud.CreationSubMenuOpen 6", "click UiCreationSelectHandler@Bicycle.SelectCreation", "seconds 1", "press UICancel/Back", "seconds 1");
             Assert.Equal(20, me.GetCoins);
             var bike = Object.FindObjectOfType<MyScripts.GameDesign.Vehicles.VehicleLandController>();
