@@ -293,10 +293,13 @@ namespace Tests
             window = Run("click PlayerHud.VehicleRefuelCall", "screen");
             Assert.Contains("uiSailingMsgText: The tank is full.", window);
             Assert.Contains("uiSailingBoatFuel: 100 / 100", window);
-            Run("click PlayerHud.SailingSelectDestiny 0", "click PlayerHud.SailingStartTravel");
+            Assert.Contains("uiSailingDestinyName: Your island", Run("click PlayerHud.SailingSelectDestiny 0", "screen"));
+            Assert.True(Get<UnityEngine.UI.Button>(game.GetPlayerHud, "uiSailingDestinyTravelBtn").interactable);
+            Run("click PlayerHud.SailingStartTravel");
             Assert.True(Host.FramesUntil(() => game.GetGameState == GameState.Playing && Me.z < 100f, 3000));
             UntilPlaying();
             Assert.Equal(new Vector3(0f, 1f, 40f), Me); // the island's pier
+            Assert.Equal((70f, 80f), (Boat.GetFuelLeft, Boat.GetResistanceLeft));
             Assert.Equal(1, Stat(PlayerStat.BoatTravels)); // trips home are not counted
         }
         [Fact]

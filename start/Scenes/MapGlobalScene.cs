@@ -198,7 +198,7 @@ namespace Start
                 Kit.Array(house, f, 3);
         }
 
-        /// <summary>Where players appear: the player island (its sub-map scene, a spawn point outdoors).</summary>
+        /// <summary>Where players appear: the player island (its sub-map scene, a spawn point outdoors, what sailing home costs).</summary>
         private static void SpawnPoints(GameManager game)
         {
             var spawns = (PlayerSpawnPointData[])Kit.Array(game, "playerSpawnList", 1);
@@ -207,6 +207,8 @@ namespace Start
             spawns[0].SpawnPointsTransform = new[] { Spawn("PlayerIslandSpawn0", 0f) };
             spawns[0].SpawnSceneAmbientType = new[] { SceneAmbientType.Outdoor };
             spawns[0].BoatToRePosition = "PlayerIslandPier";
+            // The boat sails home from the other islands: the trip back costs what the trip to Coral Island does.
+            (spawns[0].BoatSailAvailable, spawns[0].TravelFuelCosts, spawns[0].TravelAttrition) = (true, 30f, 20f);
             Kit.Set(game, "_multiplayerSpawnPlaces", new[] { Spawn("HomeSpawn0", 5f), Spawn("HomeSpawn1", 7f) });
         }
 
