@@ -85,7 +85,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13_RebasingAChestMovesItForFree()
+        public void J13_RebasingAChestAndTheHouseMovesThemForFree()
         {
             GameManager game = Begin();
             BuildChest(6f, 20f);
@@ -95,9 +95,15 @@ namespace Tests
             Aim(8f, 22f);
             Run("press Action", "seconds 1");
             Assert.Equal((8f, 22f), (Mathf.Round(chest.transform.position.x), Mathf.Round(chest.transform.position.z)));
+            Run("goto PlayerHouse", "seconds 1", "press RebaseObj", "frames 2");
+            Assert.Equal(GameState.CreationBuild, game.GetGameState);
+            Aim(20f, 20f);
+            Run("press Action", "seconds 1");
+            Assert.Equal(GameState.Playing, game.GetGameState);
             Assert.Equal((150, 2), (Coins, Held("plank")));
-            Vector3 saved = SavedChest(SavedWorld()).GetPosition();
-            Assert.Equal((8f, 22f), (Mathf.Round(saved.x), Mathf.Round(saved.z)));
+            SaveDataWorld world = SavedWorld();
+            Vector3 saved = SavedChest(world).GetPosition(), house = world.GetHousePosition;
+            Assert.Equal((8f, 22f, 20f, 20f), (Mathf.Round(saved.x), Mathf.Round(saved.z), Mathf.Round(house.x), Mathf.Round(house.z)));
         }
 
         [Fact]

@@ -109,9 +109,14 @@ namespace Start
             Kit.Set(Kit.Find<GameEventsManager>(), "_gameEventsList", Kit.Asset<GameEventDataList>("GameEvents", ("EventsList", new GameEventData[0])));
             var saveButton = Kit.Get<UnityEngine.UI.Button>(menu, "_saveGameButton").gameObject;
             if (!saveButton.GetComponent<UiButtonAnimator>()) saveButton.AddComponent<UiButtonAnimator>();
-            // The player's house: a building the player can rebase, shown by its pre-view in the creation menu.
-            Kit.Set(game, "_playerHouseCreationData", Kit.Asset<CreationData>("PlayerHouse", ("nameId", "playerHouse"), ("propIdLinked", 0)));
-            Kit.Object("0", Kit.Get<Transform>(hud, "uiCreationPreVizParent"));
+            // The player's house: a building the player can rebase, shown by its pre-view in the creation menu (the house's
+            // shape, its levels' buildings in it; off until the house is rebased), placed on the terrain outdoors.
+            Kit.Set(game, "_playerHouseCreationData", Kit.Asset<CreationData>("PlayerHouse", ("nameId", "playerHouse"), ("propIdLinked", 0),
+                ("buildRegion", CreationRegion.ExteriorEnabled), ("propLayersToBuild", (LayerMask)(1 << GameLayers.Terrain))));
+            var houseManager = Kit.Find<PlayerHouseManager>();
+            var houseView = PreView(hud, "0", Kit.Get<Transform>(houseManager, "_playerHouseParent").GetComponent<BoxCollider>());
+            houseView.SetActive(false);
+            Kit.Into(houseView, houseManager, "_creationHouseRebaseObjs");
             Kit.Get<UnityEngine.Rendering.Universal.ScriptableRendererData>(menu, "graphicsRenderer").rendererFeatures
                 .Add(ScriptableObject.CreateInstance<UnityEngine.Rendering.Universal.ScriptableRendererFeature>());
             InventoryArea(game, hud);
@@ -190,12 +195,27 @@ namespace Start
                 Kit.Array(weather, field, n);
         }
 
-        /// <summary>The player's house: three levels, the coins each upgrade costs, their buildings and pictures.</summary>
+        /// <summary>
+        /// The player's house: three levels, the coins each upgrade costs, their buildings and pictures. It stands south-west
+        /// of the spawn: a solid box on the prop layer behind its base point (where the player stands to move it: rebase),
+        /// its levels' buildings on it.
+        /// </summary>
         private static void House(PlayerHouseManager house)
         {
             Kit.Set(house, "_upgradeCosts", new[] { 0, 1500, 4000 });
             foreach (string f in new[] { "_houseBuildings", "_upgradePictures", "_creationHouseRebaseObjs", "_wallMaterials", "_roofMaterials", "_wallPillarMaterials", "_floorMaterials" })
                 Kit.Array(house, f, 3);
+            var home = Kit.Object("PlayerHouse");
+            home.transform.position = new Vector3(-20f, 0f, -28f);
+            home.layer = GameLayers.Prop;
+            home.tag = "PropNormal";
+            var box = home.AddComponent<BoxCollider>();
+            (box.size, box.center) = (new Vector3(4f, 3f, 4f), new Vector3(0f, 1.45f, -2f));
+            var prop = home.AddComponent<InteractionHandler>();
+            Kit.Set(prop, "_special_isPlayerHouse", true);
+            Kit.Set(prop, "fixedInScene", true);
+            Kit.Set(house, "_playerHouseParent", home.transform);
+            Kit.Into(home, house, "_houseBuildings");
         }
 
         /// <summary>Where players appear: the player island (its sub-map scene, a spawn point outdoors, what sailing home costs).</summary>
@@ -259,13 +279,14 @@ namespace Start
             Kit.Set(game, "creationDataObjsList", (Kit.Get<CreationData[]>(game, "creationDataObjsList") ?? new CreationData[0]).Append(data).ToArray());
 
         /// <summary>A pre-view the HUD holds by name: the shape shown while placing (a trigger on a still body that tells the game where it fits).</summary>
-        private static void PreView(PlayerHud hud, string name, BoxCollider shape)
+        private static GameObject PreView(PlayerHud hud, string name, BoxCollider shape)
         {
             var preViz = Kit.Object(name, Kit.Get<Transform>(hud, "uiCreationPreVizParent"));
             var box = preViz.AddComponent<BoxCollider>();
             (box.size, box.center) = shape != null ? (shape.size, shape.center) : (Vector3.one * 0.5f, Vector3.up * 0.3f);
             preViz.AddComponent<Rigidbody>().isKinematic = true;
             preViz.AddComponent<CreationPreVizHandler>();
+            return preViz;
         }
 
         /// <summary>An item lying on the ground: the item prefab with its data, quantity and what is left of its resistance (a bucket's: the water it holds).</summary>
