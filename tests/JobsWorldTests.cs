@@ -53,10 +53,12 @@ namespace Tests
         public void P2_TheShopsDoorTakesThePlayerInAndOutByDayAndIsShutAtNight()
         {
             GameManager game = Play();
+            Assert.Null(GameObject.Find("ShopInterior")); // the shop's inside is off until the player goes in
             Assert.Contains("sound: Player(Clone)/audioDoorOpen", Run("goto ShopDoor 0", "frames 2", "screen"));
             Assert.Equal(GameState.GoingInsideOrOutside, game.GetGameState);
             UntilPlaying();
             Assert.Equal(new Vector3(10f, 1f, -200f), Me);
+            Assert.NotNull(GameObject.Find("ShopInterior"));
             Run("goto ShopExitDoor 0");
             UntilPlaying();
             Assert.Equal(new Vector3(10f, 1f, -27f), Me);

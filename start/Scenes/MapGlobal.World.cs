@@ -20,8 +20,8 @@ namespace Start
     {
         public const string IslandOfSixScene = "Map-IslandOfSix", Island1Scene = "Map-Island1", Island2Scene = "Map-Island2";
 
-        /// <summary>Spawn ids on the player island: 1 the house's room (revive), 2 in the shop, 3 at its door, 4 at the bridge, 10 the pier, 18 the airship's hill.</summary>
-        public const int HouseRoom = 1, ShopInside = 2, ShopOutside = 3, BridgeEnd = 4, PierArrival = 10, HillArrival = 18;
+        /// <summary>Spawn ids on the player island: 1 the house's room (revive), 2 in the shop, 3 at its door, 4 at the bridge, 5 at the house's door, 10 the pier, 18 the airship's hill.</summary>
+        public const int HouseRoom = 1, ShopInside = 2, ShopOutside = 3, BridgeEnd = 4, HouseFront = 5, PierArrival = 10, HillArrival = 18;
 
         static partial void WorldArea(GameManager game, PlayerHud hud)
         {
@@ -236,6 +236,7 @@ namespace Start
                 ("ShopInside", new Vector3(10f, 1f, -200f), SceneAmbientType.IndoorHouse),
                 ("ShopOutside", new Vector3(10f, 1f, -27f), SceneAmbientType.Outdoor),
                 ("BridgeEnd", new Vector3(93f, 1f, 0f), SceneAmbientType.Outdoor),
+                ("HouseFront", new Vector3(-25f, 1f, -30f), SceneAmbientType.Outdoor),
             };
             for (int id = points.Count; id <= HillArrival; id++)
             {
@@ -246,6 +247,7 @@ namespace Start
                 points.Add(p.name == null ? points[0] : Point(p.name, p.at));
                 ambients.Add(p.ambient);
             }
+            points[HouseFront].SetParent(Kit.Get<Transform>(Kit.Find<PlayerHouseManager>(), "_playerHouseParent"), true); // it moves with the house
             island.SpawnPointsTransform = points.ToArray();
             island.SpawnSceneAmbientType = ambients.ToArray();
             island.PoiName = string.IsNullOrEmpty(island.PoiName) ? "poi_playerIsland" : island.PoiName;
@@ -300,7 +302,8 @@ namespace Start
             Kit.Set(Zone<PoiTrigger>("OldLighthouse", new Vector3(0f, 1f, -30f), 3f), "poiId", "poi_oldLighthouse");
 
             Door("ShopDoor", new Vector3(10f, 1f, -30f), WorldScenesAndPoints.PlayerIsland, ShopInside, true);
-            Door("ShopExitDoor", new Vector3(10f, 1f, -203f), WorldScenesAndPoints.PlayerIsland, ShopOutside, false);
+            Door("ShopExitDoor", new Vector3(10f, 1f, -203f), WorldScenesAndPoints.PlayerIsland, ShopOutside, false).transform.SetParent(Interior(ShopInside, "ShopInterior"), true);
+            Door("HouseExitDoor", new Vector3(-10f, 1f, -203f), WorldScenesAndPoints.PlayerIsland, HouseFront, false).transform.SetParent(Interior(HouseRoom, "HouseRoomInterior"), true);
 
             Pond();
             FixedProp("Docks", InteractionType.SailFromDocks, new Vector3(0f, 0.5f, 46f));
@@ -342,19 +345,28 @@ namespace Start
         }
 
         /// <summary>A building's door: walking into it takes the player in (or out) to a spawn point of the map.</summary>
-        private static void Door(string name, Vector3 at, WorldScenesAndPoints map, int spawn, bool goingIn)
+        private static BuildingInteriorTrigger Door(string name, Vector3 at, WorldScenesAndPoints map, int spawn, bool goingIn)
         {
             var door = Zone<BuildingInteriorTrigger>(name, at, 1f);
             door.tag = "InOrOutTrigger";
             Kit.Set(door, "destinyWorldScenePoint", map);
             Kit.Set(door, "destinyId", spawn);
             Kit.Set(door, "goingIn", goingIn);
+            return door;
         }
 
-        /// <summary>A sub-map's scene: its interiors (none), its ground on the terrain layer and its pier.</summary>
+        /// <summary>A building's inside on the player island: the island's interiors hold it at the spawn id its door leads to.</summary>
+        private static Transform Interior(int spawn, string name)
+        {
+            var inside = Kit.Object(name);
+            Kit.Get<GameObject[]>(GameObject.Find("PlayerIslandInteriors").GetComponent<SubMapInteriorHandler>(), "sceneInteriors")[spawn] = inside;
+            return inside.transform;
+        }
+
+        /// <summary>A sub-map's scene: its interiors (none: an empty slot for its one spawn point, outdoors), its ground on the terrain layer and its pier.</summary>
         private static void OtherIsland(string name, Vector3 centre)
         {
-            Kit.Add<SubMapInteriorHandler>(name + "Interiors");
+            Kit.Set(Kit.Add<SubMapInteriorHandler>(name + "Interiors"), "sceneInteriors", new GameObject[1]);
             Point(name + "Pier", centre + new Vector3(0f, 0f, 5f));
             FixedProp(name + "Docks", InteractionType.SailFromDocks, centre + new Vector3(0f, 0.5f, 4f));
             var ground = Kit.Add<BoxCollider>(name + "Ground");

@@ -198,7 +198,7 @@ namespace Start
         /// <summary>
         /// The player's house: three levels, the coins each upgrade costs, their buildings and pictures. It stands south-west
         /// of the spawn: a solid box on the prop layer behind its base point (where the player stands to move it: rebase),
-        /// its levels' buildings on it.
+        /// its levels' buildings and its door on the west side (into its room, spawn id 1) on it.
         /// </summary>
         private static void House(PlayerHouseManager house)
         {
@@ -216,6 +216,7 @@ namespace Start
             Kit.Set(prop, "fixedInScene", true);
             Kit.Set(house, "_playerHouseParent", home.transform);
             Kit.Into(home, house, "_houseBuildings");
+            Door("HouseDoor", new Vector3(-22.5f, 1f, -30f), WorldScenesAndPoints.PlayerIsland, HouseRoom, true).transform.SetParent(home.transform, true);
         }
 
         /// <summary>Where players appear: the player island (its sub-map scene, a spawn point outdoors, what sailing home costs).</summary>
@@ -240,10 +241,12 @@ namespace Start
             return t;
         }
 
-        /// <summary>The player island's own scene: its interiors hand themselves to GameManager.</summary>
+        /// <summary>The player island's own scene: its interiors (by spawn id, off until the player goes in) hand themselves to GameManager.</summary>
         private static void PlayerIsland()
         {
-            Kit.Add<SubMapInteriorHandler>("PlayerIslandInteriors");
+            var interiors = Kit.Add<SubMapInteriorHandler>("PlayerIslandInteriors");
+            Kit.Set(interiors, "_enableAllInteriorsForOnline", false);
+            Kit.Set(interiors, "sceneInteriors", new GameObject[GameManager.Instance.GetPlayerSpawnList[0].SpawnPointsTransform.Length]);
             Kit.Object("PlayerIslandPier");
             // The ground: a wide solid box on the terrain layer, its top at height 0.
             var ground = Kit.Add<BoxCollider>("Ground");
