@@ -53,10 +53,12 @@ namespace Tests
         public void P2_TheShopsDoorTakesThePlayerInAndOutByDayAndIsShutAtNight()
         {
             GameManager game = Play();
+            Assert.Null(GameObject.Find("ShopInterior")); // the shop's inside is off until the player goes in
             Assert.Contains("sound: Player(Clone)/audioDoorOpen", Run("goto ShopDoor 0", "frames 2", "screen"));
             Assert.Equal(GameState.GoingInsideOrOutside, game.GetGameState);
             UntilPlaying();
             Assert.Equal(new Vector3(10f, 1f, -200f), Me);
+            Assert.NotNull(GameObject.Find("ShopInterior"));
             Run("goto ShopExitDoor 0");
             UntilPlaying();
             Assert.Equal(new Vector3(10f, 1f, -27f), Me);
@@ -226,9 +228,12 @@ namespace Tests
         {
             GameManager game = Play();
             var me = game.GetPlayerCharacterData;
-            Run("press CreationMenu", "seconds 1", "click PlayerHud.CreationSubMenuOpen 6", "click UiCreationSelectHandler@Garage.SelectCreation");
+            Run("goto BuildingSite", "seconds 1"); // the mouse on a free spot of the site before the garage is picked
             Vector3 at = MyScripts.GameDesign.CameraSystem.CameraController.Instance.GetMyCamera.WorldToScreenPoint(new Vector3(22f, 0.2f, 28f));
-            Run($"mouse {(int)at.x} {(int)at.y}", "frames 2", "press Action", "seconds 1", "press UICancel/Back", "seconds 1", "press UICancel/Back", "seconds 1");
+            Run($"mouse {(int)at.x} {(int)at.y}", "press CreationMenu", "seconds 1", "click PlayerHud.CreationSubMenuOpen 6", "click UiCreationSelectHandler@Garage.SelectCreation");
+            Run("frames 2", "press Action", "seconds 1");
+            Assert.Equal(80, me.GetCoins); // placed at the first press
+            Run("press UICancel/Back", "seconds 1", "press UICancel/Back", "seconds 1");
             Run("press CreationMenu", "seconds 1", "click PlayerHud.CreationSubMenuOpen 6", "click UiCreationSelectHandler@Bicycle.SelectCreation", "seconds 1", "press UICancel/Back", "seconds 1");
             Assert.Equal(20, me.GetCoins);
             var bike = Object.FindObjectOfType<MyScripts.GameDesign.Vehicles.VehicleLandController>();
@@ -290,10 +295,13 @@ namespace Tests
             window = Run("click PlayerHud.VehicleRefuelCall", "screen");
             Assert.Contains("uiSailingMsgText: The tank is full.", window);
             Assert.Contains("uiSailingBoatFuel: 100 / 100", window);
-            Run("click PlayerHud.SailingSelectDestiny 0", "click PlayerHud.SailingStartTravel");
+            Assert.Contains("uiSailingDestinyName: Your island", Run("click PlayerHud.SailingSelectDestiny 0", "screen"));
+            Assert.True(Get<UnityEngine.UI.Button>(game.GetPlayerHud, "uiSailingDestinyTravelBtn").interactable);
+            Run("click PlayerHud.SailingStartTravel");
             Assert.True(Host.FramesUntil(() => game.GetGameState == GameState.Playing && Me.z < 100f, 3000));
             UntilPlaying();
             Assert.Equal(new Vector3(0f, 1f, 40f), Me); // the island's pier
+            Assert.Equal((70f, 80f), (Boat.GetFuelLeft, Boat.GetResistanceLeft));
             Assert.Equal(1, Stat(PlayerStat.BoatTravels)); // trips home are not counted
         }
         [Fact]
