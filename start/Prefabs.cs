@@ -45,6 +45,7 @@ namespace Start
             Kit.Models(player, "graphicsForFemale", 1);
             Kit.Models(player, "hairGraphics", 3);
             Kit.Set(player, "_hatsPositions", new Vector3[3]);
+            Kit.Into(Kit.Get<GameObject>(player, "ui3dTextWindow"), player, "ui3dText"); // the message over the head sits in its window, which hides it
             // The buffs that change by themselves (PlayerBuffs order), per second of game time: hunger and thirst grow.
             Kit.Set(player, "buffersDecreaseSpeed", new[] { 0f, 0.1f, 0.1f, 0f, 0f, 0f });
             PlayerWorld(go, body, player);

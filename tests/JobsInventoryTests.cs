@@ -67,6 +67,7 @@ namespace Tests
             screen = Run("screen");
             Assert.Contains("ui3dText: My bag is full.", screen);
             Assert.Contains("sound: PlayerHud/audioItemCantUse", screen);
+            Assert.DoesNotContain("ui3dText", Run("seconds 5", "screen")); // the message over the head goes after a while
             Walk("apple");
             screen = Run("press Inventory", "screen");
             Assert.Contains("uiInventoryBagLevelCurrent: 10", screen);
