@@ -115,7 +115,7 @@ namespace Tests
             Assert.Contains("sound: PlayerHud/audioItemCantUse", Run("click PlayerHud.Storage_EditName true", "click PlayerHud.Storage_ChangeName", "screen"));
             Assert.Contains("uiStorageTitleText: Seeds", Run("click PlayerHud.Storage_EditName true", "type uiStorageEditChestInput Seeds",
                 "click PlayerHud.Storage_ChangeName", "screen"));
-            Run("press Interaction", "frames 3");
+            Assert.DoesNotContain("uiStorage", Run("press Interaction", "frames 3", "screen")); // closed, the storage window shows nothing of it
             Assert.Equal(GameState.Playing, game.GetGameState);
 
             PropSaveData saved = SavedChest(SavedWorld());

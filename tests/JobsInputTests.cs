@@ -38,22 +38,24 @@ namespace Tests
         {
             NewGame();
             Run("seconds 1");
-            foreach ((string key, GameState state, string window) in new[] { ("Quests", GameState.QuestsMode, "uiQuestsWindow"),
-                ("Stats", GameState.StatsMode, "uiStatsWindow"), ("Inventory", GameState.InventoryMode, "uiInventoryWindow"),
-                ("Skills", GameState.SkillsMode, "uiSkillsWindow"), ("Messages", GameState.MessagesMode, "uiMessagesWindow"),
-                ("Map", GameState.MapMode, "uiMapWindow"), ("Calendar", GameState.CalendarMode, "uiCalendarWindow"),
-                ("Diary", GameState.DiaryMode, "uiDiaryWindow"), ("Relationships", GameState.RelationshipMode, "uiRelationshipsWindow"),
-                ("Finance", GameState.FinanceMode, "uiFinanceWindow"), ("StaffWindow", GameState.StaffWindowMode, "_uiStaffWindow") })
+            // What a window lists (its rows, a line of it) shows while it is open, and only then.
+            foreach ((string key, GameState state, string window, string row) in new[] { ("Quests", GameState.QuestsMode, "uiQuestsWindow", "uiQuestName: A new life"),
+                ("Stats", GameState.StatsMode, "uiStatsWindow", "playerName: Ana"), ("Inventory", GameState.InventoryMode, "uiInventoryWindow", "uiInventoryBagLevelCurrent"),
+                ("Skills", GameState.SkillsMode, "uiSkillsWindow", "skillXpProgress0: "), ("Messages", GameState.MessagesMode, "uiMessagesWindow", null),
+                ("Map", GameState.MapMode, "uiMapWindow", null), ("Calendar", GameState.CalendarMode, "uiCalendarWindow", "uiDayText: 30"),
+                ("Diary", GameState.DiaryMode, "uiDiaryWindow", null), ("Relationships", GameState.RelationshipMode, "uiRelationshipsWindow", "uiNpcName: Elder"),
+                ("Finance", GameState.FinanceMode, "uiFinanceWindow", "CoinsLeft: 200"), ("StaffWindow", GameState.StaffWindowMode, "_uiStaffWindow", null) })
             {
-                Press(key);
+                string open = Press(key);
                 Assert.Equal((state, true), (State, Shown(window)));
-                Press(key); // the same key closes it (StaffWindow too, not jumping to the catalogue)
+                string closed = Press(key); // the same key closes it (StaffWindow too, not jumping to the catalogue)
                 Assert.Equal((GameState.Playing, false), (State, Shown(window)));
+                if (row != null) Assert.Equal((true, false), (open.Contains(row), closed.Contains(row)));
             }
             // The catalogue has no key: its HUD tab opens it, Back closes it.
-            Run("click PlayerHud.PlayerMenusToggle 11", "frames 20");
+            Assert.Contains("uiCataloguePagesCount: 1 / 2", Run("click PlayerHud.PlayerMenusToggle 11", "frames 20", "screen"));
             Assert.Equal((GameState.CatalogueWindow, true), (State, Shown("_uiCatalogueWindow")));
-            Press("UICancel/Back");
+            Assert.DoesNotContain("uiCataloguePagesCount", Press("UICancel/Back"));
             Assert.Equal(GameState.Playing, State);
             // From one window straight to another; Back closes; the in-game menu key opens the last one again.
             Press("Stats");

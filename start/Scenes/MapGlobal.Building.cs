@@ -33,15 +33,39 @@ namespace Start
             // The creation menu's tabs sit in its window, so their buttons wake (and check what they cost) when it opens.
             var window = Kit.Get<GameObject>(hud, "uiCreationWindow");
             foreach (UiCreationData tab in Kit.Get<UiCreationData[]>(hud, "uiCreationDataList")) Kit.Into(window, tab, "uiContentWindow");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiCreationReqItemsWindow"), hud, "uiCreationItemDescription", "uiCreationReqItemsObj", "uiCreationReqItemsPic",
+                "uiCreationReqItemsName", "uiCreationReqItemsQty");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiCreationOutsidePropertyWindow"), hud, "_uiCreationOutsidePropertyParent");
+            Kit.Into(window, hud, "uiCreationInsidePropertyWindow", "uiCreationOutsidePropertyWindow", "uiCreationReqItemsWindow", "uiCreationScrollRect", "uiCreationMenuText");
             MenuProp(game, hud, Prefabs.Chest, Prefabs.ChestData);
             MenuProp(game, hud, Prefabs.Shop, Prefabs.ShopData);
-            // What the windows hold (shown only while they are open): the ATM's, the trade's, the house upgrade's.
+            // What the windows hold (shown only while they are open): the ATM's, the trades', the shop's, the storage's, the house upgrade's.
             Kit.Into(Kit.Get<GameObject>(hud, "_uiBankingWindow"), hud, "_uiBankingPlayerCoins", "_uiBankingStoredCoins", "_uiBankingInterest",
                 "_uiBankingDepositBtn", "_uiBankingWithdrawBtn");
             Kit.Into(Kit.Get<GameObject>(hud, "_uiBankingCheckWindow"), hud, "_uiBankingCheckTitle", "_uiBankingSlider", "_uiBankingAmountCheck");
             Kit.Into(Kit.Get<GameObject>(hud, "uiTradeWindow"), hud, "uiTradeInvBagLevelCurrent", "uiTradeInvBagLevelMax", "uiTradeInvCoins",
                 "uiTradeInventoryParent", "uiTradeChestParent", "uiTradeDetailsWindow", "_uiTradeItemsValue", "_uiTradeQtySlider", "_uiTradeQtyText",
                 "_uiTradeQtyBg", "uiTradeRealValueTxt", "uiTradeWorthValueLabel", "uiTradeBuyButton", "uiTradeSellButton");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiTradeDetailsWindow"), Kit.Get<UiItemDetails>(hud, "uiTradeDetailsData"));
+            Kit.Into(Kit.Get<GameObject>(hud, "uiTradeVehicleDetailsWindow"), hud, "uiTradeVehicleBuyBtn", "uiTradeVehicleName", "uiTradeVehicleType",
+                "uiTradeVehicleFuel", "uiTradeVehicleResistance", "uiTradeVehicleCosts", "uiTradeVehicleDescr", "uiTradeVehiclePicture");
+            var vehicles = Kit.Get<GameObject>(hud, "uiTradeVehicleWindow"); // closed until a seller of vehicles opens it
+            Kit.Into(vehicles, hud, "uiTradeVehicleListParent", "uiTradeVehicleDetailsWindow", "uiTradeVehicleConfirmBoat", "uiTradeVehicleConfirmBuy",
+                "uiTradeVehicleBoatBought", "uiTradeVehicleBoughtWindow", "uiTradeVehiclePlayerCoins");
+            vehicles.SetActive(false);
+            Kit.Into(Kit.Get<GameObject>(hud, "uiShopItemDetailsWindow"), Kit.Get<UiItemDetails>(hud, "uiShopDetailsData"));
+            Kit.Into(Kit.Get<GameObject>(hud, "uiShopWindow"), hud, "uiShopDetailsWindow", "uiShopItemsWindow", "uiShopItemDetailsWindow", "uiShopCoinsToCollect",
+                "uiShopCoinsButton", "uiShopIconsSelectOptions", "uiShopColorsSelectOptions", "uiShopCloseToggle", "uiShopOpenToggle", "uiShopColorsImg",
+                "uiShopInventoryParent", "uiShopChestParent", "uiShopInvBagLevelCurrent", "uiShopInvBagLevelMax", "uiShopChestBagLevelCurrent",
+                "uiShopChestBagLevelMax", "uiShopAddToInventoryButton", "uiShopAddToChestButton", "uiShopAddToInventoryButtonAll", "uiShopAddToChestButtonAll",
+                "uiShopColorButtons", "uiShopOpenButton", "uiShopCloseButton", "_uiPopupManagementShopItem");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiStorageDetailsWindow"), Kit.Get<UiItemDetails>(hud, "uiStorageDetailsData"));
+            Kit.Into(Kit.Get<GameObject>(hud, "_uiStorageEditWindow"), hud, "_uiStorageEditChestInput");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiStorageWindow"), hud, "uiStorageDetailsWindow", "uiStorageInventoryParent", "uiStorageChestParent",
+                "uiStorageInvBagLevelCurrent", "uiStorageInvBagLevelMax", "uiStorageChestBagLevelCurrent", "uiStorageChestBagLevelMax",
+                "uiStorageAddToInventoryButton", "uiStorageAddToChestButton", "uiStorageAddToInventoryButtonAll", "uiStorageAddToChestButtonAll",
+                "_uiStorageEditWindow", "_uiStorageTitleText", "_uiStorageEditNameBtn", "_uiStorageItemSelQty", "_uiStorageSlider", "_uiStorageActions",
+                "_uiPopupManagementStorageItem");
             var house = Kit.Find<PlayerHouseManager>();
             Kit.Into(Kit.Get<GameObject>(house, "_uiCanvas"), house, "_uiLevelText", "_uiCostsText", "_uiPlayerCoinsText", "_uiUpgradePicture", "_uiMaxLevelWindow");
             // The shop window's buttons: its tabs (details, items, staff), open, closed, and the coins the tourists paid.

@@ -26,6 +26,13 @@ namespace Start
             Creatures(game, hud);
             Tourists();
             StaffWindow(hud);
+            // The animal's and the pet's menus: their details and rename windows (opened in turn with the options window) hold their widgets.
+            foreach (string kind in new[] { "Animal", "Pet" })
+            {
+                Kit.Into(Kit.Get<GameObject>(hud, "ui" + kind + "DetailsWindow"), hud, "ui" + kind + "Name", "ui" + kind + "Picture", "ui" + kind + "Description",
+                    "ui" + kind + "Happiness", "ui" + kind + "Age", "_ui" + kind + "GrowthOrItemBar");
+                Kit.Into(Kit.Get<GameObject>(hud, "ui" + kind + "EditNameWindow"), hud, "ui" + kind + "InputName");
+            }
             Object.Instantiate(Prefabs.WaterPump, FarmPlaces["WaterPump"], Quaternion.identity).name = "WaterPump";
             // The farm's field east of the building site: level terrain at the build height (20 cm, as the site's), entered by its gate.
             var field = Kit.Add<BoxCollider>("FarmField");

@@ -37,6 +37,23 @@ namespace Start
             if (stats._statsBars == null || stats._statsBars.Length == 0) Kit.Array(hud, "_statsBars", System.Enum.GetValues(typeof(PlayerStats)).Length, stats);
             if (stats.statsList == null || stats.statsList.Length == 0) Kit.Array(hud, "statsList", 16, stats);
             Kit.Into(Kit.Get<GameObject>(hud, "uiStatsWindow"), stats);
+            Kit.Into(Kit.Get<GameObject>(hud, "uiStatsWindow"), hud, "_uiStatsAtkPower", "_uiStatsDefense");
+            // What the other player windows hold (shown only while open): the parents the HUD instantiates their rows under, and their texts.
+            Kit.Into(Kit.Get<GameObject>(hud, "uiQuestsWindow"), hud, "uiQuestCreateParent", "uiQuestDetailsWindow", "uiQuestToggleCompleteText",
+                "uiQuestTitleQuestsText", "uiQuestTitleQuestsImg", "_uiQuestShowCompleteBtn", "uiQuestPinedBtnActive", "uiQuestPinedBtnNotActive");
+            var skills = Kit.Get<UiSkillsData>(hud, "uiSkillsData"); // a skill's name and description show once it is selected
+            Kit.Into(Kit.Get<GameObject>(hud, "uiSkillDetailsTop"), skills, "skillDetailLevel");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiSkillDetailsDescr"), skills, "skillDetailDescription");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiSkillsWindow"), skills, "skillHandlers", "skillXpBars", "skillXpProgress");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiSkillsWindow"), hud, "uiSkillDetailsTop", "uiSkillDetailsDescr");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiMsgsDetailsWindow"), Kit.Get<UiMsgDetails>(hud, "uiMsgsDetails"));
+            Kit.Into(Kit.Get<GameObject>(hud, "uiMessagesWindow"), hud, "uiMsgCreateParent", "uiMsgsDetailsWindow");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiCalendarWindow"), hud, "uiCalendarParent", "_uiCalendarEventName", "_uiCalendarEventDescription", "_uiCalendarEventPicture");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiRelationshipsWindow"), hud, "uiNpcRelationshipsList", "uiNpcDetailWindow");
+            Kit.Into(Kit.Get<GameObject>(hud, "_uiCatalogueWindow"), hud, "_uiCatalogueParent", "_uiPreviousCataloguePageButton", "_uiNextCataloguePageButton",
+                "_uiCatalogueItemName", "_uiCatalogueItemDescription", "_uiCataloguePagesCount");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiDiaryWindow"), hud, "_diaryText", "_diaryImg");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiFinanceWindow"), Kit.Get<UiFinanceData>(hud, "uiFinanceData"));
             // The debug window (F1, once cheats are on): its toggles, fields, item list and multiplayer panel show only while it is open.
             Kit.Into(Kit.Get<GameObject>(game, "debugUiWindow"), game, "debugToggle", "debugItemInput", "debugItemQtyInput", "debugSkillIdInput",
                 "debugCoinsInput", "debugItemIds", "debugFreeBuild", "debugSuperDamage", "debugAnimalGrow", "debugAnimalItemFast", "debugCowGiveMilkFast",

@@ -81,7 +81,7 @@ namespace Start
             }
         }
 
-        /// <summary>What the chat, sleep, quest-details and relationship windows hold (they show only while open).</summary>
+        /// <summary>What the chat, sleep, quest-details, relationship and wedding calendar windows hold (they show only while open).</summary>
         private static void Windows(PlayerHud hud)
         {
             GameObject Window(string field) => Kit.Get<GameObject>(hud, field);
@@ -97,6 +97,7 @@ namespace Start
             Kit.Into(Window("uiNewSkillLvUpWindow"), hud, "uiSkillLvUpName");
             Window("uiNewSkillLvUpWindow").SetActive(false);
             Kit.Into(Window("uiNpcDetailWindow"), hud, "uiNpcDetailName", "uiNpcDetailRelPoints", "uiNpcDetailDescription", "uiNpcDetailFavFood", "uiNpcDetailPicture");
+            Kit.Into(Window("_uiWeddingCalendar"), hud, "_uiWeddingParent", "_uiWeddingEventName", "_uiWeddingEventDescription", "_uiWeddingEventPicture", "_uiWeddingDateConfirmBtn");
         }
 
         /// <summary>An empty object standing at that place (by name, from StoryPlaces when none is given).</summary>

@@ -122,6 +122,8 @@ namespace Start
             InputArea(game, hud);
             Kit.Wire();
             Kit.AddMissing(hud);
+            Kit.Into(Kit.Get<GameObject>(hud, "uiInventoryWindow"), hud, "uiPopupManagementItem"); // the popups just made sit in their windows
+            Kit.Into(Kit.Get<GameObject>(hud, "uiTradeWindow"), hud, "_uiPopupManagementTradeItem");
             Kit.AddMissing(Kit.Find<PlayerHouseManager>());
             Kit.Wire();
             // The sounds' clips: blank, a second long, so that a sound that plays is heard (and shown) for a second.
