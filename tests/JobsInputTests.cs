@@ -114,6 +114,9 @@ namespace Tests
             Assert.False(game.GetLocalPlayerController.IsControllable);
             Run("key F7");
             Assert.True(game.GetLocalPlayerController.IsControllable);
+            // F11 hides the HUD and shows it again.
+            Assert.DoesNotContain("uiCoinsTxt", Run("key F11", "screen"));
+            Assert.Contains("uiCoinsTxt: $700", Run("key F11", "screen"));
         }
 
         [Fact]

@@ -124,6 +124,12 @@ namespace Start
             Kit.AddMissing(hud);
             Kit.Into(Kit.Get<GameObject>(hud, "uiInventoryWindow"), hud, "uiPopupManagementItem"); // the popups just made sit in their windows
             Kit.Into(Kit.Get<GameObject>(hud, "uiTradeWindow"), hud, "_uiPopupManagementTradeItem");
+            // The HUD's windows and texts sit under its canvas object, which F11 hides and shows; its sounds, the creation
+            // pre-views and the world map's camera stay outside it.
+            Transform canvas = Kit.Get<GameObject>(hud, "uiCanvasParent").transform;
+            var outside = new[] { canvas, Kit.Get<Transform>(hud, "uiCreationPreVizParent"), Kit.Get<Transform>(hud, "_uiMapCameraParent"), Kit.Get<Camera>(hud, "_uiMapCamera").transform };
+            foreach (Transform part in hud.transform.Cast<Transform>().ToArray())
+                if (!outside.Contains(part) && !part.GetComponent<AudioSource>()) part.SetParent(canvas, false);
             Kit.AddMissing(Kit.Find<PlayerHouseManager>());
             Kit.Wire();
             // The sounds' clips: blank, a second long, so that a sound that plays is heard (and shown) for a second.
