@@ -67,7 +67,12 @@ namespace Start
                 "_uiStorageEditWindow", "_uiStorageTitleText", "_uiStorageEditNameBtn", "_uiStorageItemSelQty", "_uiStorageSlider", "_uiStorageActions",
                 "_uiPopupManagementStorageItem");
             var house = Kit.Find<PlayerHouseManager>();
-            Kit.Into(Kit.Get<GameObject>(house, "_uiCanvas"), house, "_uiLevelText", "_uiCostsText", "_uiPlayerCoinsText", "_uiUpgradePicture", "_uiMaxLevelWindow");
+            var upgradeWindow = Kit.Get<GameObject>(house, "_uiCanvas");
+            Kit.Into(upgradeWindow, house, "_uiLevelText", "_uiCostsText", "_uiPlayerCoinsText", "_uiUpgradePicture", "_uiMaxLevelWindow");
+            // The upgrade window is a pad window: while it is open its handler puts it on the pad's window stack, with no pad actions of its own.
+            var padWindow = upgradeWindow.AddComponent<MyScripts.GameCore.GamepadWindow.GamepadWindowHandler>();
+            Kit.Set(padWindow, "_windowBehaviour", upgradeWindow.AddComponent<MyScripts.GameCore.GamepadWindow.GamepadNoInteractionWindowHandler>());
+            Kit.Set(house, "_gamepadWindowHandler", padWindow);
             // The shop window's buttons: its tabs (details, items, staff), open, closed, and the coins the tourists paid.
             var shopWindow = Kit.Get<GameObject>(hud, "uiShopWindow");
             Kit.Set(hud, "uiShopMenuButton", Enumerable.Range(0, 3).Select(_ => Object.Instantiate(Prefabs.Ui<UnityEngine.UI.Button>(), shopWindow.transform)

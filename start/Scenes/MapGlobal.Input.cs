@@ -122,7 +122,8 @@ namespace Start
 
         /// <summary>
         /// The gamepad's part: the platform setter that follows the controller used last (its code per pad element), the codes' prompt
-        /// texts (CoreManager, kept from the menu), the HUD's key prompts, and the tabs that the pad's shoulder buttons step through.
+        /// texts (CoreManager, kept from the menu), the HUD's key prompts, the tabs that the pad's shoulder buttons step through, and the
+        /// windows its B closes (the pause window).
         /// </summary>
         private static void Gamepad(PlayerHud hud, GameObject menus)
         {
@@ -155,7 +156,24 @@ namespace Start
                 options[i] = new UiGamePadTabsOption { UiWindowTabs = Kit.Get<GameObject>(hud, windows[i]), UiButtonsToExecute = button,
                     UiToFocusOnOpt1 = tabs[i].gameObject, ListOfButtonsOpt1 = new Button[0] };
             }
-            Kit.Set(Kit.Find<UiGamePadHelper>(), "_uiToChangeTabs", new[] { new UiGamePadChangeTabsHelper { AliasName = "PlayerMenus", UiMainWindow = menus, UiWindowOptions = options } });
+            var helper = Kit.Find<UiGamePadHelper>();
+            Kit.Set(helper, "_uiToChangeTabs", new[] { new UiGamePadChangeTabsHelper { AliasName = "PlayerMenus", UiMainWindow = menus, UiWindowOptions = options } });
+            // The pause window: its resume button takes the pad's focus as it opens, and B presses it; first, though, B answers no to an
+            // exit check open over it.
+            var menu = Kit.Find<MainMenu>();
+            var pause = Kit.Get<MainMenuData[]>(menu, "uiMenuWindows")[1].mainWindow;
+            Button ButtonIn(GameObject window, string name, UnityEngine.Events.UnityAction click)
+            {
+                var button = Object.Instantiate(Prefabs.Ui<Button>(), window.transform).GetComponent<Button>();
+                button.name = name;
+                button.onClick.AddListener(click);
+                return button;
+            }
+            var resume = ButtonIn(pause, "BackToGameButton", menu.BackToGame);
+            Kit.Set(pause.AddComponent<UiButtonFocus>(), "_buttonToFocusOn", resume.gameObject);
+            Kit.Set(helper, "_uiToDeactivate", new[] { new UiGamePadWindowHelper { UiWindow = pause, UiButtonToActivate = resume } });
+            Kit.Set(helper, "_uiPriorityToDeactivate", new[] { "uiExitToMainMenuCheck", "uiExitGameCheck" }.Select(check => Kit.Get<GameObject>(menu, check))
+                .Select(check => new UiGamePadWindowHelper { UiWindow = check, UiButtonToActivate = ButtonIn(check, "NoButton", menu.ExitChecksClose) }).ToArray());
         }
     }
 }

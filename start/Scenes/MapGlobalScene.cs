@@ -130,7 +130,6 @@ namespace Start
             var outside = new[] { canvas, Kit.Get<Transform>(hud, "uiCreationPreVizParent"), Kit.Get<Transform>(hud, "_uiMapCameraParent"), Kit.Get<Camera>(hud, "_uiMapCamera").transform };
             foreach (Transform part in hud.transform.Cast<Transform>().ToArray())
                 if (!outside.Contains(part) && !part.GetComponent<AudioSource>()) part.SetParent(canvas, false);
-            Kit.AddMissing(Kit.Find<PlayerHouseManager>());
             Kit.Wire();
             // The sounds' clips: blank, a second long, so that a sound that plays is heard (and shown) for a second.
             foreach (AudioSource sound in Object.FindObjectsOfType<AudioSource>(true)) sound.clip ??= new AudioClip { length = 1f };
