@@ -38,22 +38,24 @@ namespace Tests
         {
             NewGame();
             Run("seconds 1");
-            foreach ((string key, GameState state, string window) in new[] { ("Quests", GameState.QuestsMode, "uiQuestsWindow"),
-                ("Stats", GameState.StatsMode, "uiStatsWindow"), ("Inventory", GameState.InventoryMode, "uiInventoryWindow"),
-                ("Skills", GameState.SkillsMode, "uiSkillsWindow"), ("Messages", GameState.MessagesMode, "uiMessagesWindow"),
-                ("Map", GameState.MapMode, "uiMapWindow"), ("Calendar", GameState.CalendarMode, "uiCalendarWindow"),
-                ("Diary", GameState.DiaryMode, "uiDiaryWindow"), ("Relationships", GameState.RelationshipMode, "uiRelationshipsWindow"),
-                ("Finance", GameState.FinanceMode, "uiFinanceWindow"), ("StaffWindow", GameState.StaffWindowMode, "_uiStaffWindow") })
+            // What a window lists (its rows, a line of it) shows while it is open, and only then.
+            foreach ((string key, GameState state, string window, string row) in new[] { ("Quests", GameState.QuestsMode, "uiQuestsWindow", "uiQuestName: A new life"),
+                ("Stats", GameState.StatsMode, "uiStatsWindow", "playerName: Ana"), ("Inventory", GameState.InventoryMode, "uiInventoryWindow", "uiInventoryBagLevelCurrent"),
+                ("Skills", GameState.SkillsMode, "uiSkillsWindow", "skillXpProgress0: "), ("Messages", GameState.MessagesMode, "uiMessagesWindow", null),
+                ("Map", GameState.MapMode, "uiMapWindow", null), ("Calendar", GameState.CalendarMode, "uiCalendarWindow", "uiDayText: 30"),
+                ("Diary", GameState.DiaryMode, "uiDiaryWindow", null), ("Relationships", GameState.RelationshipMode, "uiRelationshipsWindow", "uiNpcName: Elder"),
+                ("Finance", GameState.FinanceMode, "uiFinanceWindow", "CoinsLeft: 200"), ("StaffWindow", GameState.StaffWindowMode, "_uiStaffWindow", null) })
             {
-                Press(key);
+                string open = Press(key);
                 Assert.Equal((state, true), (State, Shown(window)));
-                Press(key); // the same key closes it (StaffWindow too, not jumping to the catalogue)
+                string closed = Press(key); // the same key closes it (StaffWindow too, not jumping to the catalogue)
                 Assert.Equal((GameState.Playing, false), (State, Shown(window)));
+                if (row != null) Assert.Equal((true, false), (open.Contains(row), closed.Contains(row)));
             }
             // The catalogue has no key: its HUD tab opens it, Back closes it.
-            Run("click PlayerHud.PlayerMenusToggle 11", "frames 20");
+            Assert.Contains("uiCataloguePagesCount: 1 / 2", Run("click PlayerHud.PlayerMenusToggle 11", "frames 20", "screen"));
             Assert.Equal((GameState.CatalogueWindow, true), (State, Shown("_uiCatalogueWindow")));
-            Press("UICancel/Back");
+            Assert.DoesNotContain("uiCataloguePagesCount", Press("UICancel/Back"));
             Assert.Equal(GameState.Playing, State);
             // From one window straight to another; Back closes; the in-game menu key opens the last one again.
             Press("Stats");
@@ -112,6 +114,9 @@ namespace Tests
             Assert.False(game.GetLocalPlayerController.IsControllable);
             Run("key F7");
             Assert.True(game.GetLocalPlayerController.IsControllable);
+            // F11 hides the HUD and shows it again.
+            Assert.DoesNotContain("uiCoinsTxt", Run("key F11", "screen"));
+            Assert.Contains("uiCoinsTxt: $700", Run("key F11", "screen"));
         }
 
         [Fact]
@@ -159,6 +164,14 @@ namespace Tests
                 Assert.Equal((GameState.SkillsMode, true), (State, Shown("uiSkillsWindow")));
                 Run("pad B", "frames 20");
                 Assert.Equal(GameState.Playing, State);
+                // Outside the windows B, X and Y do nothing amiss; Start pauses with the resume button selected, B resumes: the clock runs again.
+                Assert.DoesNotContain("Exception", Logged("pad B", "frames 20", "pad X", "frames 20", "pad Y", "frames 20"));
+                string hour = Hour(Run("pad Start", "frames 20", "screen"));
+                Assert.Equal(GameState.InGamePaused, State);
+                Assert.Contains("selected: BackToGameButton", Run("seconds 3", "screen"));
+                Run("pad B", "frames 20");
+                Assert.Equal(GameState.Playing, State);
+                Assert.NotEqual(hour, Hour(Run("seconds 5", "screen")));
             }
             finally
             {

@@ -37,6 +37,23 @@ namespace Start
             if (stats._statsBars == null || stats._statsBars.Length == 0) Kit.Array(hud, "_statsBars", System.Enum.GetValues(typeof(PlayerStats)).Length, stats);
             if (stats.statsList == null || stats.statsList.Length == 0) Kit.Array(hud, "statsList", 16, stats);
             Kit.Into(Kit.Get<GameObject>(hud, "uiStatsWindow"), stats);
+            Kit.Into(Kit.Get<GameObject>(hud, "uiStatsWindow"), hud, "_uiStatsAtkPower", "_uiStatsDefense");
+            // What the other player windows hold (shown only while open): the parents the HUD instantiates their rows under, and their texts.
+            Kit.Into(Kit.Get<GameObject>(hud, "uiQuestsWindow"), hud, "uiQuestCreateParent", "uiQuestDetailsWindow", "uiQuestToggleCompleteText",
+                "uiQuestTitleQuestsText", "uiQuestTitleQuestsImg", "_uiQuestShowCompleteBtn", "uiQuestPinedBtnActive", "uiQuestPinedBtnNotActive");
+            var skills = Kit.Get<UiSkillsData>(hud, "uiSkillsData"); // a skill's name and description show once it is selected
+            Kit.Into(Kit.Get<GameObject>(hud, "uiSkillDetailsTop"), skills, "skillDetailLevel");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiSkillDetailsDescr"), skills, "skillDetailDescription");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiSkillsWindow"), skills, "skillHandlers", "skillXpBars", "skillXpProgress");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiSkillsWindow"), hud, "uiSkillDetailsTop", "uiSkillDetailsDescr");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiMsgsDetailsWindow"), Kit.Get<UiMsgDetails>(hud, "uiMsgsDetails"));
+            Kit.Into(Kit.Get<GameObject>(hud, "uiMessagesWindow"), hud, "uiMsgCreateParent", "uiMsgsDetailsWindow");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiCalendarWindow"), hud, "uiCalendarParent", "_uiCalendarEventName", "_uiCalendarEventDescription", "_uiCalendarEventPicture");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiRelationshipsWindow"), hud, "uiNpcRelationshipsList", "uiNpcDetailWindow");
+            Kit.Into(Kit.Get<GameObject>(hud, "_uiCatalogueWindow"), hud, "_uiCatalogueParent", "_uiPreviousCataloguePageButton", "_uiNextCataloguePageButton",
+                "_uiCatalogueItemName", "_uiCatalogueItemDescription", "_uiCataloguePagesCount");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiDiaryWindow"), hud, "_diaryText", "_diaryImg");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiFinanceWindow"), Kit.Get<UiFinanceData>(hud, "uiFinanceData"));
             // The debug window (F1, once cheats are on): its toggles, fields, item list and multiplayer panel show only while it is open.
             Kit.Into(Kit.Get<GameObject>(game, "debugUiWindow"), game, "debugToggle", "debugItemInput", "debugItemQtyInput", "debugSkillIdInput",
                 "debugCoinsInput", "debugItemIds", "debugFreeBuild", "debugSuperDamage", "debugAnimalGrow", "debugAnimalItemFast", "debugCowGiveMilkFast",
@@ -107,7 +124,8 @@ namespace Start
 
         /// <summary>
         /// The gamepad's part: the platform setter that follows the controller used last (its code per pad element), the codes' prompt
-        /// texts (CoreManager, kept from the menu), the HUD's key prompts, and the tabs that the pad's shoulder buttons step through.
+        /// texts (CoreManager, kept from the menu), the HUD's key prompts, the tabs that the pad's shoulder buttons step through, and the
+        /// windows its B closes (the pause window).
         /// </summary>
         private static void Gamepad(PlayerHud hud, GameObject menus)
         {
@@ -140,7 +158,24 @@ namespace Start
                 options[i] = new UiGamePadTabsOption { UiWindowTabs = Kit.Get<GameObject>(hud, windows[i]), UiButtonsToExecute = button,
                     UiToFocusOnOpt1 = tabs[i].gameObject, ListOfButtonsOpt1 = new Button[0] };
             }
-            Kit.Set(Kit.Find<UiGamePadHelper>(), "_uiToChangeTabs", new[] { new UiGamePadChangeTabsHelper { AliasName = "PlayerMenus", UiMainWindow = menus, UiWindowOptions = options } });
+            var helper = Kit.Find<UiGamePadHelper>();
+            Kit.Set(helper, "_uiToChangeTabs", new[] { new UiGamePadChangeTabsHelper { AliasName = "PlayerMenus", UiMainWindow = menus, UiWindowOptions = options } });
+            // The pause window: its resume button takes the pad's focus as it opens, and B presses it; first, though, B answers no to an
+            // exit check open over it.
+            var menu = Kit.Find<MainMenu>();
+            var pause = Kit.Get<MainMenuData[]>(menu, "uiMenuWindows")[1].mainWindow;
+            Button ButtonIn(GameObject window, string name, UnityEngine.Events.UnityAction click)
+            {
+                var button = Object.Instantiate(Prefabs.Ui<Button>(), window.transform).GetComponent<Button>();
+                button.name = name;
+                button.onClick.AddListener(click);
+                return button;
+            }
+            var resume = ButtonIn(pause, "BackToGameButton", menu.BackToGame);
+            Kit.Set(pause.AddComponent<UiButtonFocus>(), "_buttonToFocusOn", resume.gameObject);
+            Kit.Set(helper, "_uiToDeactivate", new[] { new UiGamePadWindowHelper { UiWindow = pause, UiButtonToActivate = resume } });
+            Kit.Set(helper, "_uiPriorityToDeactivate", new[] { "uiExitToMainMenuCheck", "uiExitGameCheck" }.Select(check => Kit.Get<GameObject>(menu, check))
+                .Select(check => new UiGamePadWindowHelper { UiWindow = check, UiButtonToActivate = ButtonIn(check, "NoButton", menu.ExitChecksClose) }).ToArray());
         }
     }
 }

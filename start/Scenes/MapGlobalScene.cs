@@ -127,7 +127,14 @@ namespace Start
             InputArea(game, hud);
             Kit.Wire();
             Kit.AddMissing(hud);
-            Kit.AddMissing(Kit.Find<PlayerHouseManager>());
+            Kit.Into(Kit.Get<GameObject>(hud, "uiInventoryWindow"), hud, "uiPopupManagementItem"); // the popups just made sit in their windows
+            Kit.Into(Kit.Get<GameObject>(hud, "uiTradeWindow"), hud, "_uiPopupManagementTradeItem");
+            // The HUD's windows and texts sit under its canvas object, which F11 hides and shows; its sounds, the creation
+            // pre-views and the world map's camera stay outside it.
+            Transform canvas = Kit.Get<GameObject>(hud, "uiCanvasParent").transform;
+            var outside = new[] { canvas, Kit.Get<Transform>(hud, "uiCreationPreVizParent"), Kit.Get<Transform>(hud, "_uiMapCameraParent"), Kit.Get<Camera>(hud, "_uiMapCamera").transform };
+            foreach (Transform part in hud.transform.Cast<Transform>().ToArray())
+                if (!outside.Contains(part) && !part.GetComponent<AudioSource>()) part.SetParent(canvas, false);
             Kit.Wire();
             // The sounds' clips: blank, a second long, so that a sound that plays is heard (and shown) for a second.
             foreach (AudioSource sound in Object.FindObjectsOfType<AudioSource>(true)) sound.clip ??= new AudioClip { length = 1f };
