@@ -40,16 +40,11 @@ namespace Tests
             Run("seconds 8", "goto bugNet 0", "seconds 0.5", "press Quickslot4", "frames 3", "goto ButterflyMeadow 8");
             Assert.True(Host.FramesUntil(() => GameObject.Find("Insect_butterfly(Clone)") != null, 900));
             Run("goto Insect_butterfly(Clone)", "press Action 3", "seconds 4", "goto Item(Clone) 0", "seconds 1");
-            string failed = "";
-            LogCallback listen = (message, _, type) => failed += type == LogType.Exception ? message + "\n" : "";
-            Application.logMessageReceived += listen;
-            try
+            Assert.DoesNotContain("Exception", Logged(() =>
             {
                 Assert.Contains("uiSpProfileNames0: Ana", SaveAndExitToMenu());
                 Boot();
-            }
-            finally { Application.logMessageReceived -= listen; }
-            Assert.Equal("", failed);
+            }));
             string slots = Run("click MainMenu.OpenMenuWindow 2", "screen");
             Assert.Contains("uiSpProfileNames0: Ana", slots);
             Assert.Contains("uiSpPlayerLevel0: 1", slots);

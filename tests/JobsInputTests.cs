@@ -20,17 +20,6 @@ namespace Tests
         /// <summary>A key pressed, then a pause past the game's half-second input guard.</summary>
         private static string Press(string action) => Run("press " + action, "frames 20", "screen");
 
-        /// <summary>Runs the commands; answers what the game logged meanwhile.</summary>
-        private static string Logged(params string[] commands)
-        {
-            string log = "";
-            LogCallback listen = (msg, _, _) => log += msg + "\n";
-            Application.logMessageReceived += listen;
-            try { Run(commands); }
-            finally { Application.logMessageReceived -= listen; }
-            return log;
-        }
-
         private static string Hour(string screen) => screen.Split('\n').First(l => l.StartsWith("uiHourTxt: "));
 
         [Fact]

@@ -26,5 +26,19 @@ namespace Tests
             foreach (string command in commands) answer = Program.Run(command);
             return answer;
         }
+
+        /// <summary>Does what is asked; answers what the game logged meanwhile.</summary>
+        protected static string Logged(System.Action act)
+        {
+            string log = "";
+            LogCallback listen = (msg, _, _) => log += msg + "\n";
+            Application.logMessageReceived += listen;
+            try { act(); }
+            finally { Application.logMessageReceived -= listen; }
+            return log;
+        }
+
+        /// <summary>Runs the commands; answers what the game logged meanwhile.</summary>
+        protected static string Logged(params string[] commands) => Logged(() => Run(commands));
     }
 }

@@ -36,7 +36,7 @@ namespace Start
             var dropCoins = Kit.Get<GameObject>(hud, "_uiDropCoinsWindow");
             Kit.Into(dropCoins, hud, "_uiDropCoinsPlayer", "_uiDropCoinsToDrop", "_uiDropCoinsSlider");
             Kit.Into(window, hud, "uiItemCreateParent", "uiItemDetailsWindow", "uiInventoryEquippedImg", "uiInventoryBagLevelCurrent",
-                "uiInventoryBagLevelMax", "uiInventoryCoins", "uiPromptToDeleteItem", "uiPopupManagementItem", "uiInventorySubMenuBtns",
+                "uiInventoryBagLevelMax", "uiInventoryCoins", "uiPromptToDeleteItem", "uiInventorySubMenuBtns",
                 "uiInventorySubMenuImgs", "uiInventorySubMenuTitle", "_uiInventoryDropBtn", "_uiInventoryDeleteItemBtn",
                 "_uiInventoryDropCoinBtn", "_uiInventoryQtyDropSel", "_uiInventoryDropSlider", "_uiInventoryShowDetails", "_uiDropCoinsWindow");
 

@@ -212,17 +212,13 @@ namespace Start
             Kit.Set(house, "_upgradeCosts", new[] { 0, 1500, 4000 });
             foreach (string f in new[] { "_houseBuildings", "_upgradePictures", "_creationHouseRebaseObjs", "_wallMaterials", "_roofMaterials", "_wallPillarMaterials", "_floorMaterials" })
                 Kit.Array(house, f, 3);
-            var home = Kit.Object("PlayerHouse");
-            home.transform.position = new Vector3(-20f, 0f, -28f);
-            home.layer = GameLayers.Prop;
-            home.tag = "PropNormal";
-            var box = home.AddComponent<BoxCollider>();
+            var home = FixedProp("PlayerHouse", InteractionType.NoInteraction, new Vector3(-20f, 0f, -28f));
+            home.gameObject.tag = "PropNormal";
+            var box = home.GetComponent<BoxCollider>();
             (box.size, box.center) = (new Vector3(4f, 3f, 4f), new Vector3(0f, 1.45f, -2f));
-            var prop = home.AddComponent<InteractionHandler>();
-            Kit.Set(prop, "_special_isPlayerHouse", true);
-            Kit.Set(prop, "fixedInScene", true);
+            Kit.Set(home, "_special_isPlayerHouse", true);
             Kit.Set(house, "_playerHouseParent", home.transform);
-            Kit.Into(home, house, "_houseBuildings");
+            Kit.Into(home.gameObject, house, "_houseBuildings");
             Door("HouseDoor", new Vector3(-22.5f, 1f, -30f), WorldScenesAndPoints.PlayerIsland, HouseRoom, true).transform.SetParent(home.transform, true);
         }
 
