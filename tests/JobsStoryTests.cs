@@ -441,6 +441,8 @@ namespace Tests
             Run("press Pause", "click MainMenu.InGameSaveGame", "click MainMenu.ExitToMainMenuConfirm", "seconds 3", "click MainMenu.SelectProfileSp 0", "click MainMenu.ContinueSavedGame");
             Assert.True(Host.FramesUntil(() => NpcManager.Instance != null && NpcManager.Instance.GetNpcController(CharacterIds.Herbalist) != null, 5000));
             Assert.True(Vector3.Distance(GameObject.Find("MarriedHome").transform.position, NpcManager.Instance.GetNpcController(CharacterIds.Herbalist).transform.position) < 2f);
+            Run("seconds 3", "goto Herbalist(Clone)", "seconds 1", "press Interaction", "seconds 2"); // the spouse's greeting, by the hour
+            Assert.Contains(Shown("uiChatText"), new[] { "Good morning, dear! I made you some tea.", "Back for lunch? The garden is doing well.", "Welcome home. Let's rest, it was a long day." });
         }
 
         [Fact]

@@ -181,6 +181,8 @@ namespace Start
                 Chat(NpcInteractionResult.BirthdayGift_2, "gift_2"), Chat(NpcInteractionResult.DefaultWaiting, "waiting"),
                 Chat(NpcInteractionResult.WeddingProposal_Yes, "weddingYes"), Chat(NpcInteractionResult.WeddingProposal_No, "weddingNo"),
                 Chat(NpcInteractionResult.Event_TownFestival, "festival"), Chat(NpcInteractionResult.Event_WeddingCongrats, "weddingCongrats"),
+                Chat(NpcInteractionResult.Married_Morning, "marriedMorning"), Chat(NpcInteractionResult.Married_Afternoon, "marriedAfternoon"),
+                Chat(NpcInteractionResult.Married_Evening, "marriedEvening"), Chat(NpcInteractionResult.Married_Remembered, "marriedRemembered"),
             };
             for (int i = 0; i < 4; i++) chats.Add(Chat(NpcInteractionResult.BgChat_0 + i, "chat_" + i));
             return chats.ToArray();
