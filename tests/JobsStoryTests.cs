@@ -490,12 +490,14 @@ namespace Tests
             Assert.Equal(hour + 10, Game.GetCurrentDate.hour);
             Assert.Equal("Good morning!", Shown("uiSleepingWokeUpWindowLabel"));
             Assert.True(Quest(9).IsCompleted);
+            Assert.Equal("A good night's sleep", Shown("uiQuestMsgName")); // its pop-up, for a few seconds
             PlayerManager.Instance.LoadProfiles();
             SaveDataWorld saved = PlayerManager.Instance.GetTempSpSavedWorldData[0];
             Assert.Equal(hour + 10, saved.GetCurrentDate.hour);
             Assert.True(saved.CheckIfQuestIsCompleted(9));
-            Run("click PlayerHud.SleepingHoursCancel", "seconds 1");
+            Run("click PlayerHud.SleepingHoursCancel", "seconds 5");
             Assert.Equal(GameState.Playing, Game.GetGameState);
+            Assert.Empty(Shows("uiQuestMsgTitle", "uiQuestMsgName"));
         }
 
         [Fact]

@@ -81,7 +81,7 @@ namespace Start
             }
         }
 
-        /// <summary>What the chat, sleep, quest-details, relationship and wedding calendar windows hold (they show only while open).</summary>
+        /// <summary>What the chat, sleep, quest-details, relationship and wedding calendar windows and the pop-ups hold (they show only while open).</summary>
         private static void Windows(PlayerHud hud)
         {
             GameObject Window(string field) => Kit.Get<GameObject>(hud, field);
@@ -98,6 +98,9 @@ namespace Start
             Window("uiNewSkillLvUpWindow").SetActive(false);
             Kit.Into(Window("uiNpcDetailWindow"), hud, "uiNpcDetailName", "uiNpcDetailRelPoints", "uiNpcDetailDescription", "uiNpcDetailFavFood", "uiNpcDetailPicture");
             Kit.Into(Window("_uiWeddingCalendar"), hud, "_uiWeddingParent", "_uiWeddingEventName", "_uiWeddingEventDescription", "_uiWeddingEventPicture", "_uiWeddingDateConfirmBtn");
+            Kit.Into(Window("uiQuestMsgShow"), hud, "uiQuestMsgTitle", "uiQuestMsgName"); // the pop-ups: a quest's news, a new message, a place's name
+            Kit.Into(Window("uiMessagesShowUi"), hud, "uiMessagesName");
+            Kit.Into(Window("uiPoiTrigger"), hud, "uiPoiTriggerMsg");
         }
 
         /// <summary>An empty object standing at that place (by name, from StoryPlaces when none is given).</summary>

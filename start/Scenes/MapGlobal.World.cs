@@ -110,9 +110,11 @@ namespace Start
             Offer(game, Prefabs.BicycleBuild);
             GroundItem("repairKit", new Vector3(30f, 0.5f, 20f), 2);
             GroundItem("gasCan", new Vector3(30f, 0.5f, 16f), 2);
+            Kit.Into(Kit.Get<GameObject>(hud, "_uiVehicleHudWindow"), hud, "_uiVehicleRepairTxt"); // the vehicle's HUD shows only while driving
+            Kit.Into(Kit.Get<GameObject>(hud, "_uiVehicleFuelWindow"), hud, "_uiVehicleFuelTxt");
         }
 
-        /// <summary>The sailing window: a button per map (the boat's destinations), its texts inside it (the boat's, the trip's, its message).</summary>
+        /// <summary>The sailing window: a button per map (the boat's destinations), its texts inside it (the boat's, the trip's, its message); the trip's loading screens' texts in them.</summary>
         private static void Sailing(PlayerHud hud)
         {
             foreach (GameObject destination in Kit.Get<GameObject[]>(hud, "uiSailingDestinations"))
@@ -126,6 +128,8 @@ namespace Start
             Kit.Into(Kit.Get<GameObject>(hud, "uiSailingMsgBg"), hud, "uiSailingMsgText");
             Kit.Into(Kit.Get<GameObject>(hud, "uiSailingDestinyWindow"), hud, "uiSailingDestinyFuel", "uiSailingDestinyAttrition",
                 "uiSailingDestinyName", "uiSailingDestinyNameAirship", "uiSailingAirshipCoins");
+            Kit.Into(Kit.Get<GameObject>(hud, "uiTransitionLoading"), hud, "uiTransitionText"); // the trip's loading screens
+            Kit.Into(Kit.Get<GameObject>(hud, "sceneLoadingBg"), hud, "sceneLoadingText");
         }
 
         /// <summary>
