@@ -153,7 +153,7 @@ namespace Tests
                 Assert.Equal((GameState.SkillsMode, true), (State, Shown("uiSkillsWindow")));
                 Run("pad B", "frames 20");
                 Assert.Equal(GameState.Playing, State);
-                // Outside the windows B, X and Y do nothing amiss; Start pauses with the resume button selected, B resumes: the clock runs again.
+                // Outside the windows B, X and Y do nothing amiss; Start pauses with the resume button selected, B (or A) resumes: the clock runs again.
                 Assert.DoesNotContain("Exception", Logged("pad B", "frames 20", "pad X", "frames 20", "pad Y", "frames 20"));
                 string hour = Hour(Run("pad Start", "frames 20", "screen"));
                 Assert.Equal(GameState.InGamePaused, State);
@@ -161,6 +161,11 @@ namespace Tests
                 Run("pad B", "frames 20");
                 Assert.Equal(GameState.Playing, State);
                 Assert.NotEqual(hour, Hour(Run("seconds 5", "screen")));
+                // Paused again, A presses the selected resume button.
+                Run("pad Start", "frames 20");
+                Assert.Equal(GameState.InGamePaused, State);
+                Run("pad A", "frames 20");
+                Assert.Equal(GameState.Playing, State);
             }
             finally
             {
