@@ -101,6 +101,9 @@ namespace Tests
             Run("press Action", "seconds 1");
             Assert.Equal(GameState.Playing, game.GetGameState);
             Assert.Equal((150, 2), (Coins, Held("plank")));
+            // The day's letter goes along to the mailbox by the house's door.
+            Vector3 letter = Object.FindObjectsOfType<InteractionHandler>().Single(h => h.name.StartsWith("Letter")).transform.position;
+            Assert.Equal((16f, 15f), (Mathf.Round(letter.x), Mathf.Round(letter.z)));
             SaveDataWorld world = SavedWorld();
             Vector3 saved = SavedChest(world).GetPosition(), house = world.GetHousePosition;
             Assert.Equal((8f, 22f, 20f, 20f), (Mathf.Round(saved.x), Mathf.Round(saved.z), Mathf.Round(house.x), Mathf.Round(house.z)));

@@ -29,7 +29,7 @@ namespace Start
             ["LookoutTrigger"] = new Vector3(-30f, 1f, 14f), ["LookoutTopTrigger"] = new Vector3(-40f, 1f, 14f),
             ["LookoutRock"] = new Vector3(-42f, 1f, 17f), ["LookoutElderSpot"] = new Vector3(-40f, 1f, 17f),
             ["LookoutView"] = new Vector3(-45f, 4f, 14f), ["Letters"] = new Vector3(-10f, 0.3f, -20f),
-            ["Mailbox"] = new Vector3(-14f, 0.3f, -2f), ["Bed"] = new Vector3(-14f, 0.5f, 4f),
+            ["Mailbox"] = new Vector3(-24f, 0.3f, -33f), ["Bed"] = new Vector3(-14f, 0.5f, 4f),
             ["Festival"] = new Vector3(-25f, 1f, 24f), ["FestivalSquare"] = new Vector3(-25f, 1f, 30f),
             ["TownTutorialTrigger"] = new Vector3(-12f, 1f, -14f), ["HillDiaryTrigger"] = new Vector3(-12f, 1f, 14f),
             ["Basket"] = new Vector3(-16f, 0.3f, -8f),

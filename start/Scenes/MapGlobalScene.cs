@@ -205,7 +205,7 @@ namespace Start
         /// <summary>
         /// The player's house: three levels, the coins each upgrade costs, their buildings and pictures. It stands south-west
         /// of the spawn: a solid box on the prop layer behind its base point (where the player stands to move it: rebase),
-        /// its levels' buildings and its door on the west side (into its room, spawn id 1) on it.
+        /// its levels' buildings, its door on the west side (into its room, spawn id 1) and its mailbox by the door on it.
         /// </summary>
         private static void House(PlayerHouseManager house)
         {
@@ -220,6 +220,7 @@ namespace Start
             Kit.Set(house, "_playerHouseParent", home.transform);
             Kit.Into(home.gameObject, house, "_houseBuildings");
             Door("HouseDoor", new Vector3(-22.5f, 1f, -30f), WorldScenesAndPoints.PlayerIsland, HouseRoom, true).transform.SetParent(home.transform, true);
+            Kit.Object("PropStatic_MailboxPlayer", home.transform).transform.position = StoryPlaces["Mailbox"]; // the day's letter stands in it
         }
 
         /// <summary>Where players appear: the player island (its sub-map scene, a spawn point outdoors, what sailing home costs).</summary>
