@@ -91,7 +91,8 @@ namespace Tests
         {
             NewGame();
             int port = RedirectToFreePort("bugs.example");
-            Run("type titleField Crops", "type descriptionField The tomatoes vanish at night");
+            Assert.DoesNotContain("titleField", Run("screen")); // the form is in the pause window
+            Run("press Pause", "type titleField Crops", "type descriptionField The tomatoes vanish at night");
             Assert.Contains("feedbackField: The report could not be sent.", Run("click BugReportHandler.TryToSendReport", "seconds 3", "screen"));
             var forms = new ConcurrentQueue<string>();
             using (FormReceiver.Listen(port, forms.Enqueue))

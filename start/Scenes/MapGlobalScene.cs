@@ -82,7 +82,10 @@ namespace Start
             Kit.Add<UiVirtualKeyboard>("UiVirtualKeyboard");
             Kit.Add<GamepadInputEventHandler>("GamepadInputEventHandler");
             Kit.Add<AutoCheckPastBugs>("AutoCheckPastBugs");
-            Kit.Add<MyScripts.GameDesign.BugReport.BugReportHandler>("BugReportHandler");
+            var bugs = Kit.Add<MyScripts.GameDesign.BugReport.BugReportHandler>("BugReportHandler");
+            // The bug report form, in the pause window: it shows while the game is paused.
+            Kit.Into(Kit.Get<GameObject>(bugs, "_uiBugReportWindow"), bugs, "_titleField", "_descriptionField", "_feedbackField");
+            Kit.Into(Kit.Get<MainMenuData[]>(menu, "uiMenuWindows")[1].mainWindow, bugs, "_uiBugReportWindow", "_uiSendingBugWindow");
             Kit.Add<TerrainPainter>("TerrainPainter");
             Kit.Add<CameraController>("CameraController");
             Kit.Add<CameraMiniMap>("CameraMiniMap");
