@@ -6,11 +6,12 @@ namespace Start
 {
     /// <summary>
     /// The inventory's prefabs: the workbench (it crafts what its creation data lists) and the beehive (it makes honey
-    /// by itself), props a player builds from the creation menu, with their creation data (made once, as assets are).
+    /// by itself), props a player builds from the creation menu, with their creation data (made once, as assets are);
+    /// the HUD's pick-up popup.
     /// </summary>
     public static partial class Prefabs
     {
-        private static GameObject _workbench, _beehive;
+        private static GameObject _workbench, _beehive, _itemCollected;
         private static CreationData _workbenchData, _beehiveData;
 
         /// <summary>What a workbench costs (50 coins), crafts (a hammer, a backpack), takes per item (5 s) and teaches (5 Crafting XP a craft).</summary>
@@ -35,6 +36,13 @@ namespace Start
             Kit.Set(hive, "itemToCreate", GameData.Item("honey"));
             Kit.Set(hive, "_qtyToCreate", 2);
             Kit.Set(hive, "timerPerItemToCraft", 60f);
+        });
+
+        /// <summary>The HUD's pick-up popup ("Stone +2"): its item handler, and the clip it plays when turned on, which turns it off 3 seconds later.</summary>
+        public static GameObject ItemCollected => _itemCollected ??= Host.CreatePrefab("UiItemCollected", go =>
+        {
+            go.AddComponent<MyScripts.GameDesign.Ui.UiItemHandler>();
+            go.AddComponent<Animator>().AddClipEvent(null, 3f, "UiDeactivate");
         });
 
         /// <summary>A prop's parts: a solid box on the prop layer (nearly a metre wide, on its base point), its interaction and its component.</summary>

@@ -67,7 +67,9 @@ namespace Tests
             screen = Run("screen");
             Assert.Contains("ui3dText: My bag is full.", screen);
             Assert.Contains("sound: PlayerHud/audioItemCantUse", screen);
-            Assert.DoesNotContain("ui3dText", Run("seconds 5", "screen")); // the message over the head goes after a while
+            screen = Run("seconds 5", "screen");
+            Assert.DoesNotContain("ui3dText", screen); // the message over the head goes after a while
+            Assert.DoesNotContain("uiItemName: Stone", screen); // and so does the pick-up popup
             Walk("apple");
             screen = Run("press Inventory", "screen");
             Assert.Contains("uiInventoryBagLevelCurrent: 10", screen);

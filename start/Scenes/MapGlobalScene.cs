@@ -155,7 +155,7 @@ namespace Start
             Kit.Set(hud, "_uiCatalogueBtnPrefab", Prefabs.Ui<UiCatalogueHandler>());
             Kit.Set(hud, "_uiWeddingBtnPrefab", Prefabs.Ui<UiCalendarHandler>());
             Kit.Set(hud, "uiCalendarBtnPrefab", Prefabs.Ui<UiCalendarHandler>());
-            Kit.Set(hud, "uiItemCollectedPrefab", Prefabs.Ui<UiItemHandler>());
+            Kit.Set(hud, "uiItemCollectedPrefab", Prefabs.ItemCollected);
             Kit.Set(hud, "uiMsgToShowPrefab", Prefabs.Ui<UnityEngine.UI.Button>());
             Kit.Set(hud, "uiMsgPrefab", Prefabs.Ui<UiMsgHandler>());
             Kit.Set(hud, "uiQuestItemPrefab", Prefabs.Ui<UiQuestHandler>());

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Animator: plays no animation; keeps its parameters (by the hash of their name) and layer weights.
 // The clips' animation events are kept per trigger: setting the trigger calls each event's method, its time later,
-// on the scripts of the animator's object (as the clip the trigger starts would).
+// on the scripts of the animator's object (as the clip the trigger starts would). The events with no trigger are the
+// entry state's clip: it starts again each time the object is turned on, dropping the events still to come.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +31,7 @@ namespace UnityEngine
             Host.ResetStatics += Due.Clear;
         }
 
-        /// <summary>The host's part (the animator controller's clips): the clip that <paramref name="trigger"/> starts calls <paramref name="method"/> after <paramref name="time"/> seconds.</summary>
+        /// <summary>The host's part (the animator controller's clips): the clip that <paramref name="trigger"/> starts (null: the entry state's) calls <paramref name="method"/> after <paramref name="time"/> seconds.</summary>
         public void AddClipEvent(string trigger, float time, string method) =>
             _clipEvents.Add(new ClipEvent { trigger = trigger, time = time, method = method });
 
@@ -57,8 +58,20 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             _parameters[id] = true;
+            Play(e => StringToHash(e.trigger) == id);
+        }
+
+        /// <summary>The object is turned on: the animator starts again from its entry state and plays its clip.</summary>
+        internal void Enter()
+        {
+            Due.RemoveAll(d => d.animator == this);
+            Play(e => string.IsNullOrEmpty(e.trigger));
+        }
+
+        private void Play(Predicate<ClipEvent> clip)
+        {
             foreach (ClipEvent e in _clipEvents)
-                if (StringToHash(e.trigger) == id) Due.Add((this, Time.time + e.time, e.method));
+                if (clip(e)) Due.Add((this, Time.time + e.time, e.method));
         }
 
         public bool GetBool(int id) => _parameters.TryGetValue(id, out object v) && v is bool b && b;

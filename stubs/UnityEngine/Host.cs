@@ -206,6 +206,7 @@ namespace UnityEngine
                 if (now == wasActive) continue;
                 foreach (Component c in go.ComponentList.ToArray())
                 {
+                    if (now && c is Animator animator) animator.Enter();
                     if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
                     if (!Behaviours.Contains(mb)) continue;
                     if (now)
