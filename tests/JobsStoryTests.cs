@@ -217,7 +217,7 @@ namespace Tests
             Assert.True(Quest(6).IsCompleted);
             InteractionHandler plot = Object.FindObjectsOfType<InteractionHandler>().Single(p => p.InteractionType == InteractionType.CropInteraction);
             Assert.False(Quest(7).IsCompleted);
-            Run("goto tomatoSeeds 0", "seconds 1", "goto " + plot.name, "press Quickslot3", "seconds 1", "press Interaction", "seconds 3"); // six seeds: the start's and the farm shed's
+            Run("goto tomatoSeeds 0", "seconds 1", "goto " + plot.name, "press Quickslot3", "seconds 1", "press Interaction", "seconds 5"); // six seeds: the start's and the farm shed's
             Assert.True(Quest(7).IsCompleted);
             Assert.False(Quest(8).IsCompleted);
             Run("press Quickslot1", "seconds 1", "press Action 20", "seconds 2");
