@@ -61,9 +61,7 @@ namespace Tests
             Assert.Contains("$250", Run("click PlayerHud.CreationSubMenuOpen 4", "click UiCreationSelectHandler@stall.ShowDetails", "screen"));
             Assert.Contains("sound: PlayerHud/audioItemCantUse", Run("click UiCreationSelectHandler@stall.SelectCreation", "screen")); // 200 coins: too few
             Assert.Equal(GameState.CreationMode, game.GetGameState);
-            Run("press CreationMenu", "seconds 1");
-            Assert.Contains("uiCreationReqItemsName0: Plank", Run("press CreationMenu", "seconds 1", "click PlayerHud.CreationSubMenuOpen 7",
-                "click UiCreationSelectHandler@chest.ShowDetails", "screen")); // what the chest takes
+            Assert.Contains("uiCreationReqItemsName0: Plank", Run("click PlayerHud.CreationSubMenuOpen 7", "click UiCreationSelectHandler@chest.ShowDetails", "screen")); // what the chest takes
             Run("click UiCreationSelectHandler@chest.SelectCreation");
             Assert.Equal(GameState.CreationBuild, game.GetGameState);
             Aim(6f, 20f);

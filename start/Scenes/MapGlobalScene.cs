@@ -223,7 +223,7 @@ namespace Start
             Kit.Set(house, "_playerHouseParent", home.transform);
             Kit.Into(home.gameObject, house, "_houseBuildings");
             Door("HouseDoor", new Vector3(-22.5f, 1f, -30f), WorldScenesAndPoints.PlayerIsland, HouseRoom, true).transform.SetParent(home.transform, true);
-            Kit.Object("PropStatic_MailboxPlayer", home.transform).transform.position = StoryPlaces["Mailbox"]; // the day's letter stands in it
+            Place("PropStatic_MailboxPlayer", StoryPlaces["Mailbox"]).SetParent(home.transform, true); // the day's letter stands in it
         }
 
         /// <summary>Where players appear: the player island (its sub-map scene, a spawn point outdoors, what sailing home costs).</summary>
