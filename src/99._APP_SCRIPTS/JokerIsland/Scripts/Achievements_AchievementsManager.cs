@@ -359,7 +359,7 @@ namespace MyScripts.Achievements
         {
             _coinsEarned += qty;
             PlayerPrefs.SetInt(Code_CoinsEarned, _coinsEarned);
-            if (_coinsEarned >= 1000000)
+            if (_coinsEarned >= 1000000 && _achievementsList[(int)AchievementId.Millionaire] == 0)
             {
                 SetAchievement(AchievementId.Millionaire);
             }
@@ -599,7 +599,7 @@ namespace MyScripts.Achievements
             }
 
             // No progress save after reaching or exceding limi
-            if (tempArray.Length >= qtyItemsTotal)
+            if (PlayerPrefs.GetString(code).Split(',').Length >= qtyItemsTotal)
             {
                 SetAchievement(aId);
             }
@@ -658,7 +658,7 @@ namespace MyScripts.Achievements
             }
 
             // No progress save after reaching or exceding limi
-            if (tempArray.Length >= _buildingsIdsToBuild.Length)
+            if (PlayerPrefs.GetString(Code_BuildingsToBuild).Split(',').Length >= _buildingsIdsToBuild.Length)
             {
                 SetAchievement(AchievementId.Megapolis);
             }
@@ -706,7 +706,7 @@ namespace MyScripts.Achievements
             }
 
             // No progress save after reaching or exceding limi
-            if (tempArray.Length >= _cavesPoiId.Length)
+            if (PlayerPrefs.GetString(Code_CavesVisited).Split(',').Length >= _cavesPoiId.Length)
             {
                 SetAchievement(AchievementId.Dungeon_crawler);
             }
