@@ -61,7 +61,7 @@ namespace MyScripts.GameDesign.Airship
             _wpDistance = Vector3.Distance(myTransform.position, wpDestination);
 
             // Move it
-            myTransform.Translate(myTransform.forward * (Time.deltaTime * _moveSpeed));
+            myTransform.Translate(myTransform.forward * (Time.deltaTime * _moveSpeed), Space.World);
 
             // Slerp rotation:
             Quaternion finalRotation = Quaternion.LookRotation((wpDestination - myTransform.position).normalized);
