@@ -163,9 +163,9 @@ namespace MyScripts.GameDesign.BugReport
         {
             if (File.Exists(path))
             {
-                FileStream file = File.Open(path, FileMode.Open);
+                using FileStream file = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
-                var reader = new StreamReader(file);
+                using var reader = new StreamReader(file);
 
                 var txtFile = reader.ReadToEnd();
 
