@@ -147,7 +147,7 @@ namespace MyScripts.GameDesign.PetsSystem
 
                 // For Photon -- Only Master Client
                 if (IsMultiplayer && !IsMasterClient)
-                    return;
+                    continue;
                 
                 // =========== GROW
                 if (!_debugFastPetGrow)
@@ -156,7 +156,7 @@ namespace MyScripts.GameDesign.PetsSystem
                     petSaved.AddGrowthLevel(petData.GetGrowthRate * 1000f);
 
                 if (!gameManager.Pet_CheckIfItCanGrow(petSaved.GetPetUniqueId))
-                    return;
+                    continue;
                 
                 if (petSaved.GetGrowthLevel >= 100f)
                 {
