@@ -575,7 +575,7 @@ namespace MyScripts.GameDesign.Creatures
 
         public void CowRemoveFromStanchion(bool consumeMilk)
         {
-            if (IsMultiplayer && IsMasterClient)
+            if (IsMultiplayer && IsMasterClient && cowPropForMilking != null)
             {
                 Online_RemoveAnimalFromStanchion(consumeMilk);
             }
