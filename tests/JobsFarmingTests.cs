@@ -462,6 +462,23 @@ namespace Tests
         }
 
         [Fact]
+        public void A6_AChickHeldInItsMenuHoldsBackOnlyItsOwnGrowth()
+        {
+            GameManager game = Begin();
+            Build(2, "coop", 40f, 10f);
+            Buy(2, "Chick", 2);
+            // The first chick of the saved list is kept busy in its menu: the second one still grows into a chicken.
+            int first = game.GetSavedDataWorld.GetAnimalList[0].GetAnimalUniqueId;
+            AnimalController held = Animals.Single(a => a.GetMyCreatureOwnedData.GetAnimalUniqueId == first);
+            held.name = "HeldChick"; // the two chicks look alike: this one is walked up to by its own name
+            Approach(held);
+            Run("press Interaction", "frames 5");
+            Assert.Equal(GameState.AnimalOptions, game.GetGameState);
+            Wait(() => game.GetSavedDataWorld.GetAnimalList.Any(a => a.IsAdultAnimal), 60);
+            Assert.False(game.GetSavedDataWorld.GetAnimalList.Single(a => a.GetAnimalUniqueId == first).IsAdultAnimal);
+        }
+
+        [Fact]
         public void P1_APuppyIsBoughtIntoItsHouseFedPettedRenamedAndSold()
         {
             GameManager game = Begin();

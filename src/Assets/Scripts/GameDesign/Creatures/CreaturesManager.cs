@@ -281,13 +281,13 @@ namespace MyScripts.GameDesign.Creatures
             {
                 if (envAnimalsSpawnPoints[i].DaySpawn && !envAnimalsSpawnPoints[i].NightSpawn && gameManager.GetIfItIsNight)
                 {
-                    //return if hold is only at day and its night
-                    return;
+                    //skip if hold is only at day and its night
+                    continue;
                 }
                 if (!envAnimalsSpawnPoints[i].DaySpawn && envAnimalsSpawnPoints[i].NightSpawn && !gameManager.GetIfItIsNight)
                 {
-                    //return if hold is only at night and its day
-                    return;
+                    //skip if hold is only at night and its day
+                    continue;
                 }
                 float usingDistRange = envAnimalGroundSpawnRange;
                 if (envAnimalsSpawnPoints[i].TypeOfEnvAnimalId == EnvAnimalId.Bird || envAnimalsSpawnPoints[i].TypeOfEnvAnimalId == EnvAnimalId.Seagull)
@@ -440,7 +440,7 @@ namespace MyScripts.GameDesign.Creatures
                     {
                         if (IsMultiplayer && !IsMasterClient)
                         {
-                            return;
+                            continue;
                         }
                         if (!debugFastAnimalGrow)
                         {
@@ -453,7 +453,7 @@ namespace MyScripts.GameDesign.Creatures
                         
                         if (!gameManager.Animal_CheckIfItCanGrow(animalSaved.GetAnimalUniqueId))
                         {
-                            return;
+                            continue;
                         }
                         if (animalSaved.GetAnimalGrowthLevel >= 100f)
                         {
