@@ -23,6 +23,7 @@ namespace MyScripts.GameDesign.Ui
         private void OnEnable()
         {
             CoreManager.OnLanguageChanged += Language_SetChanged;
+            Language_SetChanged();
         }
 
         private void OnDisable()
