@@ -1033,6 +1033,11 @@ namespace MyScripts.GameDesign.GameLogic
                         propMeshesWhenNormal[i].SetActive(true);
                     }
 
+                    for (var i = 0; i < propMeshesWhenDestroyed.Length; i++)
+                    {
+                        propMeshesWhenDestroyed[i].SetActive(false);
+                    }
+
                     CollisionsToggle(true);
 
                     if (propItemDropEnabled)
