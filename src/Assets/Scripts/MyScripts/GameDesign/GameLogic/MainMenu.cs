@@ -561,6 +561,8 @@ namespace MyScripts.GameDesign.GameLogic
         
         public void NewGame_SetGameMode(int order)
         {
+            if (mainMenuSupport == null)
+                return;
             mainMenuSupport.gameModeSelected += order;
             if (mainMenuSupport.gameModeSelected < 0)
                 mainMenuSupport.gameModeSelected = 0;
