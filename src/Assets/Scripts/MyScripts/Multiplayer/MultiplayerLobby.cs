@@ -463,6 +463,18 @@ namespace MyScripts.Multiplayer
         // Cache all rooms that are available for joining
         private void UpdateCachedRoomList(IReadOnlyList<RoomInfo> roomList)
         {
+            foreach (var update in roomList)
+            {
+                if (update.RemovedFromList)
+                {
+                    _cachedRoomList.Remove(update.Name);
+                }
+                else
+                {
+                    _cachedRoomList[update.Name] = update;
+                }
+            }
+
             for (var i = 0; i < _uiRoomHandlersList.Count; i++)
             {
                 DestroyImmediate(_uiRoomHandlersList[i].gameObject);
@@ -470,7 +482,7 @@ namespace MyScripts.Multiplayer
 
             _uiRoomHandlersList.Clear();
 
-            foreach (var info in roomList)
+            foreach (var info in _cachedRoomList.Values)
             {
                 // Gather only available rooms
                 if (!info.IsVisible || info.PlayerCount == 0 || info.RemovedFromList) continue;
@@ -911,6 +923,8 @@ namespace MyScripts.Multiplayer
         {
             Debug.Log("Joined a lobby!");
             
+            _cachedRoomList.Clear();
+            
             ShowLogMessage("mpLobbyConnected", 1);
             
             UpdateLobbyDetails();
@@ -1044,7 +1058,9 @@ namespace MyScripts.Multiplayer
         {
             Debug.Log("Master client changed! Canceling room.");
 
-            Disconnect();
+            _uiMainCanvas.SetActive(false);
+            
+            _multiplayerCore.InGameCall_Disconnect();
         }
 
         #endregion
