@@ -244,6 +244,7 @@ namespace MyScripts.GameDesign.GameLogic
 
         public void SetupNewGamePlayer(CharacterData playerCharacter, GameMode gameMode, bool tutorialOn, bool isGamePlus, string propertyName, string townName, string regionName)
         {
+            _definedGameVersion = 0;
             savedDataPlayer = new SaveDataPlayer(CoreManager.Instance.GameVersionTxt, numberOfPlayerStats, numberOfSkills, numberOfBuffers, xpCharacterPerLevel, xpSkillPerLevel)
             {
                 SetPlayerDataName = playerCharacter.GetCharacterName
@@ -561,6 +562,7 @@ namespace MyScripts.GameDesign.GameLogic
         public void SetSaveSlot(int nr)
         {
             saveSlotSelected = nr;
+            _definedGameVersion = 0;
             LoadGame(nr);
         }
 
