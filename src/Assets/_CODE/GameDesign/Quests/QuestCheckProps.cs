@@ -9,9 +9,9 @@ namespace MyScripts.GameDesign.Quests
     public class PhasePrefabsCreation
     {
         [Tooltip("Prefab to create from Props Manager.")]
-        [SerializeReference] private int _propIdToCreate;
+        [SerializeField] private int _propIdToCreate;
         [Tooltip("Position of the quest manager positions to spawn prefabs for quests.")]
-        [SerializeReference] private int _posIdForSideQuest;
+        [SerializeField] private int _posIdForSideQuest;
 
         // =================
         public int GetPropIdToCreate { get =>  _propIdToCreate; }
