@@ -28,6 +28,7 @@ namespace MyScripts.GameDesign.GameLogic
 
 		// privates
 		private float _tempTimer;
+		private Coroutine _rotateRoutine;
 
 		#endregion
 
@@ -41,7 +42,11 @@ namespace MyScripts.GameDesign.GameLogic
 		{
 
 			this._rotateTransform = toFinal;
-			this.StartCoroutine(this.ProcessRotate());
+			if (this._rotateRoutine != null)
+			{
+				this.StopCoroutine(this._rotateRoutine);
+			}
+			this._rotateRoutine = this.StartCoroutine(this.ProcessRotate());
 		}
 
 
