@@ -148,7 +148,7 @@ namespace MyScripts.GameDesign.Tourists
             for (int i = 0; i < maxNumberOfTourists; i++)
             {
                 Vector3 spawnPosition = playerIslandHomePosition.position;
-                GameObject touristAux = Instantiate(touristsPrefabs[Random.Range(0,prefabIndex)], spawnPosition, Quaternion.identity);
+                GameObject touristAux = Instantiate(touristsPrefabs[prefabIndex], spawnPosition, Quaternion.identity);
                 touristAux.name = "Tourist_ID_" + i;
 
                 touristsPooling[i] = touristAux;
@@ -330,7 +330,7 @@ namespace MyScripts.GameDesign.Tourists
             touristsWillSpawn = false;
             
             if(IsMultiplayer & castOnline)
-                gameManager.Online_Tourist_SetToIsland(1);
+                gameManager.Online_Tourist_BoatDestiny(1);
         }
 
 
