@@ -76,7 +76,7 @@ namespace MyScripts.GameDesign.Quests
             // If it is not -1, it needs to check when it should be destroyed
             if(questIdOnEnd != -1 && questPhaseOnEnd != -1)
                 // Just check the quest condition
-                if (questIdOnEnd == qId && questPhaseOnEnd == qPhase)
+                if (questIdOnEnd == qId && questPhaseOnEnd == qPhase && npcTemporaryScript != null)
                 {
                     npcTemporaryScript.QuestTrack_Remove(qId);
                     // We will not destroy here because the NPC is effected, not THIS object.
