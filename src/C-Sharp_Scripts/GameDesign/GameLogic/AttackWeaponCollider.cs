@@ -108,6 +108,9 @@ namespace MyScripts.GameDesign.GameLogic
 				if(_enableDebugLogs)
 					Debug.Log("Hit prop: " + hitTarget.name);
 				
+				if(playerController.GetItemOnHandsInUse == null)
+					return;
+
 				var vfxPos = (hitTarget.transform.position+myTransform.position)/2 + new Vector3(0,.3f,0);
 				// can water plants?
 				if(!playerController.GetItemOnHandsInUse.CanWaterPlants)
