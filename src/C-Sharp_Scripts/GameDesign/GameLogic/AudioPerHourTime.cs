@@ -83,9 +83,10 @@ namespace MyScripts.GameDesign.GameLogic
 				}
 			}
 			
-			if(nextIdClip != playingClipId)
+			if(nextIdClip != playingClipId || currentSeason != _lastSeason)
 			{
 				playingClipId = nextIdClip;
+				_lastSeason = currentSeason;
 				// Play the next clip
 				StartCoroutine(ChangeAudioSmoothly());
 			}
