@@ -153,7 +153,7 @@ namespace MyScripts.GameDesign.Tutorial
             {
                 PlayerBuffs pb = (PlayerBuffs)i;
 
-                if (_currentSaveDataPlayer.GetCharacterData.GetBuffersList[i] > 5 && CheckIfTutorialIsDone(i) == false)
+                if (_currentSaveDataPlayer.GetCharacterData.GetBuffersList[i] > 5 && CheckIfTutorialIsDone(GetBuffTutorialId(pb, i)) == false)
                 {
                     switch (pb)
                     {
@@ -194,6 +194,20 @@ namespace MyScripts.GameDesign.Tutorial
                     // No more tutorials an he are busy now
                     break;
                 }
+            }
+        }
+
+        // Tutorial id opened for a buff
+        static int GetBuffTutorialId(PlayerBuffs pb, int fallback)
+        {
+            switch (pb)
+            {
+                case PlayerBuffs.Hungry: return 1;
+                case PlayerBuffs.Thirsty: return 2;
+                case PlayerBuffs.Tired: return 3;
+                case PlayerBuffs.WellFed: return 5;
+                case PlayerBuffs.WellRested: return 6;
+                default: return fallback;
             }
         }
 
