@@ -234,7 +234,7 @@ namespace MyScripts.GameDesign.Fishing
         private void ThrowBait()
         {
             var baitId = _itemAsFishingRod.GetFishingBaitId;
-            var positionToSpawn = _myTransform.TransformDirection(_baitPositionToSpawn.position);
+            var positionToSpawn = _baitPositionToSpawn.position;
             VfxSystem.Instance.CallVFx(VfxId.VFx_FishStarBubbles, positionToSpawn, Quaternion.identity);
 
             // Set position, rotation and handling new configuration
@@ -261,7 +261,7 @@ namespace MyScripts.GameDesign.Fishing
         private void SearchFishingSpots()
         {
             RaycastHit[] fishSpotsArr = new RaycastHit[20];
-            int amountOfSpotsHit = Physics.SphereCastNonAlloc(_myTransform.TransformDirection(_fishSpotPosition.position), _fishSpotSize, 
+            int amountOfSpotsHit = Physics.SphereCastNonAlloc(_fishSpotPosition.position, _fishSpotSize, 
                 _fishingDirection, fishSpotsArr, _fishSpotDistance, _fishSpotLayer);
 
             for (int i = 0; i < amountOfSpotsHit; i++)
