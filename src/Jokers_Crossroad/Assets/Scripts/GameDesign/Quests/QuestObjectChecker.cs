@@ -38,8 +38,8 @@ namespace MyScripts.GameDesign.Quests
             for (var a = 0; a < GameManager.Instance.GetSavedDataWorld.GetQuestsList.Count; a++)
             {
                 var qSave = GameManager.Instance.GetSavedDataWorld.GetQuestsList[a];
-                if (qSave.GetQuestId != questData.GetQuestId) { continue; }
-                if (qSave.GetPhaseRunning <= qPhase && !qSave.IsCompleted) { return; }
+                if (questData == null || qSave.GetQuestId != questData.GetQuestId) { continue; }
+                if ((qId != qSave.GetQuestId || qSave.GetPhaseRunning <= qPhase) && !qSave.IsCompleted) { return; }
                 Destroy(gameObject);
                 return;
             }
