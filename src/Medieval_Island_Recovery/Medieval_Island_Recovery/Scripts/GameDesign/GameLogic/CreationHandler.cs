@@ -316,7 +316,13 @@ namespace MyScripts.GameDesign.GameLogic
                         continue;
                     }
 
-                    renderers[i].material = buildAvailable;
+                    var materials = renderers[i].materials;
+                    for (var j = 0; j < materials.Length; j++)
+                    {
+                        materials[j] = buildAvailable;
+                    }
+
+                    renderers[i].materials = materials;
                 }
             }
             else
@@ -328,7 +334,13 @@ namespace MyScripts.GameDesign.GameLogic
                         continue;
                     }
 
-                    renderers[i].material = buildUnavailable;
+                    var materials = renderers[i].materials;
+                    for (var j = 0; j < materials.Length; j++)
+                    {
+                        materials[j] = buildUnavailable;
+                    }
+
+                    renderers[i].materials = materials;
                 }
             }
         }
