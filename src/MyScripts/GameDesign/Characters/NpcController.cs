@@ -813,7 +813,8 @@ namespace MyScripts.GameDesign.Characters
             {
                 var otherNpc = nearestTarget.GetComponent<NpcController>();
 
-                if (otherNpc.CantChatWhileWorking || otherNpc.GetIsWorking || otherNpc.IsGoingToSleep || otherNpc.GetIsSleeping)
+                if (otherNpc.CantChatWhileWorking || otherNpc.GetIsWorking || otherNpc.IsGoingToSleep || otherNpc.GetIsSleeping
+                    || !otherNpc._enableChatWithNpcs || otherNpc.IsMarried || otherNpc.questsTracking.Count > 0 || otherNpc.GetInChatWithPlayer)
                 {
                     return;
                 }
