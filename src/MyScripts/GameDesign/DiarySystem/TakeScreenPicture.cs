@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,6 +11,8 @@ namespace MyScripts.GameDesign.DiarySystem
     /// </summary>
     public class TakeScreenPicture : MonoBehaviour
     {
+        private static readonly HashSet<Texture> LoadedPictures = new HashSet<Texture>();
+
         private static string PicturePath(string saveId, string pictureName) =>
             Path.Combine(Application.persistentDataPath, "diary_" + saveId + "_" + pictureName + ".png");
 
@@ -38,7 +41,13 @@ namespace MyScripts.GameDesign.DiarySystem
 
             var picture = new Texture2D(2, 2, TextureFormat.RGB24, false);
             picture.LoadImage(File.ReadAllBytes(path));
+            var previous = rawImage.texture;
             rawImage.texture = picture;
+            if (previous != null && LoadedPictures.Remove(previous))
+            {
+                Destroy(previous);
+            }
+            LoadedPictures.Add(picture);
         }
     }
 }
