@@ -42,7 +42,7 @@ namespace MyScripts.GameDesign.GameEvents
                 navMeshAgent.speed = _moveSpeed;
                 _myAnimator.SetFloat(animMoveSpeed, _currentVelocity * _animationSpeed);
 
-                if (navMeshAgent.remainingDistance < _minDistance)
+                if (!navMeshAgent.pathPending && navMeshAgent.remainingDistance < _minDistance)
                 {
                     _finishedMovement = true;
                     _weddingScripted.NpcReachedDestination();
