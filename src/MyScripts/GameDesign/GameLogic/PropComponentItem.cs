@@ -128,13 +128,13 @@ namespace MyScripts.GameDesign.GameLogic
         #region MAIN METHODS
         private void OnCheckDayPassed()
         {
-            if (!itemData.CanSpoil) return;
+            if (itemData == null || !itemData.CanSpoil) return;
 
             resistanceLeft--;
 
             if (resistanceLeft < 0)
             {
-                resistanceLeft = 1;
+                resistanceLeft = 0;
             }
         }
 
