@@ -109,9 +109,10 @@ namespace MyScripts.GameDesign.GameLogic
                 return;
             }
 
+            bool wasEnergized = energized;
             energized = propScript.GetOwnedSaveData.IsEnergized;
 
-            if (lastLightCheck != GameManager.Instance.GetIfItIsNight || firstCheck)
+            if (lastLightCheck != GameManager.Instance.GetIfItIsNight || wasEnergized != energized || firstCheck)
             {
                 lastLightCheck = GameManager.Instance.GetIfItIsNight;
                 if (!energized)
