@@ -1,3 +1,4 @@
+using System.Collections;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameDesign.GameEvents;
@@ -24,7 +25,7 @@ namespace MyScripts.GameDesign.DiarySystem
 
         private void Start()
         {
-            if (DiaryManager.Instance.CheckExistentEntry(_diaryEntryId)) DisableMe();
+            StartCoroutine(CheckExistentEntryNextFrame());
         }
 
         private void OnTriggerEnter(Collider objCollided)
@@ -42,6 +43,12 @@ namespace MyScripts.GameDesign.DiarySystem
         private void DisableMe()
         {
             gameObject.SetActive(false);
+        }
+
+        private IEnumerator CheckExistentEntryNextFrame()
+        {
+            yield return null;
+            if (DiaryManager.Instance.CheckExistentEntry(_diaryEntryId)) DisableMe();
         }
     }
 }
