@@ -44,6 +44,7 @@ namespace MyScripts.GameDesign.GameLogic
             if (!propSystemReady)
                 return;
 
+            calculatingStatus = false;
             UpdateStatus();
         }
 
