@@ -598,7 +598,7 @@ namespace MyScripts.GameDesign.Ui
             _catalogueTotalPages = _catalogueItemsAvailable.Length / uiCalendarDays;
             _catalogueTotalPages = Mathf.RoundToInt(_catalogueTotalPages);
 
-            Catalogue_ChangePage(_catalogueLastPage);
+            Catalogue_ChangePage(0);
         }
 
         public void Catalogue_ChangePage(int page)
