@@ -598,7 +598,7 @@ namespace MyScripts.GameDesign.GameLogic
 
 			if (isVehicle)
 			{
-				if (debugFreeBuild && Vehicle_GetAvailableGaragePropId(creationItemSelected.GetVehicleData.GetVehicleType) == -1)
+				if (Vehicle_GetAvailableGaragePropId(creationItemSelected.GetVehicleData.GetVehicleType) == -1)
 				{
 					playerHud.GetAudioItemCantUse.Play();
 					return;
@@ -787,9 +787,12 @@ namespace MyScripts.GameDesign.GameLogic
 						ItemDataQuantity itemReq = creationItemSelected.GetItemsRequired[i];
 						var itemInInventoryAll = playerCharacterData.GetItemsInventory.FindAll(itemInInventory => itemReq.TheItem.GetItemDataId == itemInInventory.GetItemDataId);
 
-						for (int j = 0; j < itemInInventoryAll.Count; j++)
+						var remaining = itemReq.Quantity;
+						for (int j = 0; j < itemInInventoryAll.Count && remaining > 0; j++)
 						{
-							InventoryDeleteItem(itemInInventoryAll[j], itemReq.Quantity);
+							var take = Math.Min(remaining, itemInInventoryAll[j].GetQuantity);
+							InventoryDeleteItem(itemInInventoryAll[j], take);
+							remaining -= take;
 						}
 					}
 				}
