@@ -159,7 +159,10 @@ namespace MyScripts.GameDesign.GameLogic
                         // Set special meshes from normal graphics
                         if (changedWinterSeasonGraphics != null)
                         {
-                            changedNormalSeasonGraphics.SetActive(false);
+                            if (changedNormalSeasonGraphics != null)
+                            {
+                                changedNormalSeasonGraphics.SetActive(false);
+                            }
                             changedWinterSeasonGraphics.SetActive(true);
                         }
                     }
