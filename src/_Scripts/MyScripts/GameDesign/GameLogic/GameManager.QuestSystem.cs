@@ -447,7 +447,7 @@ namespace MyScripts.GameDesign.GameLogic
                                     {
                                         itemsIdToRemove.Add(playerItem);
                                         itemsQtyToRemove.Add(1);
-                                        if (itemsQtyToRemove.Count >= itemQty)
+                                        if (itemsIdToRemove.Count(x => x.GetItemDataId == item.GetItemDataId) >= itemQty)
                                         {
                                             itemsFound++;
                                             break;
