@@ -50,7 +50,8 @@ namespace Start
         /// <summary>A prop's box: <paramref name="width"/> metres square and as high (at most 2 m), standing on the ground it is built on.</summary>
         public static BoxCollider FarmShape(GameObject go, float width)
         {
-            var box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
+            var box = go.GetComponent<BoxCollider>();
+            if (box == null) box = go.AddComponent<BoxCollider>();
             float high = Mathf.Min(width, 2f) - 0.1f;
             box.size = new Vector3(width - 0.1f, high, width - 0.1f);
             box.center = new Vector3(0f, high / 2f - 0.05f, 0f);
