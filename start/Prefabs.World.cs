@@ -88,7 +88,7 @@ namespace Start
         /// <summary>Each sound of a prefab gets a clip of a second (as the scenes' sounds get theirs).</summary>
         private static void Sounds(GameObject go)
         {
-            foreach (AudioSource sound in go.GetComponentsInChildren<AudioSource>(true)) sound.clip ??= new AudioClip { length = 1f };
+            foreach (AudioSource sound in go.GetComponentsInChildren<AudioSource>(true)) sound.clip ??= AudioClip.Create("blank", 44100, 1, 44100, false);
         }
 
         private static GameObject _crab, _bomb;

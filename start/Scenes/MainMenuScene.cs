@@ -65,7 +65,7 @@ namespace Start
             Kit.Into(Kit.Get<GameObject>(keyboard, "_mainKeyboardWindow"), keyboard, "_keyboardInputField", "_uiTextForUpperLabel", "_firstKeyToFocus");
 
             // The sounds' clips: blank, a second long, so that a sound that plays is heard (and shown) for a second.
-            foreach (AudioSource sound in Object.FindObjectsOfType<AudioSource>(true)) sound.clip ??= new AudioClip { length = 1f };
+            foreach (AudioSource sound in Object.FindObjectsOfType<AudioSource>(true)) sound.clip ??= AudioClip.Create("blank", 44100, 1, 44100, false);
             Kit.Wire();
         }
 

@@ -140,7 +140,7 @@ namespace Start
                 if (!outside.Contains(part) && !part.GetComponent<AudioSource>()) part.SetParent(canvas, false);
             Kit.Wire();
             // The sounds' clips: blank, a second long, so that a sound that plays is heard (and shown) for a second.
-            foreach (AudioSource sound in Object.FindObjectsOfType<AudioSource>(true)) sound.clip ??= new AudioClip { length = 1f };
+            foreach (AudioSource sound in Object.FindObjectsOfType<AudioSource>(true)) sound.clip ??= AudioClip.Create("blank", 44100, 1, 44100, false);
         }
 
         // What each part of the island adds to the scene (the Scenes/MapGlobal.*.cs files): props, NPCs, data, widgets.

@@ -9,6 +9,10 @@ namespace UnityEngine
 
         /// <summary>Seconds the clip lasts (0 for a blank clip; the start may set it).</summary>
         public float length { get; internal set; }
+
+        /// <summary>A clip of the given samples at the given rate: its length is their ratio, in seconds.</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, length = (float)lengthSamples / frequency };
     }
 
     /// <summary>Play marks the source playing until Stop, or, unless it loops, until its clip's length has passed in game time.</summary>
