@@ -152,7 +152,8 @@ namespace Start
             for (int i = 0; i < windows.Length; i++)
             {
                 int tab = i;
-                var button = tabs[i].GetComponent<Button>() ?? tabs[i].gameObject.AddComponent<Button>();
+                var button = tabs[i].GetComponent<Button>();
+                if (!button) button = tabs[i].gameObject.AddComponent<Button>();
                 button.onClick.AddListener(() => hud.PlayerMenusToggle(tab));
                 tabs[i].gameObject.name = windows[i].TrimStart('_').Replace("Window", "Tab");
                 options[i] = new UiGamePadTabsOption { UiWindowTabs = Kit.Get<GameObject>(hud, windows[i]), UiButtonsToExecute = button,
