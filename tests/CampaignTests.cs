@@ -1,4 +1,4 @@
-// Issue 10: the campaign from the start: new game, the profiles it leaves, save and continue, time, bug report, deleting.
+// The campaign from the start: new game, the profiles it leaves, save and continue, time, bug report, deleting.
 using System;
 using System.Collections.Concurrent;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 5: CoreManager's texts in the selected language.
+// CoreManager's texts in the selected language.
 using MyScripts.GameCore;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 8: the inventory rules GameManager relies on, with items added the way GameManager.InventoryAddItem adds
+// The inventory rules GameManager relies on, with items added the way GameManager.InventoryAddItem adds
 // them (a new unique id from the world, PlayerManager's copy of the item, CharacterData.AddNewItem) and consumed
 // the way InventoryConsumeItem takes them (CharacterData.RemoveItem).
 using MyScripts.GameCore;

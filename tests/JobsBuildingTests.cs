@@ -1,4 +1,4 @@
-// Issue 12: building, storage, shop, trade, bank, museum, house and wardrobe jobs, played from the start on Map-Global.
+// Building, storage, shop, trade, bank, museum, house and wardrobe jobs, played from the start on Map-Global.
 using System.Linq;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.CameraSystem;
@@ -54,7 +54,7 @@ namespace Tests
         private static PropSaveData SavedChest(SaveDataWorld world) => world.GetListOfPropsCreated.Single(p => p.GetPrefabId == Prefabs.ChestData.GetPropIdLinked);
 
         [Fact]
-        public void J12_BuildingAChestPaysItsCoinsAndPlanksAndRefusesWhatCantBeBuilt()
+        public void BuildingAChestPaysItsCoinsAndPlanksAndRefusesWhatCantBeBuilt()
         {
             GameManager game = Begin();
             Run("press CreationMenu", "seconds 1");
@@ -85,7 +85,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13_RebasingAChestAndTheHouseMovesThemForFree()
+        public void RebasingAChestAndTheHouseMovesThemForFree()
         {
             GameManager game = Begin();
             BuildChest(6f, 20f);
@@ -110,7 +110,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_AChestTakesAndGivesItemsKeepsItsNameAndIsSaved()
+        public void AChestTakesAndGivesItemsKeepsItsNameAndIsSaved()
         {
             GameManager game = Begin();
             BuildChest(6f, 20f);
@@ -133,7 +133,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J21_TheAtmKeepsDepositsPaysDailyInterestAndGivesNoMoreThanHeld()
+        public void TheAtmKeepsDepositsPaysDailyInterestAndGivesNoMoreThanHeld()
         {
             GameManager game = NewGame();
             Run("goto Atm", "seconds 1", "press Interaction", "frames 3");
@@ -159,7 +159,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J22_APedestalTakesItsItemAndTheCatalogueShowsIt()
+        public void APedestalTakesItsItemAndTheCatalogueShowsIt()
         {
             GameManager game = NewGame();
             Run("click PlayerHud.PlayerMenusToggle 11", "click UiCatalogueHandler.SelectItem");
@@ -174,7 +174,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J23_TheHouseUpgradesOnlyWithEnoughCoins()
+        public void TheHouseUpgradesOnlyWithEnoughCoins()
         {
             GameManager game = NewGame();
             Run("goto HouseUpgradeBoard", "seconds 1", "press Interaction", "frames 3");
@@ -192,7 +192,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J24_TheWardrobeChangesTheLookOfTheSavedCharacter()
+        public void TheWardrobeChangesTheLookOfTheSavedCharacter()
         {
             GameManager game = NewGame();
             Run("goto Wardrobe", "seconds 1", "press Interaction", "frames 3");
@@ -216,7 +216,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_TheTraderSellsAndBuysAtTheGamesPricesAndRefusesWhatCantBePaid()
+        public void TheTraderSellsAndBuysAtTheGamesPricesAndRefusesWhatCantBePaid()
         {
             GameManager game = NewGame();
             TradeWith(CharacterIds.Trader);
@@ -238,7 +238,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J17_TheCaptainSellsTheBoatOnlyToWhoCanPay()
+        public void TheCaptainSellsTheBoatOnlyToWhoCanPay()
         {
             GameManager game = NewGame();
             TradeWith(CharacterIds.Captain);
@@ -256,7 +256,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_AShopIsStockedFromTheBagOpenedAndKeptInTheSave()
+        public void AShopIsStockedFromTheBagOpenedAndKeptInTheSave()
         {
             GameManager game = Begin();
             Run("goto coinPurse 0", "seconds 1", "goto BuildingSite", "seconds 1", "press CreationMenu", "seconds 1",

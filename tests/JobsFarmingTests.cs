@@ -1,4 +1,4 @@
-// Issue 13: the farm's jobs (crops, animals, pets, power, staff, tourists) played from the start on Map-Global.
+// The farm's jobs (crops, animals, pets, power, staff, tourists) played from the start on Map-Global.
 using System.Linq;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.CameraSystem;
@@ -178,7 +178,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F1_PlantingTakesSixSeedsOfTheSeasonOnAPlot()
+        public void PlantingTakesSixSeedsOfTheSeasonOnAPlot()
         {
             GameManager game = Begin();
             var plot = Build(2, "Crop", 42f, 6f);
@@ -203,7 +203,7 @@ namespace Tests
     
 
         [Fact]
-        public void F2_TheCanWatersACropOnceAndIsFilledAtThePump()
+        public void TheCanWatersACropOnceAndIsFilledAtThePump()
         {
             GameManager game = Begin();
             var plot = Planted();
@@ -228,7 +228,7 @@ namespace Tests
     
 
         [Fact]
-        public void F3_FertilizerShortensTheGrowthOnce()
+        public void FertilizerShortensTheGrowthOnce()
         {
             GameManager game = Begin();
             Pick("fertilizer");
@@ -244,7 +244,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F4_AWateredCropGrowsOvernightIsHarvestedAndRotsOutOfSeason()
+        public void AWateredCropGrowsOvernightIsHarvestedAndRotsOutOfSeason()
         {
             GameManager game = Begin();
             Pick("fertilizer");
@@ -278,7 +278,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F5_APoweredSprinklerWatersTheCropsNearIt()
+        public void APoweredSprinklerWatersTheCropsNearIt()
         {
             GameManager game = Begin();
             Pick("coal");
@@ -298,7 +298,7 @@ namespace Tests
         }
 
         [Fact]
-        public void F6_AGreenhouseGrowsSeedsOutOfSeason()
+        public void AGreenhouseGrowsSeedsOutOfSeason()
         {
             GameManager game = Begin();
             var greenhouse = Build(2, "Greenhouse", 40f, 10f);
@@ -318,7 +318,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A1_ChicksAreBoughtIntoACoopUntilItIsFull()
+        public void ChicksAreBoughtIntoACoopUntilItIsFull()
         {
             GameManager game = Begin();
             var coop = Build(2, "coop", 40f, 10f);
@@ -338,7 +338,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A2_TheCoopIsFedAndWateredAndItsEggsCollected()
+        public void TheCoopIsFedAndWateredAndItsEggsCollected()
         {
             GameManager game = Begin();
             var coop = Build(2, "coop", 40f, 10f);
@@ -371,7 +371,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A3_TheAnimalMenuShowsRenamesAndSellsAnAnimal()
+        public void TheAnimalMenuShowsRenamesAndSellsAnAnimal()
         {
             GameManager game = Begin();
             Build(2, "coop", 40f, 10f);
@@ -405,7 +405,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A4_ACowCalledToTheStanchionIsMilkedIntoABottle()
+        public void ACowCalledToTheStanchionIsMilkedIntoABottle()
         {
             GameManager game = Begin();
             Build(2, "Barn", 42f, 12f);
@@ -433,7 +433,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A5_AnimalsGrowProduceAndLoseHeartWithoutFoodAndWater()
+        public void AnimalsGrowProduceAndLoseHeartWithoutFoodAndWater()
         {
             GameManager game = Begin();
             var coop = Build(2, "coop", 40f, 10f);
@@ -462,7 +462,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A6_AChickHeldInItsMenuHoldsBackOnlyItsOwnGrowth()
+        public void AChickHeldInItsMenuHoldsBackOnlyItsOwnGrowth()
         {
             GameManager game = Begin();
             Build(2, "coop", 40f, 10f);
@@ -479,7 +479,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P1_APuppyIsBoughtIntoItsHouseFedPettedRenamedAndSold()
+        public void APuppyIsBoughtIntoItsHouseFedPettedRenamedAndSold()
         {
             GameManager game = Begin();
             var house = Build(8, "Pet", 40f, 10f);
@@ -521,7 +521,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P2_ThePuppyFetchesTheThrownBall()
+        public void ThePuppyFetchesTheThrownBall()
         {
             GameManager game = Begin();
             Build(8, "Pet", 40f, 10f);
@@ -542,7 +542,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PW1_AFuelledGeneratorPowersTheLampsSprinklersAndMachinesNearIt()
+        public void AFuelledGeneratorPowersTheLampsSprinklersAndMachinesNearIt()
         {
             GameManager game = Begin();
             Pick("coal", "hay");
@@ -577,7 +577,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S1_ATouristSignsAWorkContractWhenAStaffHouseHasRoom()
+        public void ATouristSignsAWorkContractWhenAStaffHouseHasRoom()
         {
             GameManager game = Begin();
             var tourist = Hiring(game);
@@ -598,7 +598,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S2_TheStaffWindowChangesAJobFiresAndSalariesArePaidDaily()
+        public void TheStaffWindowChangesAJobFiresAndSalariesArePaidDaily()
         {
             GameManager game = Begin();
             var tourist = Hiring(game);
@@ -628,7 +628,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T1_TouristsVisitTheShopAndBuyWhenServed()
+        public void TouristsVisitTheShopAndBuyWhenServed()
         {
             GameManager game = Begin();
             Tourism(game);
@@ -664,7 +664,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T2_VacancyHousesAreRentedAndPayEachDay()
+        public void VacancyHousesAreRentedAndPayEachDay()
         {
             GameManager game = Begin();
             var houses = new[] { Build(5, "Vacancy", 36f, 10f), Build(5, "Vacancy", 44f, 10f) };

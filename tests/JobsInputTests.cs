@@ -1,4 +1,4 @@
-// Issue 16: window keys, key remapping, gamepad prompts, cheats and multiplayer play, run from the start as a person plays.
+// Window keys, key remapping, gamepad prompts, cheats and multiplayer play, run from the start as a person plays.
 using System.Linq;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.GameLogic;
@@ -23,7 +23,7 @@ namespace Tests
         private static string Hour(string screen) => screen.Split('\n').First(l => l.StartsWith("uiHourTxt: "));
 
         [Fact]
-        public void I1_EachWindowKeyOpensItsWindowTheSameKeyOrBackClosesItAndPauseStopsTheClock()
+        public void EachWindowKeyOpensItsWindowTheSameKeyOrBackClosesItAndPauseStopsTheClock()
         {
             NewGame();
             Run("seconds 1");
@@ -70,7 +70,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DBG1_CheatsStayLockedUntilGJLIsHeldFiveSecondsThenTheFKeysAndDebugWindowWork()
+        public void CheatsStayLockedUntilGJLIsHeldFiveSecondsThenTheFKeysAndDebugWindowWork()
         {
             GameManager game = NewGame();
             Run("seconds 1", "key F1");
@@ -109,7 +109,7 @@ namespace Tests
         }
 
         [Fact]
-        public void I2_RemappingAKeyInTheOptionsMovesTheActionRefusesATakenKeyTimesOutAndRestoresDefaults()
+        public void RemappingAKeyInTheOptionsMovesTheActionRefusesATakenKeyTimesOutAndRestoresDefaults()
         {
             NewGame();
             Run("seconds 1", "press Pause", "click MainMenu.OpenMenuWindow 5");
@@ -134,7 +134,7 @@ namespace Tests
         }
 
         [Fact]
-        public void I3_PromptsFollowTheControllerUsedLastAndThePadMovesTheSelectionThroughTheWindows()
+        public void PromptsFollowTheControllerUsedLastAndThePadMovesTheSelectionThroughTheWindows()
         {
             NewGame();
             Assert.Contains("InteractionKeyText: <sprite name=\"101\">", Run("seconds 1", "screen")); // E

@@ -1,4 +1,4 @@
-// Issue 11: the inventory, item and crafting jobs of items.md (J1-J11), played from the start as a person does:
+// The inventory, item and crafting jobs, played from the start as a person does:
 // walking onto things on the beach west of the farm, the Rewired actions, the HUD's buttons, props' interactions.
 using System.Linq;
 using MyScripts.GameCore;
@@ -56,7 +56,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J1_WalkingOverItemsPicksThemUpUntilTheBagIsFull()
+        public void WalkingOverItemsPicksThemUpUntilTheBagIsFull()
         {
             Begin();
             Walk("strawHat", "shirt", "backpack", "apple", "juice", "bandage", "axe", "hammer", "wood", "stone");
@@ -82,7 +82,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J2_TheInventoryOpensWithTheItemsAndShowsTheDetailsOfOne()
+        public void TheInventoryOpensWithTheItemsAndShowsTheDetailsOfOne()
         {
             GameManager game = Begin();
             Assert.DoesNotContain("uiInventoryBagLevelCurrent", Run("screen"));
@@ -107,7 +107,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_EatingIsRefusedUntilHungryThenTakesHungerDown()
+        public void EatingIsRefusedUntilHungryThenTakesHungerDown()
         {
             GameManager game = Begin();
             Walk("apple");
@@ -129,7 +129,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_ClothesAndTheBagAreWornAndTheBagStaysWhileItHoldsMoreThanSix()
+        public void ClothesAndTheBagAreWornAndTheBagStaysWhileItHoldsMoreThanSix()
         {
             GameManager game = Begin();
             Walk("strawHat", "shirt", "backpack");
@@ -157,7 +157,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J5_AQuickSlotTakesTheSelectedItemAndItsKeyPutsItInTheHands()
+        public void AQuickSlotTakesTheSelectedItemAndItsKeyPutsItInTheHands()
         {
             GameManager game = Begin();
             Walk("apple", "axe");
@@ -174,7 +174,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_DroppingLeavesItemsAndCoinsOnTheGround()
+        public void DroppingLeavesItemsAndCoinsOnTheGround()
         {
             GameManager game = Begin();
             Walk("wood");
@@ -197,7 +197,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_DeletingAsksFirstAndALetterThatCantBeDroppedIsKept()
+        public void DeletingAsksFirstAndALetterThatCantBeDroppedIsKept()
         {
             GameManager game = Begin();
             Walk("oldLetter");
@@ -215,7 +215,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J8_AHammerMendsAWornAxeOnceAUse()
+        public void AHammerMendsAWornAxeOnceAUse()
         {
             GameManager game = Begin();
             Walk("axe", "hammer");
@@ -232,7 +232,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_FoodSpoilsDayByDayIntoOrganicTrash()
+        public void FoodSpoilsDayByDayIntoOrganicTrash()
         {
             GameManager game = Begin();
             Walk("apple");
@@ -277,7 +277,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10_AWorkbenchCraftsWhatItsIngredientsAndSkillAllowAndGivesItWhenDone()
+        public void AWorkbenchCraftsWhatItsIngredientsAndSkillAllowAndGivesItWhenDone()
         {
             GameManager game = Begin();
             string bench = Build(0, "Workbench", 6f, 20f);
@@ -310,7 +310,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_ABeehiveGivesItsHoneyWhenItIsReadyAndStartsAgain()
+        public void ABeehiveGivesItsHoneyWhenItIsReadyAndStartsAgain()
         {
             GameManager game = Begin();
             string hive = Build(1, "Beehive", 9f, 20f);

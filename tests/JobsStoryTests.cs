@@ -1,4 +1,4 @@
-// Issue 15: the story's jobs (quests, NPCs, events, tutorial, diary, achievements, time, sleep, skills) played from
+// The story's jobs (quests, NPCs, events, tutorial, diary, achievements, time, sleep, skills) played from
 // the start on Map-Global, as a person does: walking up to people and places (goto), keys, the HUD's buttons.
 using System.IO;
 using System.Linq;
@@ -75,7 +75,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N1_FirstTalkAsksAQuestionAndTheAnswerMovesTheRelationship()
+        public void FirstTalkAsksAQuestionAndTheAnswerMovesTheRelationship()
         {
             Begin();
             Assert.Equal("Tell me, do you like plants?", Talk("Herbalist(Clone)", 1));
@@ -91,7 +91,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N2_AGiftPleasesAndARingBelowTheNeededFriendshipIsRefused()
+        public void AGiftPleasesAndARingBelowTheNeededFriendshipIsRefused()
         {
             Begin();
             Run("goto flowers3", "seconds 1", "goto weddingRing4", "seconds 1");
@@ -112,7 +112,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N3_TheRelationshipsWindowUncoversTheMetAndDetailsThem()
+        public void TheRelationshipsWindowUncoversTheMetAndDetailsThem()
         {
             Begin();
             MeetHerbalist();
@@ -130,7 +130,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q1_WalkInZonesStartAndAdvanceTheOldWellQuest()
+        public void WalkInZonesStartAndAdvanceTheOldWellQuest()
         {
             Begin();
             Run("goto OldWellBottomTrigger", "seconds 2"); // its quest isn't running yet: nothing happens
@@ -149,7 +149,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q2_TheHerbalistAsksForTomatoesAndTheQuestEndsOnlyWhenTheyAreHandedOver()
+        public void TheHerbalistAsksForTomatoesAndTheQuestEndsOnlyWhenTheyAreHandedOver()
         {
             Begin();
             MeetHerbalist();
@@ -176,7 +176,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q3_TheHerbalistsOrderComesByLetterIsAcceptedCountsItsDaysAndIsDelivered()
+        public void TheHerbalistsOrderComesByLetterIsAcceptedCountsItsDaysAndIsDelivered()
         {
             Begin();
             MeetHerbalist();
@@ -203,7 +203,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q4_TheFarmsChoresEndByCollectingBuildingSowingAndWatering()
+        public void TheFarmsChoresEndByCollectingBuildingSowingAndWatering()
         {
             Random.InitState(3); // a dry day: rain would water the crop first
             Begin();
@@ -226,7 +226,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q5_TheJournalDetailsQuestsPinsFourAndListsTheCompleted()
+        public void TheJournalDetailsQuestsPinsFourAndListsTheCompleted()
         {
             Begin();
             Run("press Quests", "seconds 1");
@@ -247,7 +247,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q6_TheLookoutsSetPieceMovesTheCameraTheElderAndARockUntilItsNextPhase()
+        public void TheLookoutsSetPieceMovesTheCameraTheElderAndARockUntilItsNextPhase()
         {
             Begin();
             Run("goto LookoutTrigger", "seconds 1");
@@ -272,7 +272,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Q7_TheStorysLastQuestBringsTheEndGamePrompt()
+        public void TheStorysLastQuestBringsTheEndGamePrompt()
         {
             Begin();
             Assert.Equal("So you are our newcomer. The island already feels more alive.", Talk("Elder(Clone)"));
@@ -290,7 +290,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T1_AComicTutorialOpensFromItsZoneAndPagesOnWithAnyKey()
+        public void AComicTutorialOpensFromItsZoneAndPagesOnWithAnyKey()
         {
             NewGameWithTutorials();
             Run("goto TownTutorialTrigger", "frames 5");
@@ -308,7 +308,7 @@ namespace Tests
         }
 
         [Fact]
-        public void T2_TutorialMessagesFollowAQuestZoneAndTheFirstOpeningOfATab()
+        public void TutorialMessagesFollowAQuestZoneAndTheFirstOpeningOfATab()
         {
             NewGameWithTutorials();
             Talk("OldWellTrigger", 1);
@@ -327,7 +327,7 @@ namespace Tests
         }
 
         [Fact]
-        public void D1_DiaryMomentsAreRecordedOnceAndBrowsed()
+        public void DiaryMomentsAreRecordedOnceAndBrowsed()
         {
             Begin();
             Run("goto HillDiaryTrigger", "seconds 2");
@@ -346,7 +346,7 @@ namespace Tests
         }
 
         [Fact]
-        public void M1_TheDaysLetterIsReadAndKeptInTheMessageLog()
+        public void TheDaysLetterIsReadAndKeptInTheMessageLog()
         {
             Begin();
             Assert.Equal(new[] { 0 }, World.GetLetterSpawnedList.Select(m => m.GetMessageId));
@@ -364,7 +364,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A1_AchievementsAreCountedAndKeptForTheNextGame()
+        public void AchievementsAreCountedAndKeptForTheNextGame()
         {
             Begin();
             Talk("Elder(Clone)", 2);
@@ -382,7 +382,7 @@ namespace Tests
         }
 
         [Fact]
-        public void E1_TheTownFestivalIsAttendedInItsHoursAndEndedWithTheElder()
+        public void TheTownFestivalIsAttendedInItsHoursAndEndedWithTheElder()
         {
             Begin();
             Run("goto FestivalEntrance", "seconds 1", "press Interaction", "frames 5");
@@ -403,7 +403,7 @@ namespace Tests
         }
 
         [Fact]
-        public void E2_AProposalAcceptedPicksTheWeddingDateAndTheCeremonyMarries()
+        public void AProposalAcceptedPicksTheWeddingDateAndTheCeremonyMarries()
         {
             Begin();
             MeetHerbalist();
@@ -446,7 +446,7 @@ namespace Tests
         }
 
         [Fact]
-        public void C1_TheClockRunsTheDayTurnsOverAndTheMonthBringsTheNextSeason()
+        public void TheClockRunsTheDayTurnsOverAndTheMonthBringsTheNextSeason()
         {
             Begin();
             string hour = Shown("uiHourTxt");
@@ -461,7 +461,7 @@ namespace Tests
         }
 
         [Fact]
-        public void C2_TheCalendarShowsTheMonthsFestivals()
+        public void TheCalendarShowsTheMonthsFestivals()
         {
             Begin();
             Run("press Calendar", "seconds 1");
@@ -473,7 +473,7 @@ namespace Tests
         }
 
         [Fact]
-        public void C3_SleepIsRefusedNearDangerAndLastsTheChosenHoursThenSaves()
+        public void SleepIsRefusedNearDangerAndLastsTheChosenHoursThenSaves()
         {
             Begin();
             Run("goto CampBed", "seconds 4", "press Interaction", "seconds 1");
@@ -501,7 +501,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S1_XpRaisesTheLevelAndASkillShownInTheSkillsAndStatsWindows()
+        public void XpRaisesTheLevelAndASkillShownInTheSkillsAndStatsWindows()
         {
             Begin();
             Run("goto tomato", "seconds 1"); // the first harvest: 500 XP, 150 of them farming

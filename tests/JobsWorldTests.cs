@@ -1,4 +1,4 @@
-// Issue 14: the world's jobs (farming.md C1, C2, E1, FI1, TR1; items.md J18-J20; systems.md P1-P3), played from the
+// The world's jobs (combat, bugs, fishing, treasures, vehicles, the airship, places), played from the
 // start as a person does: walking up to things (goto), the Rewired actions, the HUD's buttons and the island's triggers.
 using System.Linq;
 using MyScripts.GameCore;
@@ -34,7 +34,7 @@ namespace Tests
         private static void UntilPlaying() => Assert.True(Host.FramesUntil(() => GameManager.Instance.GetGameState == GameState.Playing, 3000));
 
         [Fact]
-        public void P1_WalkingIntoAPlaceDiscoversItOnceAndShowsItsName()
+        public void WalkingIntoAPlaceDiscoversItOnceAndShowsItsName()
         {
             GameManager game = Play();
             string screen = Run("goto OldLighthouse 0", "frames 2", "screen");
@@ -50,7 +50,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P2_TheShopsDoorTakesThePlayerInAndOutByDayAndIsShutAtNight()
+        public void TheShopsDoorTakesThePlayerInAndOutByDayAndIsShutAtNight()
         {
             GameManager game = Play();
             Assert.Null(GameObject.Find("ShopInterior")); // the shop's inside is off until the player goes in
@@ -73,7 +73,7 @@ namespace Tests
         }
 
         [Fact]
-        public void P3_TheBridgeLoadsTheIslandOfSixAndUnloadsTheIslandAndBack()
+        public void TheBridgeLoadsTheIslandOfSixAndUnloadsTheIslandAndBack()
         {
             GameManager game = Play();
             Run("goto BridgeToIslandOfSix 0", "frames 2");
@@ -105,7 +105,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TR1_ThreeMapsMarkThreeSpotsTheFourthIsKeptAndThreeShovelHitsRaiseAChest()
+        public void ThreeMapsMarkThreeSpotsTheFourthIsKeptAndThreeShovelHitsRaiseAChest()
         {
             GameManager game = Play();
             Run("goto treasureMap 0", "seconds 1");
@@ -129,7 +129,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FI1_ARodNeedsBaitAndAFishIsPulledInByHittingActionAtTheAlerts()
+        public void ARodNeedsBaitAndAFishIsPulledInByHittingActionAtTheAlerts()
         {
             GameManager game = Play();
             Run("goto fishingRod 0", "seconds 1", "press Quickslot4", "frames 3", "goto Pond 6", "press Action 5");
@@ -152,7 +152,7 @@ namespace Tests
         }
 
         [Fact]
-        public void C1_ASwordAndABombDefeatTheCrabsThatComeOutOnTheBeach()
+        public void ASwordAndABombDefeatTheCrabsThatComeOutOnTheBeach()
         {
             GameManager game = Play();
             Run("goto sword 0", "seconds 0.5", "goto bomb 0", "seconds 0.5", "goto CrabBeach 10");
@@ -176,7 +176,7 @@ namespace Tests
         }
 
         [Fact]
-        public void C2_ThornsHurtMushroomsPoisonAFaintCostsCoinsAndWakesThePlayerAtHome()
+        public void ThornsHurtMushroomsPoisonAFaintCostsCoinsAndWakesThePlayerAtHome()
         {
             GameManager game = Play();
             var me = game.GetPlayerCharacterData;
@@ -204,7 +204,7 @@ namespace Tests
         }
 
         [Fact]
-        public void E1_TheNetCatchesAButterflyAndASwingNearALandedBirdScaresItAway()
+        public void TheNetCatchesAButterflyAndASwingNearALandedBirdScaresItAway()
         {
             GameManager game = Play();
             Run("goto bugNet 0", "seconds 0.5", "press Quickslot4", "frames 3", "goto ButterflyMeadow 8");
@@ -224,7 +224,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J20_ABicycleBuiltAtAGarageIsRiddenBrakedLeftRepairedAndCalledBack()
+        public void ABicycleBuiltAtAGarageIsRiddenBrakedLeftRepairedAndCalledBack()
         {
             GameManager game = Play();
             var me = game.GetPlayerCharacterData;
@@ -266,7 +266,7 @@ namespace Tests
         private static MyScripts.GameDesign.Vehicles.VehicleSaveData Boat => GameManager.Instance.GetSavedDataWorld.VehicleGetBoat();
 
         [Fact]
-        public void J18_TheBoatBoughtFromTheCaptainSailsToCoralIslandIsRefuelledRepairedAndSailsHome()
+        public void TheBoatBoughtFromTheCaptainSailsToCoralIslandIsRefuelledRepairedAndSailsHome()
         {
             GameManager game = Play();
             Assert.Contains("uiSailingMsgText: You don't have a boat.", Run("goto Docks", "seconds 1", "press Interaction", "seconds 1", "screen"));
@@ -305,7 +305,7 @@ namespace Tests
             Assert.Equal(1, Stat(PlayerStat.BoatTravels)); // trips home are not counted
         }
         [Fact]
-        public void J19_TheAirshipInPortAfterTheOldWellTakesThePlayerToCloudPeakForCoinsAndHomeForFree()
+        public void TheAirshipInPortAfterTheOldWellTakesThePlayerToCloudPeakForCoinsAndHomeForFree()
         {
             GameManager game = Play();
             foreach (string zone in new[] { "OldWellTrigger", "OldWellBottomTrigger" }) // the old well's quest, which brings the airship

@@ -1,4 +1,4 @@
-// Issue 9: the main menu's own jobs, run from the start as a person would, seen on the screen and in the save folder.
+// The main menu's own jobs, run from the start as a person would, seen on the screen and in the save folder.
 using System;
 using System.Collections.Concurrent;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 2: the item list's and the character's level rules.
+// The item list's and the character's level rules.
 using MyScripts.GameCore;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameDesign.GameLogic;

@@ -1,4 +1,4 @@
-// The program as the start runs it (issue 9): the scenes it registers, loaded from the first one, and driven
+// The program as the start runs it: the scenes it registers, loaded from the first one, and driven
 // by its own commands, on this test's data folder.
 using Start;
 using UnityEngine;

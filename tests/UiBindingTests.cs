@@ -1,4 +1,4 @@
-// Issue 3: a scene of the game's own UI binders, built as the loader builds it and run frame by frame.
+// A scene of the game's own UI binders, built as the loader builds it and run frame by frame.
 using RaldeFen.Events;
 using RaldeFen.References;
 using RaldeFen.UI;
