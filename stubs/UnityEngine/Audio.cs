@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         internal AudioClip() { }
 
-        /// <summary>Seconds the clip lasts (0 for a blank clip; the start may set it).</summary>
+        /// <summary>Seconds the clip lasts: its samples over its frequency (0 for a clip made without samples).</summary>
         public float length { get; internal set; }
 
         /// <summary>A clip of the given samples at the given rate: its length is their ratio, in seconds.</summary>
