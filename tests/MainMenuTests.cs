@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using MyScripts.GameCore;
 using MyScripts.GameDesign.Characters;
 using MyScripts.GameDesign.GameLogic;
@@ -84,6 +86,24 @@ namespace Tests
             using (FormReceiver.Listen(port, forms.Enqueue))
                 Assert.Contains("uiSendingText: Thank you for subscribing!", Run("click MainMenuNewsletter.SendEmailToSystem", "seconds 1", "screen"));
             Assert.Equal("/soti/add.php email=" + EncryptionHandler.ComputeHash("ana@example.com"), Assert.Single(forms));
+        }
+
+        [Serializable]
+        private sealed class NotASave
+        {
+            internal static int Made;
+            [OnDeserialized] private void Counted(StreamingContext context) => Made++;
+        }
+
+        [Fact]
+        public void ASaveFileHoldingAnotherTypeIsListedAsEmptyWithoutMakingIt()
+        {
+            using (FileStream file = File.Create(Path.Combine(Application.persistentDataPath, "PlayerSp0.sav")))
+                new BinaryFormatter().Serialize(file, new NotASave());
+            NotASave.Made = 0;
+            Boot();
+            Assert.Contains("uiSpProfileNames0: New game", Run("click MainMenu.OpenMenuWindow 2", "screen"));
+            Assert.Equal(0, NotASave.Made);
         }
 
         [Fact]

@@ -852,7 +852,7 @@ namespace MyScripts.Multiplayer
         private SaveDataWorld ByteArrayToObject(byte[] arrBytes)
         {
             var memStream = new MemoryStream();
-            var binForm = new BinaryFormatter();
+            var binForm = new BinaryFormatter { Binder = new SaveDataBinder() };
             memStream.Write(arrBytes, 0, arrBytes.Length);
             memStream.Seek(0, SeekOrigin.Begin);
             var obj = (SaveDataWorld) binForm.Deserialize(memStream);

@@ -444,7 +444,7 @@ namespace MyScripts.GameDesign.GameLogic
                 {
                     try
                     {
-                        BinaryFormatter formatter = new BinaryFormatter();
+                        BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveDataBinder() };
                         using FileStream dataPlayer = File.Open(savePlayerpath, FileMode.Open);
 
                         SaveDataPlayer saveCache = (SaveDataPlayer)formatter.Deserialize(dataPlayer);
@@ -464,7 +464,7 @@ namespace MyScripts.GameDesign.GameLogic
                     {
                         try
                         {
-                            BinaryFormatter formatterWorld = new BinaryFormatter();
+                            BinaryFormatter formatterWorld = new BinaryFormatter { Binder = new SaveDataBinder() };
                             using FileStream dataWorld = File.Open(saveWorldpath, FileMode.Open);
 
                             SaveDataWorld saveCacheWorld = (SaveDataWorld)formatterWorld.Deserialize(dataWorld);
@@ -493,7 +493,7 @@ namespace MyScripts.GameDesign.GameLogic
                 {
                     try
                     {
-                        BinaryFormatter formatter2 = new BinaryFormatter();
+                        BinaryFormatter formatter2 = new BinaryFormatter { Binder = new SaveDataBinder() };
                         using FileStream dataPlayer2 = File.Open(savePlayerPathMp, FileMode.Open);
 
                         SaveDataPlayer saveCache2 = (SaveDataPlayer)formatter2.Deserialize(dataPlayer2);
@@ -513,7 +513,7 @@ namespace MyScripts.GameDesign.GameLogic
                     {
                         try
                         {
-                            BinaryFormatter formatterWorld2 = new BinaryFormatter();
+                            BinaryFormatter formatterWorld2 = new BinaryFormatter { Binder = new SaveDataBinder() };
                             using FileStream dataWorld2 = File.Open(saveWorldPathMp, FileMode.Open);
 
                             SaveDataWorld saveCacheWorld2 = (SaveDataWorld)formatterWorld2.Deserialize(dataWorld2);
