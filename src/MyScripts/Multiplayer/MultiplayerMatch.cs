@@ -1116,9 +1116,9 @@ namespace MyScripts.Multiplayer
         public void Send_Staff_FireByOrderId(int idValue)
         {
             if (_enableDebug)
-                Debug.Log("Online sending: fire a staff for clients, staff order ID: " + idValue);
+                Debug.Log("Online sending: fire a staff for master client, staff order ID: " + idValue);
             
-            photonView.RPC("Receive_Staff_FireByOrderId", RpcTarget.Others,
+            photonView.RPC("Receive_Staff_FireByOrderId", RpcTarget.MasterClient,
                 idValue);
         }
 
@@ -2153,12 +2153,12 @@ namespace MyScripts.Multiplayer
         }
         
         [PunRPC, UsedImplicitly]
-        private void Receive_Staff_FireByOrderId(int uniqueId)
+        private void Receive_Staff_FireByOrderId(int orderId)
         {
             if (_enableDebug)
-                Debug.Log("Online RECEIVED: staff fire by order id: " + uniqueId);
+                Debug.Log("Online RECEIVED: staff fire by order id: " + orderId);
             
-            _gameManager.Online_Receive_Staff_Fire(uniqueId);
+            _gameManager.StaffFire(orderId);
         }
 
         [PunRPC, UsedImplicitly]
