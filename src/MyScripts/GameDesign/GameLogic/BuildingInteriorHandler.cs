@@ -57,7 +57,7 @@ namespace MyScripts.GameDesign.GameLogic
 				for(int i = 0; i < interiorSunLights.Length; i++)
 				{
 					interiorSunLights[i].color = sunLightColorNight;
-					interiorSunLights[i].intensity = windowLightInteriorDay;
+					interiorSunLights[i].intensity = windowLightInteriorNight;
 					volumetricBeams[i].color = sunLightColorNight;
 				}
 			}
@@ -77,7 +77,7 @@ namespace MyScripts.GameDesign.GameLogic
 				for(int i = 0; i < interiorSunLights.Length; i++)
 				{
 					interiorSunLights[i].color = sunLightColorDay;
-					interiorSunLights[i].intensity = windowLightInteriorNight;
+					interiorSunLights[i].intensity = windowLightInteriorDay;
 					volumetricBeams[i].color = sunLightColorDay;
 				}
 			}
