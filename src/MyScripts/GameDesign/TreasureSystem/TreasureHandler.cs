@@ -140,6 +140,11 @@ namespace MyScripts.GameDesign.TreasureSystem
             }
             else
             {
+                if (IsMultiplayer & castOnline)
+                {
+                    _treasurePlaceManager.GetMultiplayerMatch.Send_TreasureDigHit(_arrayId);
+                }
+
                 SyncTreasureOut(_hitsTakenToDig);
             }
         }
@@ -158,7 +163,7 @@ namespace MyScripts.GameDesign.TreasureSystem
 
             if (IsMultiplayer && IsMasterClient)
             {
-                _treasurePlaceManager.GetMultiplayerMatch.Send_TreasureDigHit(_arrayId);
+                _treasurePlaceManager.GetMultiplayerMatch.Send_TreasureSyncHits(_arrayId, hitsTaken);
             }
         }
 
